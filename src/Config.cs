@@ -1,0 +1,22 @@
+using System;
+using System.Linq;
+
+
+[Serializable]
+public class Config{
+	public int version;
+	public string manifest;
+	public string[] baseBundles;
+	public Bundle[] bundles;
+
+	public string[] GetAvalibleBundles(){
+		return bundles.Select(content => content.name).ToArray();
+	}
+
+}
+
+[Serializable]
+public class Bundle{
+	public string name;
+	public string link;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using PG.ObjectControl;
+
+/// <summary>
+/// Has no members, so it only serves as a marker on a GameObject.
+/// </summary>
+public class PlayerInsideTrigger : MonoBehaviour
+{
+	
+}
