@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MyTools.Extensions;
 using GameEvents;
 using GameItems;
 

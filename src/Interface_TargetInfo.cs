@@ -1,5 +1,4 @@
 using System.Collections;
-using MyTools.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

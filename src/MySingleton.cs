@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 
 public class MySingleton : MonoBehaviour
 {

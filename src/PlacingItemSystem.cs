@@ -3,7 +3,6 @@ using System.Linq;
 using GameItems;
 using UnityEngine;
 using UnityEngine.UI;
-using UIController;
 /// <summary>
 /// Moves one spawned building item in front of the camera each frame until it is placed or
 /// cancelled.

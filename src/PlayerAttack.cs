@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CnControls;
 using GameEvents;
 using GALMEZA.Patterns;
-using UIController;
 using UnityEngine;
 using UnityEngine.UI;
 

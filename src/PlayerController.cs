@@ -1,6 +1,5 @@
 using UnityEngine;
 using CnControls;
-using PG.AudioControl;
 
 /// <summary>
 /// Unity adds an AudioSource along with this component, so the _audioSource accessor finds one on

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PG.ObjectControl;
 
 /// <summary>
 /// Has no members, so it only serves as a marker on a GameObject.

@@ -1,14 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PG.ObjectControl;
-using PG.Interface;
 using GALMEZA.Patterns;
-using PG.Utils;
-using PG.Dreaminvasion;
 using GameItems;
 using GameEvents;
-using PG.SaveControl;
 
 public class PlayerStats : EnviromentObject
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using GameItems;
 using UnityEngine.UI;
 using GameEvents;
-using Game;
 
 namespace GameCook
 {
