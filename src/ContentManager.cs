@@ -43,7 +43,7 @@ public class ContentManager : MonoBehaviour
     }
 
     public ContentDownloadIndicator indicatior;
-    static string sourceURL = "http://203.0.113.10/AssetBundles" + "" + "/";
+    static string sourceURL { get { return (Environment.GetEnvironmentVariable("CONTENT_SERVER_URL") ?? "http://203.0.113.10") + "/AssetBundles" + "" + "/"; } }
 
     private int currentVersion;
 

@@ -22,7 +22,8 @@ public class ErrorDialog : MonoBehaviour {
 		ShopSure,
         CraftSkip,
         RewardNotReady,
-        IslandLoad
+        IslandLoad,
+        NotEnogugIngredients
 	}
 
     public enum ActionType
@@ -101,6 +102,7 @@ public class ErrorDialog : MonoBehaviour {
 
         errorString.Add(ErrorType.RewardNotReady, "Reward video not yet available.");
         errorString.Add(ErrorType.IslandLoad, "Island was loaded.");
+        errorString.Add(ErrorType.NotEnogugIngredients, "Not enough ingredients!");
     }
 
     Button.ButtonClickedEvent tempOnClickHandler;

@@ -57,6 +57,8 @@ public class InterfaceController : MonoBehaviour
 
 	//tabs
 	public GameObject[] Panels;
+	// Indices into Panels; placing shows the game canvas, whose placing buttons LockAttack turns on.
+	public enum panelType { game, player, cooking, placing = game }
 	public GameObject[] PlayerTabs;
 	public Text tabName;
     public GameObject crouch;
@@ -222,6 +224,11 @@ public class InterfaceController : MonoBehaviour
 	public void SetActivePanel(int num)
 	{
 		SetActivePanel(Panels[num]);
+	}
+
+	public void SetActivePanel(panelType type)
+	{
+		SetActivePanel((int)type);
 	}
 	#endregion
 

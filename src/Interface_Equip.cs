@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameItems;
 using GameEvents;
+using MyTools.Extensions;
 
 public class Interface_Equip : MonoBehaviour
 {

@@ -24,6 +24,7 @@ public class SoundSystem : MonoBehaviour
         }
     }
     private Transform _cam;
+    private bool _underwater;
 
     private Transform Camera
     {
@@ -71,6 +72,10 @@ public class SoundSystem : MonoBehaviour
     void PlayerUpdate()
     {
         if (Camera) {
+            // The lens starts drying when the camera comes up out of the water.
+            if (_underwater && Camera.position.y >= WaterTransform.position.y)
+                EventManager.Instance.DryLense();
+            _underwater = Camera.position.y < WaterTransform.position.y;
             // Below the water plays underwater, up to 2.1 units above it beach, higher the jungle
             // by time of day.
             if(Camera.position.y < WaterTransform.position.y) {

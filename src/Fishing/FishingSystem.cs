@@ -83,11 +83,13 @@ namespace Fishing
         private void OnEnable()
         {
             EventManager.Instance.onStartFishing += SetFishing;
+            FishingTapButton.pull += Pull;
         }
 
         private void OnDisable()
         {
             EventManager.Instance.onStartFishing -= SetFishing;
+            FishingTapButton.pull -= Pull;
         }
 
         private void SetFishing()

@@ -20,7 +20,7 @@ namespace GALMEZA.Patterns
             action();
         }
 
-        public static void SaveFile(byte[] data, string path, SaveMode savemode)
+        public static void SaveFile(byte[] data, string path, SaveMode savemode = SaveMode.Rewrite)
         {
             // Rewrite deletes first, so the Append stream starts from an empty file. File.Delete
             // does not throw when the file is absent.

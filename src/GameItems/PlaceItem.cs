@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GameItems
+{
+	/// <summary>
+	/// A building item as PlacingItemSystem places it: how it follows the aim, what it snaps onto
+	/// and which checks it must pass before it is put down.
+	/// </summary>
+	public class PlaceItem : DB_Core, PlaceAble
+	{
+		/// <summary>
+		/// The parts (usually the spots of AllItems) this item snaps onto.
+		/// </summary>
+		public List<AllItems> combineName = new List<AllItems>();
+		/// <summary>
+		/// As a spot: added to the spot's rotation for the item snapped onto it.
+		/// </summary>
+		public Vector3 deltaRotation;
+		/// <summary>
+		/// As a spot: the cell offset from its root part that an item snapped onto it takes.
+		/// </summary>
+		public Vector2 pointDelta;
+		/// <summary>
+		/// The building grid this part belongs to; 0 for none.
+		/// </summary>
+		public int matrixId;
+		public bool normalize;
+		public bool isCheckDif;
+		public Vector3 rayOffSet;
+		public float maxHeightDif = 1f;
+		public bool isCheckCollisions;
+		public bool requierCombine;
+		public bool isMatrixPart;
+
+		/// <summary>
+		/// While the item follows the aim its body collider is a trigger, which the placing casts
+		/// skip; put down, the body turns solid and the other PlaceAble parts of the object are
+		/// placed too (a campfire lights, a pot starts warming).
+		/// </summary>
+		public void Place()
+		{
+			BoxCollider body = GetComponent<BoxCollider>();
+			if (body != null)
+				body.isTrigger = false;
+			foreach (PlaceAble part in GetComponents<PlaceAble>())
+			{
+				if (part != (object)this)
+					part.Place();
+			}
+		}
+	}
+}

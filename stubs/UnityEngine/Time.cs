@@ -1,0 +1,21 @@
+// Part of the stand-in for Unity: Time, stepped by EngineHost.Frame.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time { get; internal set; }
+		public static float deltaTime { get; internal set; }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float timeScale { get; set; } = 1f;
+		public static float realtimeSinceStartup { get; internal set; }
+		public static float timeSinceLevelLoad => time - levelLoadTime;
+		public static int frameCount { get; internal set; }
+		internal static float levelLoadTime;
+
+		internal static void Reset()
+		{
+			time = deltaTime = realtimeSinceStartup = levelLoadTime = 0;
+			fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0;
+		}
+	}
+}

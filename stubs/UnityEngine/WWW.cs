@@ -1,0 +1,44 @@
+// Part of the stand-in for Unity: WWW (HTTP GET and file:// reads, finished when constructed) and Caching.
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		public string url { get; }
+		public byte[] bytes { get; } = new byte[0];
+		public string error { get; }
+		public bool isDone => true;
+		public float progress => 1f;
+		public string text => Encoding.UTF8.GetString(bytes);
+		public override bool keepWaiting => false;
+
+		// The request runs to its end here so frames stay deterministic.
+		public WWW(string url)
+		{
+			this.url = url;
+			try
+			{
+				if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+				else
+				{
+					using var r = http.GetAsync(url).GetAwaiter().GetResult();
+					if (r.IsSuccessStatusCode) bytes = r.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+					else error = (int)r.StatusCode + " " + r.ReasonPhrase;
+				}
+			}
+			catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
+		}
+		public void Dispose() { }
+	}
+
+	public static class Caching
+	{
+		public static bool ready => true;
+		public static bool CleanCache() => true;
+	}
+}
