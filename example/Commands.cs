@@ -86,11 +86,11 @@ public static class Commands
 	{
 		GameObject go = Find(name);
 		if (go == null) return "not found: " + name;
-		// Aims just inside the point of the object's collider nearest to the camera.
+		// Aims just inside the point of the object's collider nearest to a point a step in front of the camera.
 		Collider c = go.GetComponentInChildren<Collider>();
-		Vector3 cam = Camera.main.transform.position, at = go.transform.position;
+		Vector3 cam = Camera.main.transform.position + Camera.main.transform.forward, at = go.transform.position;
 		if (c != null) at = Vector3.Max(c.bounds.min, Vector3.Min(c.bounds.max, cam));
-		if (c != null) at += (c.bounds.center - at) * 0.2f;
+		if (c != null) at += (c.bounds.center - at).normalized * 0.1f;
 		Vector3 s = Camera.main.WorldToScreenPoint(at);
 		EngineHost.Tap(new Vector2(s.x, s.y));
 		EngineHost.Frame();

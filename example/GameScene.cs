@@ -116,7 +116,6 @@ public static partial class Scenes
 		sys.AddComponent<ShopManager>();
 		Set(sys.AddComponent<SerifController>(), "serif", serifPrefab);
 		PlacingItemSystem placing = sys.AddComponent<PlacingItemSystem>();
-		placing.badShader = null;
 		SoundSystem sound = Go("Sound").AddComponent<SoundSystem>();
 		Set(sound, "audioSource", sound.gameObject.AddComponent<AudioSource>());
 		sound.player = player.transform;
@@ -322,7 +321,7 @@ public static partial class Scenes
 		Transform tw = Go("Tutorial").transform;
 		TriggerScript.TriggerType[] types = { TriggerScript.TriggerType.TutorialCrouch, TriggerScript.TriggerType.TutorialBucket, TriggerScript.TriggerType.TutorialRockFall };
 		Vector3[] at = { new Vector3(0, Ground + 1, -12), new Vector3(0, Ground + 1, -16), new Vector3(0, Ground + 1, -20) };
-		for (int i = 0; i < 3; i++) Box(types[i].ToString(), tw, at[i], new Vector3(3, 2, 1), true).AddComponent<TriggerScript>().type = types[i];
+		for (int i = 0; i < 3; i++) Box(types[i].ToString(), tw, at[i], new Vector3(6, 3, 3), true).AddComponent<TriggerScript>().type = types[i];
 		Pickup(AllItems.Bucket, tw, 0, -17);
 		Box("TutorialEnd", tw, new Vector3(70, 10, 0), new Vector3(4, 4, 30), true).AddComponent<Scenario.TutorialTrigger>();
 		GameObject rock = Box("CaveRock", tw, new Vector3(0, Ground + 4, -22), new Vector3(3, 3, 1));

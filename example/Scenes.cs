@@ -19,7 +19,7 @@ public static partial class Scenes
 	public const float Ground = 10.5f, SegmentScale = 100f;
 	public static readonly Dictionary<AllItems, GameObject> Items = new Dictionary<AllItems, GameObject>();
 	static readonly AllItems[] Placeables = { AllItems.Campfire, AllItems.CookingPot, AllItems.Tent, AllItems.Bed, AllItems.Carpet, AllItems.WoodenFoundation, AllItems.WoodenFloor, AllItems.WoodenWindow, AllItems.WoodenWall, AllItems.WoodenDoorway, AllItems.WoodenMonopitchRoof, AllItems.WoodenDoublepitchRoof, AllItems.WoodenDoor, AllItems.WoodenStairs, AllItems.Poles, AllItems.Stall, AllItems.Paddock, AllItems.TeleportCube };
-	static GameObject treePrefab, creepPrefab, slotPrefab, logSlotPrefab, craftSlotPrefab, cookSlotPrefab, equipSlotPrefab, iconPrefab, corkPrefab, serifPrefab;
+	static GameObject treePrefab, boarPrefab, wolfPrefab, slotPrefab, logSlotPrefab, craftSlotPrefab, cookSlotPrefab, iconPrefab, corkPrefab, serifPrefab;
 
 	// Registers every scene the code loads by name and every resource it loads.
 	public static void Register()
@@ -175,6 +175,7 @@ public static partial class Scenes
 		Set(d, "id", (int)item, "count", 1, "maxCount", 2);
 		d.isPickupAble = true;
 		if (item == AllItems.Torch) Set(go.AddComponent<SimpleGameFire>(), "fireObject", Go("Flame", go.transform, 0, 0.5f));
+		if (item == AllItems.Torch) go.transform.Find("Flame").gameObject.SetActive(false);
 		return go;
 	}
 
@@ -200,7 +201,8 @@ public static partial class Scenes
 			EngineHost.RegisterResource("Icons/" + icon, new GameObject(icon));
 
 		treePrefab = Asset(Tree("Tree"));
-		creepPrefab = Asset(Creep());
+		boarPrefab = Asset(Creep("Boar", false));
+		wolfPrefab = Asset(Creep("Wolf", true));
 		corkPrefab = Asset(new GameObject("Cork"));
 		serifPrefab = Asset(new GameObject("Serif"));
 		slotPrefab = Asset(Slot<InventorySlot>("InventorySlot").gameObject);
@@ -208,7 +210,6 @@ public static partial class Scenes
 		((LoggingSlot)logSlotPrefab.GetComponent<BaseSlot>()).itemName = Txt("Name", logSlotPrefab.transform);
 		craftSlotPrefab = Asset(Slot<CraftSlot>("CraftSlot").gameObject);
 		cookSlotPrefab = Asset(Slot<GameCook.CookingSlot>("CookingSlot").gameObject);
-		equipSlotPrefab = Asset(Slot<EquipSlot>("EquipSlot").gameObject);
 		GameObject icon2d = Ui("MoveIcon", null);
 		Set(Add(icon2d, "IconDynamic"), "_img", icon2d.AddComponent<Image>());
 		iconPrefab = Asset(icon2d);
@@ -257,9 +258,9 @@ public static partial class Scenes
 		return go;
 	}
 
-	static GameObject Creep()
+	static GameObject Creep(string name, bool attacks)
 	{
-		GameObject go = new GameObject("Boar");
+		GameObject go = new GameObject(name);
 		go.tag = "Creeps";
 		Go("Model", go.transform).AddComponent<Animation>();
 		go.AddComponent<AudioSource>();
@@ -275,9 +276,10 @@ public static partial class Scenes
 		c.objectType = DamageType.Creep;
 		c.HP = c.maxHp = 30;
 		c.attackDistance = 2;
+		c.isCanAttack = attacks;
 		c.rigidCollider = body;
 		c.dropPrafabs = new[] { Items[AllItems.Meat], Items[AllItems.Leather] };
-		Set(c, "reactionDistance", 8f, "damageScores", 20, "attackAnimations", new AnimationClip[0], "attackSounds", new[] { new AudioClip() });
+		Set(c, "reactionDistance", 8f, "damageScores", 10, "attackAnimations", new AnimationClip[0], "attackSounds", new[] { new AudioClip() });
 		return go;
 	}
 
@@ -418,7 +420,10 @@ public static partial class Scenes
 		Pickup(AllItems.Stone, root, -4, 1);
 		Pickup(AllItems.Bucket, root, 0, -3);
 		Pickup(AllItems.Apple, root, 2, -4);
-		Go("CreepSpawnSpot", root, 20, Ground, 20).AddComponent<CreepSpawnSpot>().prides = new[] { new CreepSpawnSpot.Pride { creepPrefab = creepPrefab, creepNum = 2 } };
+		CreepSpawnSpot boars = Go("BoarSpot", root, 20, Ground, 20).AddComponent<CreepSpawnSpot>(), wolves = Go("WolfSpot", root, 30, Ground, -30).AddComponent<CreepSpawnSpot>();
+		boars.isRandomize = wolves.isRandomize = false;
+		boars.thisPride = new CreepSpawnSpot.Pride { creepPrefab = boarPrefab, creepNum = 3 };
+		wolves.thisPride = new CreepSpawnSpot.Pride { creepPrefab = wolfPrefab, creepNum = 2 };
 	}
 
 	// An island segment of a bundle: its ground tile with a tree and a stone.

@@ -14,7 +14,8 @@ namespace UnityEngine
 		public bool applyRootMotion { get; set; }
 		public Vector3 deltaPosition => Vector3.zero;
 
-		// Not Unity's: stands for the controller asset. Setting that parameter true (or non-zero) enters stateName.
+		// Not Unity's: stands for the controller asset. Setting that parameter true (or non-zero) enters stateName;
+		// setting it false (or zero) while in stateName goes back to the entry state "".
 		public void AddTransition(string boolParameter, string stateName) => transitions[boolParameter] = stateName;
 
 		public void Play(string stateName) { state = stateName; stateTime = 0; }
@@ -22,7 +23,7 @@ namespace UnityEngine
 		void Set(string name, object value, bool on)
 		{
 			values[name] = value;
-			if (on && transitions.TryGetValue(name, out var s) && s != state) Play(s);
+			if (transitions.TryGetValue(name, out var s) && (on ? s != state : s == state)) Play(on ? s : "");
 		}
 		public void SetBool(string name, bool value) => Set(name, value, value);
 		public void SetFloat(string name, float value) => Set(name, value, value != 0);

@@ -17,7 +17,7 @@ namespace UnityEngine
 		}
 		public static string persistentDataPath
 		{
-			get => persistent ??= Path.Combine(Path.GetTempPath(), "unity-standin-data");
+			get => Directory.CreateDirectory(persistent ??= Path.Combine(Path.GetTempPath(), "unity-standin-data")).FullName;
 			set => persistent = value;
 		}
 		public static string streamingAssetsPath { get => streaming ??= RepoAssets("StreamingAssets"); set => streaming = value; }

@@ -407,7 +407,8 @@ namespace UnityEngine
 			{
 				case null: return null;
 				case Object o: return map.TryGetValue(o, out var r) ? r : o;
-				case string _: case Delegate _: return v;
+				case string _: return v;
+				case Delegate d: return d.Target is Object dt && map.TryGetValue(dt, out var nt) ? Delegate.CreateDelegate(d.GetType(), nt, d.Method) : v;
 				case Array a:
 					var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 					for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map, depth), i);

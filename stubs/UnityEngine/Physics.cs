@@ -5,16 +5,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+	public enum QueryTriggerInteraction { UseGlobal, Ignore }
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 	[Flags] public enum RigidbodyConstraints { FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
 
 	public struct Ray
 	{
-		Vector3 o, d;
-		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-		public Vector3 origin => o;
-		public Vector3 direction => d;
+		internal Vector3 origin, direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 
 	public struct RaycastHit
@@ -32,23 +30,25 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity => new Vector3(0, -9.81f, 0);
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, float.PositiveInfinity);
+		const float Inf = float.PositiveInfinity;
+		const QueryTriggerInteraction Global = QueryTriggerInteraction.UseGlobal;
+		static RaycastHit[] Line(Vector3 o, Vector3 d, float max) => Cast(o, d, max, Vector3.zero, true, true);
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, Inf);
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
 		{
-			var all = Cast(origin, direction, maxDistance, Vector3.zero, true, true);
-			hitInfo = all.FirstOrDefault();
-			return all.Length > 0;
+			hitInfo = Line(origin, direction, maxDistance).FirstOrDefault();
+			return hitInfo.c != null;
 		}
-		public static bool Raycast(Ray ray, float maxDistance) => Cast(ray.origin, ray.direction, maxDistance, Vector3.zero, true, true).Length > 0;
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) => RaycastAll(origin, direction, float.PositiveInfinity);
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) => Cast(origin, direction, maxDistance, Vector3.zero, true, true);
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => Cast(ray.origin, ray.direction, maxDistance, Vector3.zero, true, true);
-		public static bool SphereCast(Ray ray, float radius, float maxDistance) => SphereCastAll(ray, radius, maxDistance, ~0, QueryTriggerInteraction.UseGlobal).Length > 0;
-		public static bool SphereCast(Ray ray, float radius, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction) => SphereCastAll(ray, radius, maxDistance, layerMask, queryTriggerInteraction).Length > 0;
-		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance) => SphereCastAll(new Ray(origin, direction), radius, maxDistance, ~0, QueryTriggerInteraction.UseGlobal);
+		public static bool Raycast(Ray ray, float maxDistance) => Line(ray.origin, ray.direction, maxDistance).Length > 0;
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Inf) => Line(origin, direction, maxDistance);
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => Line(ray.origin, ray.direction, maxDistance);
+		public static bool SphereCast(Ray ray, float radius, float maxDistance, int layerMask = ~0, QueryTriggerInteraction queryTriggerInteraction = Global)
+			=> SphereCastAll(ray, radius, maxDistance, layerMask, queryTriggerInteraction).Length > 0;
+		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance) => SphereCastAll(new Ray(origin, direction), radius, maxDistance, ~0, Global);
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
 			=> Cast(ray.origin, ray.direction, maxDistance, Vector3.one * radius, queryTriggerInteraction != QueryTriggerInteraction.Ignore, false, layerMask);
-		public static RaycastHit[] BoxCastAll(Vector3 center, Vector3 halfExtents, Vector3 direction) => Cast(center, direction, float.PositiveInfinity, halfExtents, true, false);
+		public static RaycastHit[] BoxCastAll(Vector3 center, Vector3 halfExtents, Vector3 direction) => Cast(center, direction, Inf, halfExtents, true, false);
 
 		static IEnumerable<Collider> Live() => Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy);
 
@@ -158,8 +158,7 @@ namespace UnityEngine
 			for (int i = 0; i < 8; i++)
 			{
 				var p = transform.TransformPoint(center + Vector3.Scale(size / 2, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1)));
-				min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
-				max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
+				min = Vector3.Min(min, p); max = Vector3.Max(max, p);
 			}
 		}
 	}
@@ -199,12 +198,7 @@ namespace UnityEngine
 		{
 			var m = sharedMesh ?? GetComponent<MeshFilter>()?.mesh;
 			if (m == null || m.vertices.Length == 0) { base.Box(out min, out max); return; }
-			Vector3 a = m.vertices[0], b = a;
-			foreach (var v in m.vertices)
-			{
-				a = new Vector3(Mathf.Min(a.x, v.x), Mathf.Min(a.y, v.y), Mathf.Min(a.z, v.z));
-				b = new Vector3(Mathf.Max(b.x, v.x), Mathf.Max(b.y, v.y), Mathf.Max(b.z, v.z));
-			}
+			Vector3 a = m.vertices.Aggregate(Vector3.Min), b = m.vertices.Aggregate(Vector3.Max);
 			Corners((a + b) / 2, b - a, out min, out max);
 		}
 	}
@@ -264,7 +258,7 @@ namespace UnityEngine
 		Vector3 dest;
 		public float speed { get; set; } = 3.5f;
 		public float stoppingDistance { get; set; }
-		public Vector3 destination { get => moving ? dest : transform.position; set => SetDestination(value); }
+		public Vector3 destination => moving ? dest : transform.position;
 
 		public bool SetDestination(Vector3 target)
 		{

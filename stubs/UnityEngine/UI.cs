@@ -1,6 +1,5 @@
 // Part of the stand-in for Unity: the UI system (graphics, controls, mesh effects) and UnityEvents.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -71,14 +70,14 @@ namespace UnityEngine.UI
 	public class Button : UIBehaviour
 	{
 		public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 	}
 
 	public class Toggle : UIBehaviour
 	{
 		public class ToggleEvent : UnityEvent<bool> { }
 		bool on;
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+		public ToggleEvent onValueChanged { get; } = new ToggleEvent();
 		public bool isOn
 		{
 			get => on;
@@ -92,7 +91,7 @@ namespace UnityEngine.UI
 		float v;
 		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1;
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+		public SliderEvent onValueChanged { get; } = new SliderEvent();
 		public float value
 		{
 			get => v;
@@ -105,12 +104,12 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			public OptionData(string text) { this.text = text; }
-			public string text { get; set; }
+			public string text { get; }
 		}
 		public class DropdownEvent : UnityEvent<int> { }
 		int v;
-		public List<OptionData> options { get; set; } = new List<OptionData>();
-		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+		public List<OptionData> options { get; } = new List<OptionData>();
+		public DropdownEvent onValueChanged { get; } = new DropdownEvent();
 		public int value
 		{
 			get => v;
