@@ -86,8 +86,8 @@ public static class Commands
 	{
 		GameObject go = Find(name);
 		if (go == null) return "not found: " + name;
-		// Aims just inside the point of the object's collider nearest to a point a step in front of the camera.
-		Collider c = go.GetComponentInChildren<Collider>();
+		// Aims just inside the point of the object's collider (a solid one first) nearest to a point a step in front of the camera.
+		Collider c = go.GetComponentsInChildren<Collider>().OrderBy(x => x.isTrigger).FirstOrDefault();
 		Vector3 cam = Camera.main.transform.position + Camera.main.transform.forward, at = go.transform.position;
 		if (c != null) at = Vector3.Max(c.bounds.min, Vector3.Min(c.bounds.max, cam));
 		if (c != null) at += (c.bounds.center - at).normalized * 0.1f;

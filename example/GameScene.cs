@@ -24,7 +24,8 @@ public static partial class Scenes
 		Set(waterItem, "id", (int)AllItems.BadWater, "count", 1, "maxCount", 2);
 		waterItem.DontDestroyOnPickup = waterItem.DontUsePool = true;
 		water.AddComponent<GameWater>();
-		Go("Shore", world, 49, Ground, 0);
+		// The west edge of the island (the streamed segments reach east and north of it).
+		Go("Shore", world, -49, Ground, 0);
 		GameObject pot = Box("CookingPot", world, new Vector3(-5, Ground + 0.3f, 0), new Vector3(0.6f, 0.6f, 0.6f));
 		Pot(pot);
 		GameObject fire = Box("Campfire", world, new Vector3(-5, Ground + 0.2f, 2.5f), new Vector3(1, 0.4f, 1));
@@ -47,10 +48,13 @@ public static partial class Scenes
 		AudioSource voice = player.AddComponent<AudioSource>();
 		Animator anim = player.AddComponent<Animator>();
 		anim.AddTransition("Fishing", "FishingIdle");
+		anim.SetRootMotion("Forward", 5);
 		anim.Play("Grounded");
 		player.AddComponent<PlayerStats>().objectType = DamageType.Creep;
 		ThirdPersonCharacter character = player.AddComponent<ThirdPersonCharacter>();
 		character._audioSource = voice;
+		// The prefab's step offset: low enough that the stand-up check starts inside the raised capsule.
+		Set(character, "m_stepOffset", 0.1f);
 		character.leftRightSound = new[] { new AudioClip(), new AudioClip() };
 		ThirdPersonUserControl control = player.AddComponent<ThirdPersonUserControl>();
 		UserControl userControl = player.AddComponent<UserControl>();
@@ -93,6 +97,8 @@ public static partial class Scenes
 		AquaLens aqua = lens.AddComponent<AquaLens>();
 		Set(aqua, "airLensMaterial", Mat(), "_render", lens.AddComponent<MeshRenderer>());
 		aqua.sprayFrames = aqua.sprayFramesCutout = new[] { new Texture2D(), new Texture2D(), new Texture2D() };
+		// No parameterless constructor runs its field initializers; the inspector holds these values.
+		aqua.wetTime = 1f; aqua.dryingTime = 1.5f; aqua.rundownSpeed = 72f;
 		// The game systems
 		GameObject sys = Go("GameSystems");
 		sys.AddComponent<SmartPool>();
@@ -117,12 +123,13 @@ public static partial class Scenes
 		Set(sys.AddComponent<SerifController>(), "serif", serifPrefab);
 		PlacingItemSystem placing = sys.AddComponent<PlacingItemSystem>();
 		SoundSystem sound = Go("Sound").AddComponent<SoundSystem>();
-		Set(sound, "audioSource", sound.gameObject.AddComponent<AudioSource>());
+		Set(sound, "audioSource", sound.GetComponent<AudioSource>());
 		sound.player = player.transform;
 		foreach (FieldInfo f in typeof(SoundSystem).GetFields().Where(f => f.FieldType == typeof(AudioClip))) f.SetValue(sound, new AudioClip { name = f.Name });
 		if (!tutorial)
 		{
-			sys.AddComponent<SaveController>().activate = new GameObject[0];
+			// The autosave keeps placed objects in the world.
+			Set(sys.AddComponent<SaveController>(), "activate", new GameObject[0], "isDestroyOnSave", false);
 			sys.AddComponent<LocationLoader>();
 			sys.AddComponent<LocationManager>().segmentScale = SegmentScale;
 		}
@@ -199,7 +206,6 @@ public static partial class Scenes
 		Set(tapper, "rotateImage", Img("Rotate", tapButton.transform).transform, "tip", Txt("Tip", tapButton.transform, "Tap!").gameObject, "randVector2", new Vector4(-200, 200, -100, 100));
 		Button tapB = tapButton.AddComponent<Button>();
 		tapB.onClick.AddListener(tapper.Pull);
-		tapB.onClick.AddListener(fishing.Pull);
 		Set(fishing, "panelPull", pull, "panelSwipe", swipe, "panelEduPull", Gesture("EduPull", pull.transform), "panelEduSwipe", Gesture("EduSwipe", swipe.transform),
 			"panelIndicator", (RectTransform)Img("Indicator", swipe.transform).transform, "corkPref", corkPrefab);
 
@@ -323,6 +329,8 @@ public static partial class Scenes
 		Vector3[] at = { new Vector3(0, Ground + 1, -12), new Vector3(0, Ground + 1, -16), new Vector3(0, Ground + 1, -20) };
 		for (int i = 0; i < 3; i++) Box(types[i].ToString(), tw, at[i], new Vector3(6, 3, 3), true).AddComponent<TriggerScript>().type = types[i];
 		Pickup(AllItems.Bucket, tw, 0, -17);
+		Pickup(AllItems.Torch, tw, 8, 4); // by the tree: the chopping lesson ends when a torch is picked up
+		for (int i = 0; i < 5; i++) Pickup(AllItems.Stick, tw, 3 + i, -6); // the five sticks a tent takes
 		Box("TutorialEnd", tw, new Vector3(70, 10, 0), new Vector3(4, 4, 30), true).AddComponent<Scenario.TutorialTrigger>();
 		GameObject rock = Box("CaveRock", tw, new Vector3(0, Ground + 4, -22), new Vector3(3, 3, 1));
 		Image back = Img("Back", g, false);

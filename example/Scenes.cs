@@ -163,9 +163,16 @@ public static partial class Scenes
 			body.center = new Vector3(0, 0.5f, 0);
 			body.isTrigger = true;
 			go.AddComponent<MeshRenderer>().material = Mat();
-			Set(go.AddComponent<PlaceItem>(), "id", (int)item, "count", 1, "isCheckCollisions", true);
+			PlaceItem p = Set(go.AddComponent<PlaceItem>(), "id", (int)item, "count", 1, "isCheckCollisions", true, "isCheckDif", true, "rayOffSet", new Vector3(0, 0.3f, 0), "maxHeightDif", 0.5f);
 			if (item == AllItems.Campfire) Fire(go, false);
 			if (item == AllItems.CookingPot) Pot(go);
+			// Building parts: the foundation holds a wall's spot at its front edge, a wall stands only on such a spot.
+			p.isMatrixPart = item == AllItems.WoodenFoundation || item == AllItems.WoodenWall;
+			if (item == AllItems.WoodenWall) Set(p, "requierCombine", true, "combineName", new List<AllItems> { AllItems.FoundationWall });
+			if (item != AllItems.WoodenFoundation) return go;
+			GameObject spot = Box("WallSpot", go.transform, new Vector3(0, 1, -0.9f), new Vector3(2, 2, 0.2f), true);
+			spot.GetComponent<BoxCollider>().center = Vector3.up;
+			Set(spot.AddComponent<PlaceItem>(), "id", (int)AllItems.FoundationWall, "pointDelta", new Vector2(0, -1), "deltaRotation", new Vector3(0, 180, 0));
 			return go;
 		}
 		SphereCollider c = go.AddComponent<SphereCollider>();
@@ -188,6 +195,8 @@ public static partial class Scenes
 			Items[(AllItems)id] = Asset(ItemPrefab((AllItems)id));
 			EngineHost.RegisterResource("Items/" + name, Items[(AllItems)id]);
 			EngineHost.RegisterResource("Sprites/" + name, new Sprite { name = name });
+			// The code names sprites by the enum's ToString too, which may give an alias (Axe).
+			EngineHost.RegisterResource("Sprites/" + (AllItems)id, Resources.Load<Sprite>("Sprites/" + name));
 		}
 		GameObject arrows = new GameObject("Arrows");
 		arrows.AddComponent<Rigidbody>().isKinematic = true;

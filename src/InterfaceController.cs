@@ -19,8 +19,8 @@ public class InterfaceController : MonoBehaviour
 	{
 		get
 		{
-			// Falls back to a scene search when Awake has not yet set the instance.
-			return instance ?? (instance = FindObjectOfType<InterfaceController>());
+			// Falls back to a scene search when Awake has not yet set the instance (or it went with its scene).
+			return instance != null ? instance : (instance = FindObjectOfType<InterfaceController>());
 		}
 	}
 

@@ -24,8 +24,9 @@ public class Key
         int power = value.Length;
         foreach (char symbol in value)
         {
+          power--;
           if (char.IsDigit(symbol))
-            result += (symbol - '0') * Mathf.Pow(10f, --power);
+            result += (symbol - '0') * Mathf.Pow(10f, power);
         }
         return result;
 

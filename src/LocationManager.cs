@@ -274,6 +274,9 @@ public class LocationManager : MonoBehaviour
                 yield return ShowMessage(scene.bundleName, scene.sceneName, LoadSceneMode.Additive);
             }
 
+            // A declined segment never loads, so it must not stay pending and block ChangeWorld.
+            if (notLoadBundles.Contains(scene.bundleName.ToLower()))
+                ToLoadScenes.Remove(scene);
             if (!notLoadBundles.Contains(scene.bundleName.ToLower()))
             {
                 while (ContentManager.Instance == null)

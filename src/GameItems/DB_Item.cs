@@ -121,9 +121,9 @@ namespace GameItems
 			.instance.CreateEffect(Effect2DType.MoveIcon, arg);
 		}
 
-		void SetPickupAble(bool state = true)
+		void SetPickupAble()
 		{
-			isPickupAble = state;
+			isPickupAble = true;
 		}
 	}
 

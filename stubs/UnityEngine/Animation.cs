@@ -12,11 +12,16 @@ namespace UnityEngine
 		float stateTime;
 		public float speed { get; set; } = 1;
 		public bool applyRootMotion { get; set; }
-		public Vector3 deltaPosition => Vector3.zero;
+		string motionParameter;
+		float motionSpeed;
+		public Vector3 deltaPosition { get; private set; }
 
 		// Not Unity's: stands for the controller asset. Setting that parameter true (or non-zero) enters stateName;
 		// setting it false (or zero) while in stateName goes back to the entry state "".
 		public void AddTransition(string boolParameter, string stateName) => transitions[boolParameter] = stateName;
+		// Not Unity's: stands for the clips' root motion. Each second they carry the body metresPerSecond forward per
+		// unit of that float parameter (times speed); deltaPosition holds the last frame's motion.
+		public void SetRootMotion(string floatParameter, float metresPerSecond) { motionParameter = floatParameter; motionSpeed = metresPerSecond; }
 
 		public void Play(string stateName) { state = stateName; stateTime = 0; }
 
@@ -41,6 +46,7 @@ namespace UnityEngine
 		void Update()
 		{
 			stateTime += Time.deltaTime * speed;
+			deltaPosition = motionParameter != null && values.TryGetValue(motionParameter, out var f) && f is float v ? transform.forward * (v * motionSpeed * speed * Time.deltaTime) : Vector3.zero;
 			foreach (var m in GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled)) Engine.Call(m, "OnAnimatorMove");
 		}
 	}

@@ -51,6 +51,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			// OnDisable lets behaviours leave static events; OnDestroy is not run, so no "quitting" flag sticks.
+			foreach (var b in all.ToArray().SelectMany(g => g.components.OfType<Behaviour>()).Where(b => b.onEnabled).ToArray()) { b.onEnabled = false; Call(b, "OnDisable"); }
 			foreach (var g in all) MarkDestroyed(g);
 			all.Clear(); scenes.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); loads.Clear();
 			builders.Clear(); buildOrder.Clear(); resources.Clear();

@@ -43,8 +43,9 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, float maxDistance) => Line(ray.origin, ray.direction, maxDistance).Length > 0;
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Inf) => Line(origin, direction, maxDistance);
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => Line(ray.origin, ray.direction, maxDistance);
+		// Unlike SphereCastAll, SphereCast does not report colliders the sphere starts in (as in Unity).
 		public static bool SphereCast(Ray ray, float radius, float maxDistance, int layerMask = ~0, QueryTriggerInteraction queryTriggerInteraction = Global)
-			=> SphereCastAll(ray, radius, maxDistance, layerMask, queryTriggerInteraction).Length > 0;
+			=> Cast(ray.origin, ray.direction, maxDistance, Vector3.one * radius, queryTriggerInteraction != QueryTriggerInteraction.Ignore, true, layerMask).Length > 0;
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance) => SphereCastAll(new Ray(origin, direction), radius, maxDistance, ~0, Global);
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
 			=> Cast(ray.origin, ray.direction, maxDistance, Vector3.one * radius, queryTriggerInteraction != QueryTriggerInteraction.Ignore, false, layerMask);
@@ -100,9 +101,15 @@ namespace UnityEngine
 
 		static readonly List<(Collider, Collider)> touching = new List<(Collider, Collider)>();
 
-		// Trigger pairs whose bounds start or stop overlapping; colliders of one object or one rigidbody do not meet.
+		// Non-kinematic bodies fall by gravity and move by their velocity (no collision response); then trigger pairs
+		// whose bounds start or stop overlapping; colliders of one object or one rigidbody do not meet.
 		internal static void Step()
 		{
+			foreach (var rb in Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic))
+			{
+				if (rb.useGravity) rb.velocity += gravity * Time.fixedDeltaTime;
+				rb.position += rb.velocity * Time.fixedDeltaTime;
+			}
 			var all = Live().ToArray();
 			var box = all.Select(c => { c.Box(out Vector3 a, out Vector3 b); return (a, b); }).ToArray();
 			var body = all.Select(c => c.GetComponentInParent<Rigidbody>()).ToArray();
@@ -131,7 +138,8 @@ namespace UnityEngine
 			Deliver(p.Item2, p.Item1, msg);
 		}
 
-		// The message goes to the collider's object and, as in Unity, to its rigidbody's object when that is another one.
+		// The message goes to the collider's object and, as in Unity, to its rigidbody's object when that is another one;
+		// not once an earlier message of the step has switched either object off.
 		static void Deliver(Collider self, Collider other, string msg)
 		{
 			var targets = new List<GameObject> { self.gameObject };
@@ -139,7 +147,7 @@ namespace UnityEngine
 			if (rb != null && rb.gameObject != self.gameObject) targets.Add(rb.gameObject);
 			foreach (var g in targets)
 				foreach (var m in g.GetComponents<MonoBehaviour>())
-					if (self && other) Engine.Call(m, msg, other);
+					if (self && other && self.gameObject.activeInHierarchy && other.gameObject.activeInHierarchy) Engine.Call(m, msg, other);
 		}
 	}
 

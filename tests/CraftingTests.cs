@@ -1,0 +1,95 @@
+using System.Linq;
+using GameCook;
+using GameItems;
+using UnityEngine;
+using Xunit;
+
+public class CraftingTests : IslandTest
+{
+	static void Add(AllItems item, int count) { InventoryDB.inventoryDB.AddItem((int)item, count); }
+
+	// Clicks the shown slot of that item among slots of type T.
+	static string Choose<T>(AllItems item) where T : BaseSlot
+	{
+		return Play("click " + Commands.PathOf(Object.FindObjectsOfType<T>().First(s => s.id == (int)item && s.gameObject.activeInHierarchy).transform), "show");
+	}
+
+	static string Error() { return Commands.Find("ErrorPanel") == null ? null : Commands.Find("ErrorPanel/Text").GetComponent<UnityEngine.UI.Text>().text; }
+
+	[Fact]
+	public void TheAxeCraftsFromItsIngredientsOrErrs()
+	{
+		Play("click Bag", "click TabButtons/Crafting");
+		string recipe = Choose<CraftSlot>(AllItems.MakeshiftStoneAxe);
+		Assert.Contains("Ingredients/CraftSlot(Clone) [slot] SharpStone", recipe);
+		Assert.Contains("Ingredients/CraftSlot(Clone)#1 [slot] Stick", recipe);
+		Assert.Equal("2", Commands.Find("Ingredients/CraftSlot(Clone)#1/Count").GetComponent<UnityEngine.UI.Text>().text);
+		Play("click Crafting/Craft");
+		Assert.StartsWith("Not enough resources!", Error());
+		Play("click ErrorPanel/Close");
+		Add(AllItems.SharpStone, 1);
+		Add(AllItems.Stick, 3);
+		Play("click Crafting/Craft");
+		Assert.Equal(0, Count(AllItems.SharpStone));
+		Assert.Equal(1, Count(AllItems.Stick));
+		Play("wait 4.9");
+		Assert.Equal(0, Count(AllItems.MakeshiftStoneAxe));
+		Play("wait 0.2");
+		Assert.Equal(1, Count(AllItems.MakeshiftStoneAxe));
+	}
+
+	[Fact]
+	public void TheIngredientCheckCountsTimes()
+	{
+		Add(AllItems.Stick, 4);
+		Assert.True(CraftManager.ChechCraftIngridients((int)AllItems.ProcessedStick, InventoryDB.craftDB, 2));
+		Assert.False(CraftManager.ChechCraftIngridients((int)AllItems.ProcessedStick, InventoryDB.craftDB, 3));
+		Assert.False(CraftManager.ChechCraftIngridients((int)AllItems.MakeshiftStoneAxe, InventoryDB.craftDB, 1));
+	}
+
+	[Fact]
+	public void CraftErrorsSkipForGoldAndForceCraft()
+	{
+		Play("click Bag", "click TabButtons/Crafting", "click Crafting/Craft");
+		Assert.Equal("Select what you want to craft.", Error());
+		Play("click ErrorPanel/Close");
+		Choose<CraftSlot>(AllItems.ProcessedStick);
+		Add(AllItems.Stick, 2);
+		Play("click Crafting/Craft", "click Crafting/Craft");
+		Assert.Contains("5 GOLD", Error());
+		Play("click ErrorPanel/Action");
+		Assert.NotNull(Error());
+		Assert.Equal(0, Count(AllItems.ProcessedStick));
+		Play("click ErrorPanel/Close");
+		PlayerPrefs.SetInt(PlayerStats.GOLD_KEY, 7);
+		Play("click Crafting/Craft", "click ErrorPanel/Action");
+		Assert.Equal(1, Count(AllItems.ProcessedStick));
+		Assert.Equal(2, PlayerPrefs.GetInt(PlayerStats.GOLD_KEY));
+		CraftManager.instance.ForceCraft();
+		CraftManager.instance.Skip();
+		Assert.Equal(2, Count(AllItems.ProcessedStick));
+		Assert.Equal(0, Count(AllItems.Stick));
+	}
+
+	[Fact]
+	public void APotByALitFireHeatsAndCooksOrErrs()
+	{
+		CookingPot pot = Commands.Find("World/CookingPot").GetComponent<CookingPot>();
+		Play("click Bag", "click TabButtons/Cooking", "click OpenCooking", "click Cook");
+		Assert.Equal("Select what you want to craft.", Error());
+		Play("click ErrorPanel/Close", "click CookingCanvas/Close");
+		Assert.DoesNotContain("CookingButton", Play("show"));
+		Play("walk CookingPot", "wait 3.1");
+		Assert.Equal(23, pot.temperature);
+		Play("click CookingButton");
+		Assert.Contains("Ingredients/CraftSlot(Clone) [slot] BadWater", Play("click Recipes/FreshWater", "show"));
+		Play("click CookingCanvas/Cook");
+		Assert.NotNull(Error());
+		Play("click ErrorPanel/Close");
+		Add(AllItems.BadWater, 1);
+		Play("click CookingCanvas/Cook");
+		Assert.Equal(0, Count(AllItems.BadWater));
+		Assert.Equal(1, Count(AllItems.FreshWater));
+		Assert.Contains("Temperature: \"3\"", Play("show"));
+	}
+}

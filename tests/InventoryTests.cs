@@ -1,0 +1,144 @@
+using System.IO;
+using GameItems;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class InventoryTests : IslandTest
+{
+	static DB_Item Item(string name) { return Commands.Find(name).GetComponent<DB_Item>(); }
+
+	[Fact]
+	public void ATapOnAPickupInReachAddsItWithLogAndIcon()
+	{
+		DB_Item banana = Item("Banana");
+		Play("walk Banana");
+		Assert.NotNull(banana.icon);
+		Play("tap Banana", "wait 0.5");
+		Assert.Equal(2, Count(AllItems.Banana));
+		Assert.Contains("PickupProgress: 0.", Play("show"));
+		Play("wait 0.6");
+		Assert.Equal(3, Count(AllItems.Banana));
+		Assert.False(banana.gameObject.activeSelf);
+		Assert.Null(banana.icon);
+		Assert.Equal("Banana", Commands.Find("Effects/MoveIcon").GetComponent<Image>().sprite.name);
+		Assert.Contains("Log/LoggingSlot [slot] Banana x1", Play("show"));
+	}
+
+	[Fact]
+	public void BattleModeShrinksTheReachToNothing()
+	{
+		Play("click Battle", "walk Banana", "tap Banana", "wait 2");
+		Assert.Equal(0, PickupTrigger.instance.spCollider.radius);
+		Assert.Null(Item("Banana").icon);
+		Assert.Equal(2, Count(AllItems.Banana));
+		Play("click Battle", "walk Stick", "tap Stick", "wait 2");
+		Assert.Equal(2.5f, PickupTrigger.instance.InteractRange);
+		Assert.Equal(1, Count(AllItems.Stick));
+	}
+
+	[Fact]
+	public void PickupsGoBackToThePoolOrRefresh()
+	{
+		GameObject banana = Item("Banana").gameObject;
+		banana.GetComponent<DB_Item>().Use();
+		Assert.False(banana.activeSelf);
+		Assert.Same(banana, SmartPool.Instance.Spawn(Scenes.Items[AllItems.Banana], Vector3.zero, Quaternion.identity));
+		Assert.True(banana.activeSelf);
+
+		DB_Item water = GameWater.instance.GetComponent<DB_Item>();
+		water.Use();
+		Assert.Equal(1, Count(AllItems.BadWater));
+		Assert.False(water.canInteract);
+		Assert.True(water.gameObject.activeSelf);
+		Play("wait 61");
+		Assert.True(water.canInteract);
+
+		DB_Items bush = Scenes.Go("Bush").AddComponent<DB_Items>();
+		Scenes.Set(bush, "items", new[] { AllItems.Apple, AllItems.Meat }, "counts", new[] { 2, 1 }, "chances", new[] { 1f, 0f }, "DontUsePool", true);
+		bush.Use();
+		Assert.Equal(2, Count(AllItems.Apple));
+		Assert.Equal(0, Count(AllItems.Meat));
+		Assert.Equal(0, bush.id);
+	}
+
+	[Fact]
+	public void TheBagShowsSlotsByTypeAndAChoiceOffersItsButtons()
+	{
+		string bag = Play("click Bag", "show");
+		Assert.Contains("Items/InventorySlot [slot] Banana x2", bag);
+		Assert.Contains("[slot] Campfire x1", bag);
+		Assert.DoesNotContain("ContextMenu/Eat", bag);
+		string menu = Play("click Items/InventorySlot", "show");
+		Assert.Contains("ContextMenu/Eat [button]", menu);
+		Assert.DoesNotContain("ContextMenu/Equip", menu);
+		Assert.Contains("Fast0 [slot] Banana x2", Play("click Close", "show"));
+
+		string built = Play("click Bag", "click Constructions", "show");
+		Assert.DoesNotContain("Banana", built.Substring(built.IndexOf("Items/")));
+		Assert.Contains("[slot] CookingPot x1", built);
+		Assert.Contains("Items/InventorySlot [slot] Banana x2", Play("click All", "show"));
+		Assert.Contains("ContextMenu/Place [button]", Play("click Items/InventorySlot#1", "show"));
+	}
+
+	[Fact]
+	public void CountsAddRemoveAndStopAtZero()
+	{
+		Play("click Bag");
+		InventoryDB.inventoryDB.AddItem((int)AllItems.Stick, 2);
+		InventoryDB.inventoryDB.AddItem((int)AllItems.Stick);
+		Assert.Contains("[slot] Stick x3", Play("show"));
+		InventoryDB.inventoryDB.RemoveItem((int)AllItems.Stick, 2);
+		Assert.Equal(1, Count(AllItems.Stick));
+		InventoryDB.inventoryDB.RemoveItem((int)AllItems.Stick, 5);
+		Assert.Equal(0, Count(AllItems.Stick));
+		Assert.DoesNotContain("Stick", Play("show"));
+	}
+
+	[Fact]
+	public void EachNewGameCopiesTheBaseInventory()
+	{
+		InventoryDB.inventoryDB.AddItem((int)AllItems.Stick, 4);
+		Assert.True(File.Exists(Path.Combine(dataPath, InventoryDB.INVENTORY_DB_KEY + ".db0")));
+		DataService base0 = new DataService(InventoryDB.INVENTORY_DB_KEY);
+		Assert.Equal(0, base0.GetRecord((int)AllItems.Stick).count);
+		base0.Close();
+		Restart();
+		Play("click Play", "click NewGame", "wait 2");
+		Assert.Equal(0, Count(AllItems.Stick));
+		Assert.Equal(2, Count(AllItems.Banana));
+	}
+
+	[Fact]
+	public void EatingAddsTheScoresAndSpendsOne()
+	{
+		Player.eat_Level = 500;
+		Player.water_Level = 500;
+		Play("click Bag", "click Items/InventorySlot", "click ContextMenu/Eat");
+		Assert.InRange(Player.eat_Level, 648, 650);
+		Assert.InRange(Player.water_Level, 528, 530);
+		Assert.Equal(1, Count(AllItems.Banana));
+		Assert.Contains("Items/InventorySlot [slot] Banana x1", Play("show"));
+	}
+
+	[Fact]
+	public void AWeaponEquipsIntoTheHandAndUnequipsBack()
+	{
+		InventoryDB.inventoryDB.AddItem((int)AllItems.MakeshiftStoneAxe, 1);
+		Play("click Bag", "click Weapon", "click Items/InventorySlot", "click ContextMenu/Equip");
+		Assert.Equal(0, Count(AllItems.MakeshiftStoneAxe));
+		Assert.NotNull(Commands.Find("RightHand/MakeshiftStoneAxe"));
+		Assert.Equal(3f, PlayerAttack.instance.attackRange);
+		Assert.Equal(10, PlayerAttack.instance.addDamage);
+		Assert.Contains("Attack/Durability: 1.00", Play("click Close", "show"));
+		Image slot = Interface_Equip.instance.weapon.image;
+		Play("click Bag", "click Equipment");
+		Assert.Equal(Color.white, slot.color);
+		Assert.Equal("MakeshiftStoneAxe", slot.sprite.name);
+		Play("click Equipment/Weapon");
+		Assert.Equal(1, Count(AllItems.MakeshiftStoneAxe));
+		Assert.Equal(0, PlayerAttack.instance.attackRange);
+		Assert.Null(Commands.Find("RightHand/MakeshiftStoneAxe"));
+		Assert.Equal(Color.clear, slot.color);
+	}
+}

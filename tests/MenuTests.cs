@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using GameItems;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Starts the program as a player does, with the game's statics as a new process has them, and keeps its log.
+public abstract class LaunchTest : GameTest
+{
+	protected readonly StringWriter log = new StringWriter();
+	readonly TextWriter console = Console.Out;
+
+	protected LaunchTest()
+	{
+		Console.SetOut(log);
+		Fresh();
+	}
+
+	static void Fresh()
+	{
+		ContentManager.isStarted = false;
+		ContentManager.conected = true;
+		MySingleton.isNewGame = MySingleton.isCreative = LocationLoader.forceLow = false;
+		MySingleton.saveID = 0;
+	}
+
+	// The first scene, which adds the menu.
+	protected static void Launch() { Load("ContentManager"); }
+
+	// The program closed and started again on the same data folder.
+	protected void Restart()
+	{
+		EngineHost.Reset();
+		Application.persistentDataPath = dataPath;
+		Scenes.Register();
+		Fresh();
+		Launch();
+	}
+
+	protected static bool Shown(string path) { return Commands.Find(path) != null; }
+
+	protected void NoException() { Assert.DoesNotContain("Exception", log.ToString()); }
+
+	public override void Dispose()
+	{
+		Console.SetOut(console);
+		Application.streamingAssetsPath = null;
+		base.Dispose();
+	}
+}
+
+public class MenuTests : LaunchTest
+{
+	[Fact]
+	public void FirstLaunchStartsTheSessionAndTheSecondAsksForARating()
+	{
+		Application.streamingAssetsPath = Application.persistentDataPath;
+		Launch();
+		Assert.Contains("\"version\":1", File.ReadAllText(Path.Combine(dataPath, "config")));
+		Assert.True(PlayerPrefs.HasKey(MySingleton.FIRST_LAUNCH_KEY));
+		Assert.Contains("[Analytics] session started", log.ToString());
+		Assert.Equal(1, PlayerPrefs.GetInt("version"));
+		string screen = Play("show");
+		Assert.Contains("ContentSlot(Clone) [button] \"island\"", screen);
+		Assert.Contains("ContentSlot(Clone)#1 [button] \"north_island\"", screen);
+		Assert.Contains("Title: \"Version Valid\"", screen);
+		Assert.True(Shown("MenuCanvas/CheckPanel"));
+		Assert.False(Shown("MenuCanvas/RateUs"));
+
+		Restart();
+		Assert.True(Shown("MenuCanvas/RateUs"));
+		Play("click RateUs/Rate");
+		Assert.Equal("market://details?id=" + Application.bundleIdentifier, EngineHost.OpenedURL);
+		Assert.False(Shown("MenuCanvas/RateUs"));
+
+		Restart();
+		Assert.False(Shown("MenuCanvas/RateUs"));
+		Assert.True(Shown("MenuCanvas/CheckPanel"));
+		UnityEngine.Object.FindObjectOfType<MoreGames>().ExitButton();
+		Assert.True(EngineHost.QuitRequested);
+		NoException();
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void OfflineTheLocalConfigIsUsedAndTheMenuStillLoads(bool localConfig)
+	{
+		Application.streamingAssetsPath = Application.persistentDataPath;
+		if (localConfig) File.Copy("Assets/StreamingAssets/config", Path.Combine(dataPath, "config"));
+		string url = Environment.GetEnvironmentVariable(ContentServer.UrlVariable);
+		Environment.SetEnvironmentVariable(ContentServer.UrlVariable, "http://127.0.0.1:9");
+		try { Launch(); }
+		finally { Environment.SetEnvironmentVariable(ContentServer.UrlVariable, url); }
+		string screen = Play("show");
+		Assert.Contains("Title: \"Offline mode\"", screen);
+		Assert.DoesNotContain("ContentSlot", screen);
+		Assert.Equal(localConfig, log.ToString().Contains("InitializeManifest manifest"));
+		Assert.True(Shown("MenuCanvas/Main/NewGame"));
+		NoException();
+	}
+
+	[Fact]
+	public void NewGameMakesTheSaveInventoryFromTheBaseOne()
+	{
+		PlayerPrefs.SetFloat("Tutorial", 1);
+		Launch();
+		Play("click NewGame");
+		Assert.Equal("loadingScene", Application.loadedLevelName);
+		Play("wait 2");
+		Assert.Equal("GameScene", Application.loadedLevelName);
+		Assert.Contains("LoadSceneAnync island_gamescene_scenes GameScene", log.ToString());
+		Assert.True(File.Exists(Path.Combine(dataPath, "ForestSurvivior_Inventory.db0")));
+		Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.Banana).count);
+		Assert.Equal(PlayerStats.maxHealth, PlayerStats.instance.health_Level);
+		InventoryDB.inventoryDB.AddItem((int)AllItems.Stick, 3);
+
+		// A new game over an old one starts from the base inventory again.
+		Restart();
+		Play("click NewGame", "wait 2");
+		Assert.Equal(0, InventoryDB.inventoryDB.GetRecord((int)AllItems.Stick).count);
+		Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.Banana).count);
+		NoException();
+	}
+
+	[Fact]
+	public void NewGameWithoutTheTutorialKeyLoadsTheTutorial()
+	{
+		Launch();
+		Play("click NewGame", "wait 2");
+		Assert.Equal("TutorialEvolve", Application.loadedLevelName);
+		Assert.False(MySingleton.isNewGame);
+		NoException();
+	}
+
+	[Fact]
+	public void LanguageSwapsMenuTextsAndFontsAndIsKeptForTheNextLaunch()
+	{
+		Launch();
+		Text label = Commands.Find("NewGame/Text").GetComponent<Text>();
+		Font en = label.font;
+		Play("click Russian");
+		Assert.Equal("Новая игра", label.text);
+		Assert.Contains("Exit [button] \"Выход\"", Play("show"));
+		Font ru = label.font;
+		Assert.NotSame(en, ru);
+		Assert.Equal("Верёвка", Localization.GetItemName("Rope"));
+		Assert.Equal("No such item", Localization.GetItemName("No such item"));
+
+		Restart();
+		label = Commands.Find("NewGame/Text").GetComponent<Text>();
+		Assert.Equal("Новая игра", label.text);
+		Play("click English");
+		Assert.Equal("New game", label.text);
+		Assert.Equal("Rope", Localization.GetItemName("Rope"));
+		Assert.Equal("Inventory", Localization.GetTabName("Inventory"));
+		NoException();
+	}
+}

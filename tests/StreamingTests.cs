@@ -1,0 +1,75 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// Location streaming: LocationManager loads the map segments near the player from bundles (job 26), LocationLoader.
+public class StreamingTests : GameTest
+{
+	public StreamingTests() { LocationLoader.forceLow = false; }
+
+	public override void Dispose()
+	{
+		LocationLoader.forceLow = false;
+		base.Dispose();
+	}
+
+	static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
+
+	// Walks north until the new island (segment 0_3 of north_island) comes into view; the game asks first.
+	static void WalkNorth()
+	{
+		PlayerStats.instance.transform.position = new Vector3(0, Scenes.Ground, 160);
+		EngineHost.Run(1);
+		Assert.Equal("Congratulations! You have found new island. Do you want to load it?", Commands.Find("ErrorPanel/Text").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void NearSegmentsLoadAndANewIslandLoadsWhenAccepted()
+	{
+		ServicesTests.StartGame();
+		Assert.True(Loaded("HighLocation"));
+		Assert.False(Loaded("LowLocation"));
+		foreach (string s in new[] { "island", "0_0", "0_1", "1_0", "1_1" }) Assert.True(Loaded(s), s);
+		Assert.False(Loaded("0_3"));
+
+		WalkNorth();
+		Play("click ErrorPanel/Action", "wait 2");
+		Assert.True(Loaded("0_3"));
+		Assert.NotNull(GameObject.Find("Segment 0_3"));
+		Assert.False(Loaded("0_0"));
+		Assert.False(Loaded("1_0"));
+		Assert.True(Loaded("0_1") && Loaded("1_1"));
+		Assert.Null(GameObject.Find("GlobalFog(Clone)"));
+	}
+
+	[Fact]
+	public void DeclinedIslandIsFoggedAndTheFogGoesWhenFarAgain()
+	{
+		ServicesTests.StartGame();
+		WalkNorth();
+		Play("click ErrorPanel/Close", "wait 2");
+		Assert.False(Loaded("0_3"));
+		GameObject fog = GameObject.Find("GlobalFog(Clone)");
+		Assert.Equal(new Vector3(0, 0, 300), fog.transform.position);
+		Assert.Null(Commands.Find("ErrorPanel"));
+
+		PlayerStats.instance.transform.position = new Vector3(0, Scenes.Ground, 0);
+		EngineHost.Run(2);
+		Assert.True(fog == null);
+		Assert.True(Loaded("0_0") && Loaded("1_0"));
+		Assert.Null(Commands.Find("ErrorPanel"));
+	}
+
+	[Fact]
+	public void LowGraphicsLoadsTheLowLocationWithAShortView()
+	{
+		ContentManager.isStarted = false;
+		Load("ContentManager");
+		PlayerPrefs.SetFloat("Tutorial", 1);
+		Play("click Low", "click NewGame", "wait 3");
+		Assert.True(Loaded("LowLocation"));
+		Assert.False(Loaded("HighLocation"));
+		Assert.Equal(100, SettingsController.Instance.FPCamera.farClipPlane);
+	}
+}

@@ -1,0 +1,104 @@
+using System.Linq;
+using GameItems;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The tutorial (job 25): TutorialCore's lessons in order, TutorialTrigger ends it and starts a new game.
+public class TutorialTests : GameTest
+{
+	static string Tip() { return Commands.Find("GameUI/Tip/Text").GetComponent<Text>().text; }
+
+	// Taps the shown slot of this item, as a person taps it in a list.
+	static void Choose<T>(AllItems item) where T : BaseSlot
+	{
+		Object.FindObjectsOfType<T>().First(s => s.id == (int)item).SetActive();
+		EngineHost.Frame();
+	}
+
+	static void StartTutorial()
+	{
+		ContentManager.isStarted = false;
+		Load("ContentManager");
+		Play("click NewGame", "wait 3");
+		Assert.Equal("TutorialEvolve", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void LessonsRunInOrderFromMovingToAttacking()
+	{
+		StartTutorial();
+		Assert.Equal("Slide to move.", Tip());
+		Play("axis Horizontal 1", "axis Vertical 1", "wait 1.2", "axis Horizontal 0", "axis Vertical 0");
+		Assert.Equal("Slide to Rotate.", Tip());
+		Play("axis MouseTouchX 0.01", "axis MouseTouchY 0.01", "wait 0.7", "axis MouseTouchX 0", "axis MouseTouchY 0");
+		Assert.Equal("Take a banana", Tip());
+		Play("walk Banana", "tap Banana", "wait 2");
+		Assert.Equal("Open game menu.", Tip());
+		Play("click Bag", "click TabButtons/Inventory");
+		Assert.Equal("Tap on banana to eating it", Tip());
+		Choose<InventorySlot>(AllItems.Banana);
+		Play("click Eat", "click PlayerCanvas/Close");
+		Assert.Equal("It seems there is a cave forward!", Tip());
+		Assert.Null(Commands.Find("CrouchToggle"));
+		Play("walk TutorialCrouch", "wait 0.5", "click CrouchToggle", "walk TutorialBucket", "wait 0.5");
+		Assert.Equal("WOW! Its a bucket!", Tip());
+		Play("walk Tutorial/Bucket", "tap Tutorial/Bucket", "wait 2", "click Bag", "click TabButtons/Inventory");
+		Choose<InventorySlot>(AllItems.Bucket);
+		Play("click Equip", "click PlayerCanvas/Close");
+		Assert.Equal("Tap on any water.", Tip());
+		Play("walk Shore", "tap Water", "wait 2", "walk CookingPot", "wait 0.5", "click CookingButton");
+		Choose<GameCook.CookingSlot>(AllItems.FreshWater);
+		Play("click CookingCanvas/Cook", "wait 2", "click CookingCanvas/Close", "click Bag", "click TabButtons/Inventory");
+		Assert.Equal("Drink pure water", Tip());
+		Choose<InventorySlot>(AllItems.FreshWater);
+		Play("click Eat", "click PlayerCanvas/Close");
+		Assert.Equal("You need axe", Tip());
+		Play("wait 3.5", "click Bag", "click TabButtons/Crafting");
+		Choose<CraftSlot>(AllItems.Axe);
+		Choose<CraftSlot>(AllItems.SharpStone);
+		Play("click PlayerCanvas/Close", "walk Stone", "tap Stone", "wait 2", "click Bag", "click TabButtons/Crafting");
+		Choose<CraftSlot>(AllItems.SharpStone);
+		Play("click Crafting/Craft", "wait 5");
+		Assert.Equal("Find 2 sticks", Tip());
+		Play("walk Location/Stick", "tap Location/Stick", "wait 2", "walk Location/Stick", "tap Location/Stick", "wait 2", "click TabButtons/Crafting");
+		Choose<CraftSlot>(AllItems.Axe);
+		Play("click Crafting/Craft", "wait 6", "click TabButtons/Inventory", "click Filters/All");
+		Assert.Equal("Tap on axe to equip it.", Tip());
+		Choose<InventorySlot>(AllItems.Axe);
+		Play("click Equip", "click PlayerCanvas/Close");
+		Assert.Equal("Leave tha cave!", Tip());
+		Play("wait 3.5", "click Battle", "walk Location/Tree", "tap Location/Tree", "wait 0.6", "tap Location/Tree", "wait 0.6");
+		Assert.Single(Object.FindObjectsOfType<Tree>().Where(t => t.name == "Tree"));
+		Assert.Equal("Tap on tree for chope", Tip());
+		Play("click Battle", "walk Tutorial/Torch", "tap Tutorial/Torch", "wait 2");
+		Assert.Equal("Find more stick and craft a tent", Tip());
+		for (int i = 0; i < 5; i++) Play("walk Tutorial/Stick", "tap Tutorial/Stick", "wait 2");
+		Play("click Bag", "click TabButtons/Crafting");
+		Choose<CraftSlot>(AllItems.Tent);
+		Play("click Crafting/Craft", "wait 10.5", "click PlayerCanvas/Close");
+		Assert.Equal("Build it and sleep", Tip());
+		// Nothing in the game joins sleeping to the clock, so the night passes by it, on a short day.
+		Object.FindObjectOfType<TOD_Time>().DayLengthInMinutes = 0.5f;
+		Play("wait 10");
+		Assert.Equal("Hunting...", Tip());
+		Play("wait 3.5", "click Battle");
+		Assert.Equal("Tap on any object to attack.", Tip());
+		Play("walk Location/Rock", "tap Location/Rock", "wait 0.6");
+		Assert.Equal("Try to find some Meat", Tip());
+	}
+
+	[Fact]
+	public void LeavingTheIslandEndsTheTutorialAndStartsANewGame()
+	{
+		StartTutorial();
+		Assert.False(PlayerPrefs.HasKey("Tutorial"));
+		Play("walk TutorialEnd", "wait 3");
+		Assert.True(PlayerPrefs.HasKey("Tutorial"));
+		Assert.Equal("GameScene", Application.loadedLevelName);
+		Assert.NotNull(Object.FindObjectOfType<SaveController>());
+		// The new game's bag lists what is picked up (its interface is the new scene's, not the tutorial's).
+		Play("walk Banana", "tap Banana", "wait 2", "click Bag");
+		Assert.Contains(Object.FindObjectsOfType<InventorySlot>(), s => s.id == (int)AllItems.Banana);
+	}
+}

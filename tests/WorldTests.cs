@@ -1,0 +1,86 @@
+using System.Reflection;
+using GameCook;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests : IslandTest
+{
+	static float Life(GameFire fire) => (float)typeof(GameFire).GetField("lifePoints", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fire);
+
+	[Fact]
+	public void CampfireBurnsDownWarmsThePotAndThePlayerAndUseTogglesIt()
+	{
+		GameFire fire = GameObject.Find("Campfire").GetComponent<GameFire>();
+		CookingPot pot = GameObject.Find("CookingPot").GetComponent<CookingPot>();
+		float life = Life(fire);
+		Play("walk Campfire");
+		float warm = Player.warm_Level;
+		Play("wait 2");
+		Assert.InRange(Life(fire), life - 3, life - 1);
+		Assert.True(pot.isFireNear);
+		Assert.True(Player.warm_Level >= warm + 10);
+
+		Play("tap Campfire", "wait 1.2");
+		Assert.False(fire.IsFire());
+		Assert.False(pot.isFireNear);
+		life = Life(fire);
+		Play("wait 1.5", "tap Campfire", "wait 1.2");
+		Assert.True(fire.IsFire());
+		Assert.True(pot.isFireNear);
+		Assert.Equal(life, Life(fire), 0);
+	}
+
+	[Fact]
+	public void BoatSeatsMovesAndUnseatsThePlayerAndTheDoorOpensAndCloses()
+	{
+		Transform player = Player.transform, boat = GameObject.Find("Boat").transform, seat = boat.Find("Seat");
+		Play("walk Boat", "tap Boat", "wait 1.2");
+		Assert.Equal(seat, player.parent);
+		Vector3 from = boat.position;
+		Play("axis Vertical 1", "wait 2.5", "axis Vertical 0");
+		Assert.True(Vector3.Distance(from, boat.position) > 2);
+		Assert.Equal(10, boat.position.y, 2);
+		Assert.True(Vector3.Distance(seat.position, player.position) < 0.01f);
+		Play("tap Boat", "wait 1.2");
+		Assert.Null(player.parent);
+		Assert.False(player.GetComponent<Rigidbody>().isKinematic);
+
+		BoxCollider door = GameObject.Find("Door").GetComponent<BoxCollider>();
+		Play("walk Door", "tap Door", "wait 0.5");
+		Assert.False(door.isTrigger);
+		Play("tap Door", "wait 0.5");
+		Assert.True(door.isTrigger);
+	}
+
+	[Fact]
+	public void PlayerRunsWalksTurnsCrouchesAndJumpsByTheInput()
+	{
+		Transform p = Player.transform;
+		Vector3 start = p.position;
+		Play("axis Vertical 1", "wait 1");
+		Vector3 run = p.position - start;
+		Assert.InRange(run.magnitude, 2, 6);
+		Assert.True(Vector3.Distance(run.normalized, p.forward) < 0.05f);
+		Assert.Equal(Scenes.Ground, p.position.y, 1);
+
+		Play("click Run", "wait 0.5");
+		start = p.position;
+		Play("wait 1");
+		Assert.InRange((p.position - start).magnitude, 0.1f, run.magnitude / 2);
+
+		float yaw = p.eulerAngles.y;
+		Play("axis Vertical 0", "axis MouseTouchX 4500", "wait 0.02", "axis MouseTouchX 0", "wait 0.5");
+		Assert.Equal(Mathf.Repeat(yaw + 90, 360), p.eulerAngles.y, 0);
+
+		CapsuleCollider capsule = p.GetComponent<CapsuleCollider>();
+		Play("click CrouchToggle", "wait 0.1");
+		Assert.True(capsule.height < 1);
+		Play("click CrouchToggle", "wait 0.1");
+		Assert.True(capsule.height > 1.5f);
+
+		Play("button Jump 1", "wait 0.3", "button Jump 0");
+		Assert.True(p.position.y > Scenes.Ground + 1);
+		Play("wait 2");
+		Assert.Equal(Scenes.Ground, p.position.y, 1);
+	}
+}
