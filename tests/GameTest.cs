@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -7,11 +8,14 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the stand-in afresh, with its own data folder, as the example does; the content folder is served once.
+// Each test starts the program afresh as a player does: a new stand-in, the game's statics as a new process has
+// them, its own data folder, the scenes registered and the content folder served (once); the game's log is kept.
 public abstract class GameTest : IDisposable
 {
 	static readonly string repo = FindRepo();
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+	protected readonly StringWriter log = new StringWriter();
+	readonly TextWriter console = Console.Out;
 
 	static GameTest()
 	{
@@ -21,19 +25,52 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		EngineHost.Reset();
-		Application.persistentDataPath = dataPath;
+		Console.SetOut(log);
 		File.Delete(Path.Combine(repo, "Assets", "StreamingAssets", "matrix.xml"));
-		Scenes.Register();
+		Start();
 	}
 
 	static string FindRepo([CallerFilePath] string source = "") => Path.GetDirectoryName(Path.GetDirectoryName(source));
+
+	void Start()
+	{
+		EngineHost.Reset();
+		Application.persistentDataPath = dataPath;
+		ContentManager.isStarted = false;
+		ContentManager.conected = true;
+		MySingleton.isNewGame = MySingleton.isCreative = LocationLoader.forceLow = false;
+		MySingleton.saveID = 0;
+		// A new process holds no references to the last run's destroyed objects (the code's ?? would keep them).
+		foreach (var t in typeof(PlayerStats).Assembly.GetTypes())
+			foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!t.ContainsGenericParameters && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly && (UnityEngine.Object)f.GetValue(null) == null)
+					f.SetValue(null, null);
+		Scenes.Register();
+	}
 
 	// Loads a scene by name and runs its first seconds.
 	protected static void Load(string scene, float seconds = 2f)
 	{
 		SceneManager.LoadScene(scene);
 		EngineHost.Run(seconds);
+	}
+
+	// The first scene, which adds the menu.
+	protected static void Launch() { Load("ContentManager"); }
+
+	// The program closed and started again on the same data folder.
+	protected void Restart()
+	{
+		Start();
+		Launch();
+	}
+
+	// A new game from the menu, past the tutorial unless it is asked for.
+	protected static void NewGame(bool tutorial = false)
+	{
+		if (!tutorial) PlayerPrefs.SetInt("Tutorial", 1);
+		Launch();
+		Play("click Play", "click NewGame", "wait 2");
 	}
 
 	// Runs typed commands as a person would and returns what the last one printed.
@@ -48,8 +85,14 @@ public abstract class GameTest : IDisposable
 		return output;
 	}
 
+	protected static bool Shown(string path) { return Commands.Find(path) != null; }
+
+	protected void NoException() { Assert.DoesNotContain("Exception", log.ToString()); }
+
 	public virtual void Dispose()
 	{
+		Console.SetOut(console);
+		Application.streamingAssetsPath = null;
 		EngineHost.Reset();
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}

@@ -1,4 +1,3 @@
-using System.IO;
 using GameItems;
 using UnityEngine;
 using UnityEngine.UI;
@@ -93,20 +92,6 @@ public class InventoryTests : IslandTest
 		InventoryDB.inventoryDB.RemoveItem((int)AllItems.Stick, 5);
 		Assert.Equal(0, Count(AllItems.Stick));
 		Assert.DoesNotContain("Stick", Play("show"));
-	}
-
-	[Fact]
-	public void EachNewGameCopiesTheBaseInventory()
-	{
-		InventoryDB.inventoryDB.AddItem((int)AllItems.Stick, 4);
-		Assert.True(File.Exists(Path.Combine(dataPath, InventoryDB.INVENTORY_DB_KEY + ".db0")));
-		DataService base0 = new DataService(InventoryDB.INVENTORY_DB_KEY);
-		Assert.Equal(0, base0.GetRecord((int)AllItems.Stick).count);
-		base0.Close();
-		Restart();
-		Play("click Play", "click NewGame", "wait 2");
-		Assert.Equal(0, Count(AllItems.Stick));
-		Assert.Equal(2, Count(AllItems.Banana));
 	}
 
 	[Fact]

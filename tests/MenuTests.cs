@@ -5,52 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Starts the program as a player does, with the game's statics as a new process has them, and keeps its log.
-public abstract class LaunchTest : GameTest
-{
-	protected readonly StringWriter log = new StringWriter();
-	readonly TextWriter console = Console.Out;
-
-	protected LaunchTest()
-	{
-		Console.SetOut(log);
-		Fresh();
-	}
-
-	static void Fresh()
-	{
-		ContentManager.isStarted = false;
-		ContentManager.conected = true;
-		MySingleton.isNewGame = MySingleton.isCreative = LocationLoader.forceLow = false;
-		MySingleton.saveID = 0;
-	}
-
-	// The first scene, which adds the menu.
-	protected static void Launch() { Load("ContentManager"); }
-
-	// The program closed and started again on the same data folder.
-	protected void Restart()
-	{
-		EngineHost.Reset();
-		Application.persistentDataPath = dataPath;
-		Scenes.Register();
-		Fresh();
-		Launch();
-	}
-
-	protected static bool Shown(string path) { return Commands.Find(path) != null; }
-
-	protected void NoException() { Assert.DoesNotContain("Exception", log.ToString()); }
-
-	public override void Dispose()
-	{
-		Console.SetOut(console);
-		Application.streamingAssetsPath = null;
-		base.Dispose();
-	}
-}
-
-public class MenuTests : LaunchTest
+public class MenuTests : GameTest
 {
 	[Fact]
 	public void FirstLaunchStartsTheSessionAndTheSecondAsksForARating()

@@ -5,16 +5,8 @@ using GameItems;
 using UnityEngine;
 using Xunit;
 
-public class SaveTests : LaunchTest
+public class SaveTests : GameTest
 {
-	// A new game past the tutorial, as the menu starts it.
-	void NewGame()
-	{
-		PlayerPrefs.SetFloat("Tutorial", 1);
-		Launch();
-		Play("click NewGame", "wait 2");
-	}
-
 	static GameObject PlaceFromInventory(AllItems item)
 	{
 		PlacingItemSystem.Instance.Place((int)item);

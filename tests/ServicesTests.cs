@@ -8,23 +8,6 @@ using Xunit;
 // Tips, the error dialog, sounds, ads, the shop and the rewards panel (jobs 24, 27, 28, 29).
 public class ServicesTests : GameTest
 {
-	public ServicesTests() { MySingleton.isCreative = false; }
-
-	public override void Dispose()
-	{
-		MySingleton.isCreative = false;
-		base.Dispose();
-	}
-
-	// The menu flow to a new game past the tutorial, as a returning player starts one.
-	internal static void StartGame()
-	{
-		ContentManager.isStarted = false;
-		Load("ContentManager");
-		PlayerPrefs.SetFloat("Tutorial", 1);
-		Play("click Play", "click NewGame", "wait 3");
-	}
-
 	static Text TipText() { return Commands.Find("GameUI/Tip/Text").GetComponent<Text>(); }
 	static bool TipShown() { return Commands.Find("GameUI/Tip/Back").GetComponent<Image>().enabled; }
 	static string ErrorText() { return Commands.Find("ErrorPanel") == null ? null : Commands.Find("ErrorPanel/Text").GetComponent<Text>().text; }
@@ -32,7 +15,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void TipsShowForAWhileOrStayAndBlockDropsTimedOnes()
 	{
-		StartGame();
+		NewGame();
 		EventManager.Instance.SetTip("Find water");
 		EngineHost.Frame();
 		Assert.Equal("Find water", TipText().text);
@@ -59,7 +42,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void ErrorDialogVariantsSetButtonsAndActions()
 	{
-		StartGame();
+		NewGame();
 		ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.RewardNotReady, ErrorDialog.ActionType.onlyCansel);
 		Assert.Equal("Reward video not yet available.", ErrorText());
 		Assert.Null(Commands.Find("ErrorPanel/Action"));
@@ -88,7 +71,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void SoundFollowsHeightAndTimeAndMutesFromSettings()
 	{
-		StartGame();
+		NewGame();
 		AudioSource audio = SoundSystem.instance.GetComponent<AudioSource>();
 		Transform water = GameWater.instance.transform;
 		EngineHost.Run(2);
@@ -126,9 +109,8 @@ public class ServicesTests : GameTest
 	public void InterstitialShowsOnLevelLoadAndRewardNeedsAVideo()
 	{
 		Appodeal.LoadForTest(Appodeal.INTERSTITIAL);
-		ContentManager.isStarted = false;
-		Load("ContentManager");
-		PlayerPrefs.SetFloat("Tutorial", 1);
+		PlayerPrefs.SetInt("Tutorial", 1);
+		Launch();
 		Play("click Play", "click NewGame");
 		Assert.True(Appodeal.isLoaded(Appodeal.INTERSTITIAL));
 		Play("wait 3");
@@ -149,7 +131,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void RewardedHealAndRespawnWithVideoOrInCreativeMode()
 	{
-		StartGame();
+		NewGame();
 		PlayerStats stats = PlayerStats.instance;
 		stats.health_Level = 50;
 		Appodeal.LoadForTest(Appodeal.REWARDED_VIDEO);
@@ -176,7 +158,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void CraftWithoutIngredientsForcedAndSkippedByVideos()
 	{
-		StartGame();
+		NewGame();
 		Play("click Bag", "click TabButtons/Crafting");
 		Object.FindObjectsOfType<CraftSlot>().First(s => s.id == (int)GameItems.AllItems.Axe).SetActive();
 		Play("click Crafting/Craft");
@@ -192,7 +174,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void BuyingGoldFailsUnpaidAndAddsGoldWhenPaid()
 	{
-		StartGame();
+		NewGame();
 		Assert.True(ShopManager.isConected);
 		Play("click Bag");
 		Object.FindObjectOfType<BillingItem>().InitProduct(new UM_InAppProduct { id = "gold_50", DisplayName = "50 gold", Description = "A bag of gold", LocalizedPrice = "$0.99", Texture = new Texture2D() });
@@ -213,7 +195,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void RewardsPanelRevealsItsItemsWithFades()
 	{
-		StartGame();
+		NewGame();
 		ExclusiveAddingItems panel = ExclusiveAddingItems.Instance;
 		panel.itemsToAdd[(int)GameItems.AllItems.Meat] = 2;
 		panel.itemsToAdd[(int)GameItems.AllItems.Leather] = 1;

@@ -6,14 +6,6 @@ using Xunit;
 // Location streaming: LocationManager loads the map segments near the player from bundles (job 26), LocationLoader.
 public class StreamingTests : GameTest
 {
-	public StreamingTests() { LocationLoader.forceLow = false; }
-
-	public override void Dispose()
-	{
-		LocationLoader.forceLow = false;
-		base.Dispose();
-	}
-
 	static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
 
 	// Walks north until the new island (segment 0_3 of north_island) comes into view; the game asks first.
@@ -27,7 +19,7 @@ public class StreamingTests : GameTest
 	[Fact]
 	public void NearSegmentsLoadAndANewIslandLoadsWhenAccepted()
 	{
-		ServicesTests.StartGame();
+		NewGame();
 		Assert.True(Loaded("HighLocation"));
 		Assert.False(Loaded("LowLocation"));
 		foreach (string s in new[] { "island", "0_0", "0_1", "1_0", "1_1" }) Assert.True(Loaded(s), s);
@@ -46,7 +38,7 @@ public class StreamingTests : GameTest
 	[Fact]
 	public void DeclinedIslandIsFoggedAndTheFogGoesWhenFarAgain()
 	{
-		ServicesTests.StartGame();
+		NewGame();
 		WalkNorth();
 		Play("click ErrorPanel/Close", "wait 2");
 		Assert.False(Loaded("0_3"));
@@ -64,9 +56,8 @@ public class StreamingTests : GameTest
 	[Fact]
 	public void LowGraphicsLoadsTheLowLocationWithAShortView()
 	{
-		ContentManager.isStarted = false;
-		Load("ContentManager");
-		PlayerPrefs.SetFloat("Tutorial", 1);
+		PlayerPrefs.SetInt("Tutorial", 1);
+		Launch();
 		Play("click Low", "click NewGame", "wait 3");
 		Assert.True(Loaded("LowLocation"));
 		Assert.False(Loaded("HighLocation"));

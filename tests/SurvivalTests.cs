@@ -1,21 +1,13 @@
-using System.Reflection;
 using GameItems;
 using UnityEngine;
 using Xunit;
 
 // Starts a new game from the menu, as a player does.
-public abstract class IslandTest : LaunchTest
+public abstract class IslandTest : GameTest
 {
 	protected IslandTest()
 	{
-		// A new process holds no references to the last run's destroyed objects (the code's ?? would keep them).
-		foreach (var t in typeof(PlayerStats).Assembly.GetTypes())
-			foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!t.ContainsGenericParameters && typeof(Object).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly && (Object)f.GetValue(null) == null)
-					f.SetValue(null, null);
-		PlayerPrefs.SetInt("Tutorial", 1);
-		Launch();
-		Play("click Play", "click NewGame", "wait 2");
+		NewGame();
 	}
 
 	protected static PlayerStats Player { get { return PlayerStats.instance; } }

@@ -18,9 +18,7 @@ public class TutorialTests : GameTest
 
 	static void StartTutorial()
 	{
-		ContentManager.isStarted = false;
-		Load("ContentManager");
-		Play("click NewGame", "wait 3");
+		NewGame(true);
 		Assert.Equal("TutorialEvolve", Application.loadedLevelName);
 	}
 
