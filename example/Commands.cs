@@ -115,6 +115,14 @@ public static class Commands
 		return "";
 	}
 
+	// What a slot shows: its picture (none, or a clear one, is empty) and its count text while that is on.
+	static string Shows(BaseSlot s)
+	{
+		if (!s.image.enabled || s.image.color.a == 0 || s.image.sprite == null) return "empty";
+		Text c = s.countText;
+		return s.image.sprite.name + (c != null && c.gameObject.activeInHierarchy && c.text != "" ? " x" + c.text : "");
+	}
+
 	// The screen: active panels, texts, bars, slots, buttons and toggles.
 	public static string Show()
 	{
@@ -132,7 +140,7 @@ public static class Commands
 			if (text != null && text.enabled && !label && !string.IsNullOrEmpty(text.text)) sb.AppendLine(p + ": " + Quote(text));
 			if (img != null && img.enabled && Scenes.Bars.Contains(img)) sb.AppendLine(p + ": " + img.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
 			Text caption = t.GetComponentsInChildren<Text>().FirstOrDefault(x => x.transform.parent == t);
-			if (slot != null) sb.AppendLine(p + " [slot] " + (slot.isEmpty ? "empty" : DB_Core.IdToName(slot.id) + " x" + slot.count));
+			if (slot != null) sb.AppendLine(p + " [slot] " + Shows(slot));
 			else if (t.GetComponent<Button>() != null) sb.AppendLine(p + " [button] " + Quote(caption));
 			if (tg != null) sb.AppendLine(p + (tg.isOn ? " [on] " : " [off] ") + Quote(caption));
 		}

@@ -26,6 +26,17 @@ public static partial class Scenes
 		water.AddComponent<GameWater>();
 		// The west edge of the island (the streamed segments reach east and north of it).
 		Go("Shore", world, -49, Ground, 0);
+		// The sea floor around the island: a beach of terraces a step lower each (boxes hold no slope; one floor never
+		// lies under the next: the game's step check takes the last, lowest, hit), down to where a swimmer's head is above the water.
+		for (int k = 1; k <= 4; k++)
+		{
+			float a = 49 + k, b = k < 4 ? a + 1 : 500, y = Ground - 0.5f - 0.45f * k;
+			foreach (int s in new[] { -1, 1 })
+			{
+				Box("Seabed", world, new Vector3(s * (a + b) / 2, y, 0), new Vector3(b - a, 1, 2 * b));
+				Box("Seabed", world, new Vector3(0, y, s * (a + b) / 2), new Vector3(2 * a, 1, b - a));
+			}
+		}
 		GameObject pot = Box("CookingPot", world, new Vector3(-5, Ground + 0.3f, 0), new Vector3(0.6f, 0.6f, 0.6f));
 		Pot(pot);
 		GameObject fire = Box("Campfire", world, new Vector3(-5, Ground + 0.2f, 2.5f), new Vector3(1, 0.4f, 1));
@@ -126,10 +137,11 @@ public static partial class Scenes
 		Set(sound, "audioSource", sound.GetComponent<AudioSource>());
 		sound.player = player.transform;
 		foreach (FieldInfo f in typeof(SoundSystem).GetFields().Where(f => f.FieldType == typeof(AudioClip))) f.SetValue(sound, new AudioClip { name = f.Name });
+		// The autosave keeps placed objects in the world; in the tutorial the save controller is switched off (it
+		// saves nothing there), but placing and game over still reach it.
+		Set(sys.AddComponent<SaveController>(), "activate", new GameObject[0], "isDestroyOnSave", false).enabled = !tutorial;
 		if (!tutorial)
 		{
-			// The autosave keeps placed objects in the world.
-			Set(sys.AddComponent<SaveController>(), "activate", new GameObject[0], "isDestroyOnSave", false);
 			sys.AddComponent<LocationLoader>();
 			sys.AddComponent<LocationManager>().segmentScale = SegmentScale;
 		}
@@ -227,7 +239,8 @@ public static partial class Scenes
 		{
 			GameObject t = tab;
 			Button b = Btn(t.name, tabButtons, () => ic.SetActiveTab(t), t.name);
-			if (t == invTab) invTabButton = b;
+			// Like the crafting tab's button, the inventory tab's rebuilds its slots.
+			if (t == invTab) (invTabButton = b).onClick.AddListener(inventory.CreatingInventorySlots);
 		}
 		ic.PlayerCanvas = playerPanel;
 		ic.InventroyTab = invTab;

@@ -2,7 +2,7 @@ using GameItems;
 using UnityEngine;
 
 /// <summary>
-/// A world object the player uses by a tap (fire, boat, door). While it is in reach, the icon
+/// A world object the player uses by a tap (fire, boat, door, an item: DB_Core). While it is in reach, the icon
 /// prefab Resources/Icons/&lt;path&gt; stands above it; a zero interactTime acts at once.
 /// </summary>
 public abstract class InteractableBase : MonoBehaviour, Interactable

@@ -32,6 +32,7 @@ public class PlayerAttack : MonoBehaviour
 		{
 			// The bow helper is active only while a bow is equipped.
 			helper.enabled = value == GameItems.WeaponType.Bow;
+			if (helper.enabled) RefreshArrows();
 			_weaponType = value;
 		}
 	}
@@ -165,6 +166,7 @@ public class PlayerAttack : MonoBehaviour
 			yield return null;
 
 		InventoryDB.inventoryDB.RemoveItem( GameItems.DB_Core.ItemToId(GameItems.AllItems.MakeshiftWoodenArrows),  1);
+		RefreshArrows();
 		Vector3 _temp = currentArrow.transform.position;
 		currentArrow.transform.position = _temp;
 		currentArrow.transform.SetParent(null);

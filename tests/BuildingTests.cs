@@ -15,7 +15,7 @@ public class BuildingTests : IslandTest
 	// Opens the bag, selects the item's slot and places it; the camera pitch (degrees down) aims it.
 	static void Place(AllItems item, float pitch)
 	{
-		Play("click Bag", "click Filters/All");
+		Play("click Bag");
 		InventorySlot slot = Object.FindObjectsOfType<InventorySlot>().First(s => s.id == (int)item);
 		Play("click " + Commands.PathOf(slot.transform), "click Place");
 		Aim(pitch);

@@ -82,10 +82,12 @@ public class CombatTests : ActionTest
 		Equip(AllItems.MakeshiftWoodenBow);
 		Play("click Battle", "walk Location/Tree", "tap Location/Tree", "wait 1");
 		Assert.Equal(3, Count(AllItems.MakeshiftWoodenArrows));
+		Assert.Contains("GameCanvas/Arrows: \"3\"", Play("show"));
 		Assert.Equal(300, EquipSystem.Instance.equipedItemDurability);
 		CreepController wolf = Get<CreepController>("WolfSpot/Wolf");
 		Play("walk WolfSpot/Wolf", "tap WolfSpot/Wolf", "wait 1");
 		Assert.Equal(2, Count(AllItems.MakeshiftWoodenArrows));
+		Assert.Contains("GameCanvas/Arrows: \"2\"", Play("show"));
 		Assert.Equal(15, wolf.HP);
 		Assert.Equal(298, EquipSystem.Instance.equipedItemDurability);
 	}

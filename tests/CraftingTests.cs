@@ -22,8 +22,7 @@ public class CraftingTests : IslandTest
 		Play("click Bag", "click TabButtons/Crafting");
 		string recipe = Choose<CraftSlot>(AllItems.MakeshiftStoneAxe);
 		Assert.Contains("Ingredients/CraftSlot(Clone) [slot] SharpStone", recipe);
-		Assert.Contains("Ingredients/CraftSlot(Clone)#1 [slot] Stick", recipe);
-		Assert.Equal("2", Commands.Find("Ingredients/CraftSlot(Clone)#1/Count").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Contains("Ingredients/CraftSlot(Clone)#1 [slot] Stick x2", recipe);
 		Play("click Crafting/Craft");
 		Assert.StartsWith("Not enough resources!", Error());
 		Play("click ErrorPanel/Close");

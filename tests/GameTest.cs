@@ -45,6 +45,7 @@ public abstract class GameTest : IDisposable
 			foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!t.ContainsGenericParameters && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly && (UnityEngine.Object)f.GetValue(null) == null)
 					f.SetValue(null, null);
+		CnControls.CnInputManager.Reset();
 		Scenes.Register();
 	}
 

@@ -78,6 +78,9 @@ public class InventoryTests : IslandTest
 		Assert.Contains("[slot] CookingPot x1", built);
 		Assert.Contains("Items/InventorySlot [slot] Banana x2", Play("click All", "show"));
 		Assert.Contains("ContextMenu/Place [button]", Play("click Items/InventorySlot#1", "show"));
+		Play("click TabButtons/Equipment");
+		InventoryDB.inventoryDB.AddItem((int)AllItems.Stick, 1);
+		Assert.Contains("[slot] Stick x1", Play("click TabButtons/Inventory", "show"));
 	}
 
 	[Fact]
@@ -120,10 +123,12 @@ public class InventoryTests : IslandTest
 		Play("click Bag", "click Equipment");
 		Assert.Equal(Color.white, slot.color);
 		Assert.Equal("MakeshiftStoneAxe", slot.sprite.name);
+		Assert.Contains("Equipment/Weapon [slot] MakeshiftStoneAxe\n", Play("show"));
 		Play("click Equipment/Weapon");
 		Assert.Equal(1, Count(AllItems.MakeshiftStoneAxe));
 		Assert.Equal(0, PlayerAttack.instance.attackRange);
 		Assert.Null(Commands.Find("RightHand/MakeshiftStoneAxe"));
 		Assert.Equal(Color.clear, slot.color);
+		Assert.Contains("Equipment/Weapon [slot] empty", Play("show"));
 	}
 }

@@ -37,6 +37,18 @@ public class MenuTests : GameTest
 		NoException();
 	}
 
+	[Fact]
+	public void ADeviceWithLittleMemoryPlaysTheLowLocation()
+	{
+		SystemInfo.systemMemorySize = 512;
+		NewGame();
+		Assert.True(LocationLoader.forceLow);
+		Assert.Contains("[Analytics] event SettinsCore / forceLow = true", log.ToString());
+		Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("LowLocation").isLoaded);
+		Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("HighLocation").isLoaded);
+		NoException();
+	}
+
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]

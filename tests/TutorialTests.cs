@@ -16,6 +16,20 @@ public class TutorialTests : GameTest
 		EngineHost.Frame();
 	}
 
+	// Turns the camera to that pitch (degrees down); a placed item follows the aim.
+	static void Aim(float pitch)
+	{
+		float turn = (Control.ThirdPersonUserControl.instance._camV - pitch) / Time.fixedDeltaTime;
+		Play("axis MouseTouchY " + turn.ToString(System.Globalization.CultureInfo.InvariantCulture), "wait 0.02", "axis MouseTouchY 0", "wait 0.1");
+	}
+
+	// Taps the middle of the screen, where the camera aims, and waits out the interaction.
+	static void TapAhead()
+	{
+		EngineHost.Tap(new Vector2(Screen.width / 2, Screen.height / 2));
+		Play("wait 1.2");
+	}
+
 	static void StartTutorial()
 	{
 		NewGame(true);
@@ -23,7 +37,7 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
-	public void LessonsRunInOrderFromMovingToAttacking()
+	public void LessonsRunInOrderFromMovingToBoarding()
 	{
 		StartTutorial();
 		Assert.Equal("Slide to move.", Tip());
@@ -61,7 +75,7 @@ public class TutorialTests : GameTest
 		Assert.Equal("Find 2 sticks", Tip());
 		Play("walk Location/Stick", "tap Location/Stick", "wait 2", "walk Location/Stick", "tap Location/Stick", "wait 2", "click TabButtons/Crafting");
 		Choose<CraftSlot>(AllItems.Axe);
-		Play("click Crafting/Craft", "wait 6", "click TabButtons/Inventory", "click Filters/All");
+		Play("click Crafting/Craft", "wait 6", "click TabButtons/Inventory");
 		Assert.Equal("Tap on axe to equip it.", Tip());
 		Choose<InventorySlot>(AllItems.Axe);
 		Play("click Equip", "click PlayerCanvas/Close");
@@ -76,14 +90,38 @@ public class TutorialTests : GameTest
 		Choose<CraftSlot>(AllItems.Tent);
 		Play("click Crafting/Craft", "wait 10.5", "click PlayerCanvas/Close");
 		Assert.Equal("Build it and sleep", Tip());
-		// Nothing in the game joins sleeping to the clock, so the night passes by it, on a short day.
-		Object.FindObjectOfType<TOD_Time>().DayLengthInMinutes = 0.5f;
-		Play("wait 10");
+		Play("click Bag", "click TabButtons/Inventory", "click Filters/All");
+		Choose<InventorySlot>(AllItems.Tent);
+		Play("click Place");
+		Aim(15);
+		Play("click Accept");
+		// By day the tent refuses; at night sleeping in it passes the night.
+		TapAhead();
+		Assert.Equal("You can sleep only at night.", Commands.Find("ErrorPanel/Text").GetComponent<Text>().text);
+		Play("click ErrorPanel/Close", "wait 40");
+		Assert.True(SunController.isNight());
+		TapAhead();
+		Assert.Equal(2, TOD_Sky.Instance.Cycle.Day);
+		Assert.False(SunController.isNight());
 		Assert.Equal("Hunting...", Tip());
 		Play("wait 3.5", "click Battle");
 		Assert.Equal("Tap on any object to attack.", Tip());
 		Play("walk Location/Rock", "tap Location/Rock", "wait 0.6");
 		Assert.Equal("Try to find some Meat", Tip());
+		// The wolves have hunted the boars down on the island by now; the wolf takes six blows of the axe.
+		CreepController wolf = Commands.Find("WolfSpot/Wolf").GetComponent<CreepController>();
+		for (int i = 0; i < 6; i++) Play("walk WolfSpot/Wolf", "tap WolfSpot/Wolf", "wait 0.6");
+		Assert.Equal(CreepController.State.death, wolf.creepState);
+		// None has walked off the island (100 wide) past its shallow beach.
+		Assert.All(Object.FindObjectsOfType<CreepController>(), c => Assert.InRange(Mathf.Max(Mathf.Abs(c.transform.position.x), Mathf.Abs(c.transform.position.z)), 0, 53));
+		// Named apart from the pool that holds the drops (named Meat too), to walk to it.
+		Object.FindObjectsOfType<DB_Item>().Single(x => x.id == (int)AllItems.Meat).name = "DroppedMeat";
+		Play("click Battle", "walk DroppedMeat", "tap DroppedMeat", "wait 2");
+		Assert.Equal("Come to boat and tap on it.", Tip());
+		// A step back from the boat, into the water, so the tap reaches the boat alone.
+		Play("walk Boat", "axis Vertical -1", "wait 0.3", "axis Vertical 0", "wait 0.3", "tap Boat", "wait 1.2");
+		Assert.Equal("Leave this island.", Tip());
+		Assert.Equal("Seat", PlayerStats.instance.transform.parent.name);
 	}
 
 	[Fact]

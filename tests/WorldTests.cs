@@ -83,4 +83,22 @@ public class WorldTests : IslandTest
 		Play("wait 2");
 		Assert.Equal(Scenes.Ground, p.position.y, 1);
 	}
+
+	[Fact]
+	public void PlayerSwimsAfloatOffTheShoreAndWalksOutOfTheWater()
+	{
+		Transform p = Player.transform;
+		ThirdPersonCharacter character = p.GetComponent<ThirdPersonCharacter>();
+		FieldInfo swim = typeof(ThirdPersonCharacter).GetField("m_IsSwim", BindingFlags.Instance | BindingFlags.NonPublic);
+		float sea = GameWater.instance.transform.position.y;
+		Play("walk Shore", "axis Vertical 1", "wait 2", "axis Vertical 0", "wait 2");
+		Assert.True((bool)swim.GetValue(character));
+		Assert.True(p.position.x < -55);
+		Assert.InRange(p.position.y, sea - 1.5f, sea - 1);
+
+		Play("axis MouseTouchX 9000", "wait 0.02", "axis MouseTouchX 0", "axis Vertical 1", "wait 2", "axis Vertical 0");
+		Assert.False((bool)swim.GetValue(character));
+		Assert.True(p.position.x > -50);
+		Assert.Equal(Scenes.Ground, p.position.y, 1);
+	}
 }

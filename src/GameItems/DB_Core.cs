@@ -7,11 +7,10 @@ namespace GameItems
 {
 	/// <summary>
 	/// Whatever stands for an item: a pickup in the world (DB_Item), a building part (PlaceItem)
-	/// or a slot of the interface (BaseSlot). Its id is the item's AllItems value. While a pickup
-	/// is in reach, the icon prefab Resources/Icons/&lt;path&gt; stands above it; item sprites are
-	/// Resources/Sprites/&lt;name&gt;.
+	/// or a slot of the interface (BaseSlot). Its id is the item's AllItems value; item sprites are
+	/// Resources/Sprites/&lt;name&gt;. By default it is not used by a tap.
 	/// </summary>
-	public abstract class DB_Core : MonoBehaviour, Item, Interactable
+	public abstract class DB_Core : InteractableBase, Item
 	{
 		[field: SerializeField]
 		public int id { get; set; }
@@ -25,30 +24,14 @@ namespace GameItems
 		[field: SerializeField]
 		public string nameRes { get; set; }
 
-		public virtual GameObject icon { get; set; }
+		public override GameObject icon { get; set; }
 
-		public virtual float interactTime { get { return 0; } }
+		public override string path { get { return null; } }
 
-		public virtual string path { get { return null; } }
+		public override bool canInteract { get { return false; } }
 
-		public virtual bool canInteract { get { return false; } }
-
-		public virtual void Use()
+		public override void Use()
 		{
-		}
-
-		public void SpawnIcon()
-		{
-			if (icon == null)
-				icon = SmartPool.Instance.Spawn((GameObject)Resources.Load("Icons/" + path), transform.position + Vector3.up, Quaternion.identity);
-		}
-
-		public void DespawnIcon()
-		{
-			if (icon == null)
-				return;
-			SmartPool.Instance.Despawn(icon);
-			icon = null;
 		}
 
 		public InventoryDB_Record GetRecord()

@@ -33,6 +33,30 @@ namespace GameItems
 		public bool requierCombine;
 		public bool isMatrixPart;
 
+		public override float interactTime { get { return 1; } }
+
+		public override string path { get { return IconPath.SleepIcon.ToString(); } }
+
+		/// <summary>
+		/// A tent, once put down, is slept in.
+		/// </summary>
+		public override bool canInteract { get { return id == (int)AllItems.Tent && !GetComponent<BoxCollider>().isTrigger; } }
+
+		/// <summary>
+		/// Only at night: the screen fades and the clock moves on to the morning, when the night ends.
+		/// </summary>
+		public override void Use()
+		{
+			if (!SunController.isNight())
+			{
+				ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.CantSleep, ErrorDialog.ActionType.onlyCansel);
+				return;
+			}
+			InterfaceController.Instance.StartCoroutine(InterfaceController.Instance.InterfaceSleep(4, Color.black));
+			System.DateTime now = SunController.GetDayTime();
+			SunController.Instance.SetDayTime(now.Date.AddDays(now.Hour < 5 ? 0 : 1).AddHours(5));
+		}
+
 		/// <summary>
 		/// While the item follows the aim its body collider is a trigger, which the placing casts
 		/// skip; put down, the body turns solid and the other PlaceAble parts of the object are

@@ -33,13 +33,14 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
+		// The machine's megabytes unless the host sets a device's; EngineHost.Reset clears that.
+		internal static int? memory;
+		public static int systemMemorySize { get => memory ?? (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); set => memory = value; }
 	}
 
 	public static class QualitySettings
 	{
-		internal static int level;
-		public static void SetQualityLevel(int index) { level = index; }
+		public static void SetQualityLevel(int index) { }
 	}
 
 	public static class Screen

@@ -8,11 +8,10 @@ namespace UnityEngine
 		float vol = 1;
 		public AudioClip clip { get; set; }
 		public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
-		public bool isPlaying { get; private set; }
 		// Not Unity's: the clip of the last PlayOneShot, for the host to read.
 		public AudioClip lastOneShot { get; private set; }
 
-		public void Play() => isPlaying = clip != null;
+		public void Play() { }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1) => lastOneShot = clip;
 	}
 }

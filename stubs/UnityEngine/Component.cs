@@ -10,7 +10,6 @@ namespace UnityEngine
 		internal GameObject go;
 		public GameObject gameObject => go;
 		public Transform transform => go?.tr;
-		public string tag { get => go.tag; set => go.tag = value; }
 		internal override string GetName() => go?.name;
 		internal override void SetName(string n) => go.name = n;
 		public bool CompareTag(string t) => go.CompareTag(t);

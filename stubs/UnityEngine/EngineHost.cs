@@ -58,7 +58,7 @@ namespace UnityEngine
 			builders.Clear(); buildOrder.Clear(); resources.Clear();
 			active = buildScene = ddol = null; building = 0; fixedAccum = 0; version++;
 			SceneManager.ClearEvents();
-			Time.Reset(); Random.Reset(); Input.Reset(); PlayerPrefs.Reset(); Application.quitRequested = false; EngineHost.OpenedURL = null;
+			Time.Reset(); Random.Reset(); Input.Reset(); PlayerPrefs.Reset(); Application.quitRequested = false; EngineHost.OpenedURL = null; SystemInfo.memory = null;
 		}
 		static void MarkDestroyed(GameObject g) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
 
@@ -143,10 +143,10 @@ namespace UnityEngine
 			}
 			return liveCache;
 		}
-		static void Broadcast(string message, params object[] args)
+		static void Broadcast(string message)
 		{
 			foreach (var b in LiveBehaviours().ToArray())
-				if (b.onEnabled && !b.destroyed && b.started) Call(b, message, args);
+				if (b.onEnabled && !b.destroyed && b.started) Call(b, message);
 		}
 
 		internal static void Frame()

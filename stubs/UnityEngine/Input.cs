@@ -1,8 +1,8 @@
 // Part of the stand-in for Unity: Input, fed by EngineHost.Tap.
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None = 0 }
+	public enum TouchPhase { Began }
+	public enum KeyCode { }
 
 	public struct Touch
 	{

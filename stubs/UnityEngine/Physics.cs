@@ -259,11 +259,13 @@ namespace UnityEngine
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) => AddForce(force, mode);
 	}
 
-	// Walks in a straight line to its destination at its speed, stopping stoppingDistance short of it.
+	// Walks in a straight line to its destination at its speed, stopping stoppingDistance short of it; the solid
+	// ground stands for the baked mesh, so it stops where the next step has none under it (the mesh's edge).
 	public class NavMeshAgent : Behaviour
 	{
 		bool moving, stopped;
 		Vector3 dest;
+		Collider ground;
 		public float speed { get; set; } = 3.5f;
 		public float stoppingDistance { get; set; }
 		public Vector3 destination => moving ? dest : transform.position;
@@ -285,7 +287,13 @@ namespace UnityEngine
 			var to = dest - transform.position;
 			float left = to.magnitude - stoppingDistance;
 			if (left <= 0) return;
-			transform.position += to.normalized * Mathf.Min(left, speed * Time.deltaTime);
+			var next = transform.position + to.normalized * Mathf.Min(left, speed * Time.deltaTime);
+			// The ground of the last step serves while the step stays over it.
+			Bounds b = ground != null ? ground.bounds : default(Bounds);
+			if (ground == null || next.x < b.min.x || next.x > b.max.x || next.z < b.min.z || next.z > b.max.z)
+				ground = Physics.RaycastAll(next + Vector3.up, Vector3.down, 2).Select(h => h.collider).FirstOrDefault(c => !c.isTrigger && c.gameObject != gameObject);
+			if (ground == null) { moving = false; return; }
+			transform.position = next;
 			var flat = new Vector3(to.x, 0, to.z);
 			if (flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
 		}

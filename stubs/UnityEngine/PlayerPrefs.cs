@@ -32,8 +32,8 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => Set(key, "int", value.ToString(CultureInfo.InvariantCulture));
 		public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, "string", value);
-		public static int GetInt(string key, int defaultValue = 0) => Get(key, "int") is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-		public static string GetString(string key, string defaultValue = "") => Get(key, "string") ?? defaultValue;
+		public static int GetInt(string key) => Get(key, "int") is string s ? int.Parse(s, CultureInfo.InvariantCulture) : 0;
+		public static string GetString(string key) => Get(key, "string") ?? "";
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		static void Save()
 		{

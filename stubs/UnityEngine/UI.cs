@@ -58,13 +58,12 @@ namespace UnityEngine.UI
 
 	public class Text : Graphic
 	{
-		internal int fontSize = 14;
 		public string text { get; set; } = "";
 		public Font font { get; set; }
 		public bool resizeTextForBestFit { get; set; }
 		public int resizeTextMaxSize { get; set; } = 40;
 		// Nothing is laid out, so best fit keeps the largest size allowed.
-		public TextGenerator cachedTextGenerator => new TextGenerator { fontSizeUsedForBestFit = resizeTextForBestFit ? resizeTextMaxSize : fontSize };
+		public TextGenerator cachedTextGenerator => new TextGenerator { fontSizeUsedForBestFit = resizeTextMaxSize };
 	}
 
 	public class Button : UIBehaviour
@@ -87,34 +86,20 @@ namespace UnityEngine.UI
 
 	public class Slider : UIBehaviour
 	{
-		public class SliderEvent : UnityEvent<float> { }
 		float v;
 		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1;
-		public SliderEvent onValueChanged { get; } = new SliderEvent();
-		public float value
-		{
-			get => v;
-			set { value = Mathf.Clamp(value, minValue, maxValue); if (v == value) return; v = value; onValueChanged.Invoke(value); }
-		}
+		public float value { get => v; set => v = Mathf.Clamp(value, minValue, maxValue); }
 	}
 
 	public class Dropdown : UIBehaviour
 	{
 		public class OptionData
 		{
-			public OptionData(string text) { this.text = text; }
 			public string text { get; }
 		}
-		public class DropdownEvent : UnityEvent<int> { }
-		int v;
 		public List<OptionData> options { get; } = new List<OptionData>();
-		public DropdownEvent onValueChanged { get; } = new DropdownEvent();
-		public int value
-		{
-			get => v;
-			set { value = Mathf.Clamp(value, 0, Mathf.Max(0, options.Count - 1)); if (v == value) return; v = value; onValueChanged.Invoke(value); }
-		}
+		public int value { get; }
 	}
 
 	public class VertexHelper

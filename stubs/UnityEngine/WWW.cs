@@ -9,7 +9,6 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-		public string url { get; }
 		public byte[] bytes { get; } = new byte[0];
 		public string error { get; }
 		public bool isDone => true;
@@ -20,7 +19,6 @@ namespace UnityEngine
 		// The request runs to its end here so frames stay deterministic.
 		public WWW(string url)
 		{
-			this.url = url;
 			try
 			{
 				if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) bytes = File.ReadAllBytes(new Uri(url).LocalPath);

@@ -23,6 +23,9 @@ namespace CnControls
             if (pressed) b.down = Time.frameCount; else b.up = Time.frameCount;
         }
 
+        // The host's, for a fresh start: nothing held, no press pending.
+        public static void Reset() { axes.Clear(); buttons.Clear(); }
+
         public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
         public static bool GetButton(string name) { Button b; return buttons.TryGetValue(name, out b) && b.held; }
         public static bool GetButtonDown(string name) { Button b; return buttons.TryGetValue(name, out b) && b.down == Time.frameCount - 1; }
