@@ -103,6 +103,7 @@ public class TutorialTests : GameTest
 		TapAhead();
 		Assert.Equal(2, TOD_Sky.Instance.Cycle.Day);
 		Assert.False(SunController.isNight());
+		Assert.Contains("GameCanvas/Day: \"2\"", Play("show"));
 		Assert.Equal("Hunting...", Tip());
 		Play("wait 3.5", "click Battle");
 		Assert.Equal("Tap on any object to attack.", Tip());

@@ -10,15 +10,16 @@ public class TOD_Time : MonoBehaviour
     public event Action OnDay;
 
     TOD_Sky sky;
+    DateTime day;
 
-    void Awake() { sky = GetComponent<TOD_Sky>(); }
+    void Awake() { sky = GetComponent<TOD_Sky>(); day = sky.Cycle.DateTime.Date; }
 
+    // A new day is told whether the clock ran past midnight or the date was set.
     void Update()
     {
-        if (DayLengthInMinutes <= 0) return;
-        DateTime before = sky.Cycle.DateTime;
-        DateTime after = before.AddHours(Time.deltaTime * 24 / (DayLengthInMinutes * 60));
-        sky.Cycle.DateTime = after;
-        if (after.Date != before.Date && OnDay != null) OnDay();
+        if (DayLengthInMinutes > 0) sky.Cycle.DateTime = sky.Cycle.DateTime.AddHours(Time.deltaTime * 24 / (DayLengthInMinutes * 60));
+        if (sky.Cycle.DateTime.Date == day) return;
+        day = sky.Cycle.DateTime.Date;
+        if (OnDay != null) OnDay();
     }
 }
