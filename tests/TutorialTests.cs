@@ -81,7 +81,7 @@ public class TutorialTests : GameTest
 		Play("click Equip", "click PlayerCanvas/Close");
 		Assert.Equal("Leave tha cave!", Tip());
 		Play("wait 3.5", "click Battle", "walk Location/Tree", "tap Location/Tree", "wait 0.6", "tap Location/Tree", "wait 0.6");
-		Assert.Single(Object.FindObjectsOfType<Tree>().Where(t => t.name == "Tree"));
+		Assert.Single(Object.FindObjectsOfType<Tree>(), t => t.name == "Tree");
 		Assert.Equal("Tap on tree for chope", Tip());
 		Play("click Battle", "walk Tutorial/Torch", "tap Tutorial/Torch", "wait 2");
 		Assert.Equal("Find more stick and craft a tent", Tip());
