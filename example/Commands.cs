@@ -69,6 +69,9 @@ public static class Commands
 
 	static string Quote(Text t) { return t == null ? "" : "\"" + t.text.Replace("\n", " ") + "\""; }
 
+	// A button's or toggle's own label: a text directly under it.
+	static string Caption(Transform t) { return Quote(t.GetComponentsInChildren<Text>().FirstOrDefault(x => x.transform.parent == t)); }
+
 	public static string Click(string path)
 	{
 		GameObject go = Find(path);
@@ -129,9 +132,8 @@ public static class Commands
 		var sb = new StringBuilder("scene " + Application.loadedLevelName + "\npanels:");
 		foreach (var go in Scenes.Panels.Where(g => g != null && g.activeInHierarchy)) sb.Append(" " + go.name);
 		sb.AppendLine();
-		foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(Visible).OrderBy(PathOf, StringComparer.Ordinal))
+		foreach (var (t, p) in UnityEngine.Object.FindObjectsOfType<Transform>().Where(Visible).Select(x => (x, PathOf(x))).OrderBy(e => e.Item2, StringComparer.Ordinal))
 		{
-			string p = PathOf(t);
 			Text text = t.GetComponent<Text>();
 			Image img = t.GetComponent<Image>();
 			BaseSlot slot = t.GetComponent<BaseSlot>();
@@ -139,10 +141,9 @@ public static class Commands
 			bool label = t.parent != null && (t.parent.GetComponent<Button>() != null || t.parent.GetComponent<Toggle>() != null);
 			if (text != null && text.enabled && !label && !string.IsNullOrEmpty(text.text)) sb.AppendLine(p + ": " + Quote(text));
 			if (img != null && img.enabled && Scenes.Bars.Contains(img)) sb.AppendLine(p + ": " + img.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
-			Text caption = t.GetComponentsInChildren<Text>().FirstOrDefault(x => x.transform.parent == t);
 			if (slot != null) sb.AppendLine(p + " [slot] " + Shows(slot));
-			else if (t.GetComponent<Button>() != null) sb.AppendLine(p + " [button] " + Quote(caption));
-			if (tg != null) sb.AppendLine(p + (tg.isOn ? " [on] " : " [off] ") + Quote(caption));
+			else if (t.GetComponent<Button>() != null) sb.AppendLine(p + " [button] " + Caption(t));
+			if (tg != null) sb.AppendLine(p + (tg.isOn ? " [on] " : " [off] ") + Caption(t));
 		}
 		return sb.ToString();
 	}

@@ -145,8 +145,6 @@ public static partial class Scenes
 		return t;
 	}
 
-	public static T[] Arr<T>(params T[] items) { return items; }
-
 	static Material Mat() { return new Material((Shader)null); }
 	#endregion
 
@@ -181,8 +179,7 @@ public static partial class Scenes
 		DB_Item d = go.AddComponent<DB_Item>();
 		Set(d, "id", (int)item, "count", 1, "maxCount", 2);
 		d.isPickupAble = true;
-		if (item == AllItems.Torch) Set(go.AddComponent<SimpleGameFire>(), "fireObject", Go("Flame", go.transform, 0, 0.5f));
-		if (item == AllItems.Torch) go.transform.Find("Flame").gameObject.SetActive(false);
+		if (item == AllItems.Torch) Set(go.AddComponent<SimpleGameFire>(), "fireObject", Go("Flame", go.transform, 0, 0.5f)).SetFire(false);
 		return go;
 	}
 
@@ -260,9 +257,9 @@ public static partial class Scenes
 		Tree t = go.AddComponent<Tree>();
 		t.objectType = DamageType.Tree;
 		t.HP = t.maxHp = 20;
-		t.dropPrefab = Items.Count > 0 ? Items[AllItems.Log] : null;
+		t.dropPrefab = Items[AllItems.Log];
 		t.dropPrefabHight = 1f;
-		t.periodTrefabs = Items.Count > 0 ? new[] { Items[AllItems.Stick] } : new GameObject[0];
+		t.periodTrefabs = new[] { Items[AllItems.Stick] };
 		t.dropPeriod = 5;
 		return go;
 	}
@@ -292,13 +289,18 @@ public static partial class Scenes
 		return go;
 	}
 
+	// A copy of a prefab at a world position; it keeps the prefab's name, by which the code finds trees and items.
+	static GameObject Copy(GameObject prefab, Transform parent, Vector3 at)
+	{
+		GameObject go = UnityEngine.Object.Instantiate(prefab, at, Quaternion.identity);
+		go.name = prefab.name;
+		go.transform.SetParent(parent);
+		return go;
+	}
+
 	public static DB_Item Pickup(AllItems item, Transform parent, float x, float z)
 	{
-		GameObject go = UnityEngine.Object.Instantiate(Items[item]);
-		go.name = Items[item].name;
-		go.transform.SetParent(parent, false);
-		go.transform.position = new Vector3(x, Ground + 0.3f, z);
-		return go.GetComponent<DB_Item>();
+		return Copy(Items[item], parent, new Vector3(x, Ground + 0.3f, z)).GetComponent<DB_Item>();
 	}
 
 	static GameFire Fire(GameObject go, bool lit)
@@ -386,7 +388,7 @@ public static partial class Scenes
 		loc.allTexts = canvas.GetComponentsInChildren<Text>(true);
 		loc.transf = canvas;
 		loc.panel = check;
-		Set(canvas.gameObject.AddComponent<CreativeModeController>(), "creative", Arr(creativeBadge), "notCreative", Arr(main.gameObject));
+		Set(canvas.gameObject.AddComponent<CreativeModeController>(), "creative", new[] { creativeBadge }, "notCreative", new[] { main.gameObject });
 		// After the rate-us panel, which listens from its OnEnable for MySingleton's Awake.
 		new GameObject("MySingleton").AddComponent<MySingleton>();
 	}
@@ -413,9 +415,8 @@ public static partial class Scenes
 	{
 		Transform root = Go("Location").transform;
 		Go("Light", root).AddComponent<Light>();
-		UnityEngine.Object.Instantiate(treePrefab, new Vector3(6, Ground, 6), Quaternion.identity).transform.SetParent(root);
-		UnityEngine.Object.Instantiate(treePrefab, new Vector3(-8, Ground, 9), Quaternion.identity).transform.SetParent(root);
-		foreach (Transform t in root) if (t.GetComponent<Tree>()) t.name = "Tree";
+		Copy(treePrefab, root, new Vector3(6, Ground, 6));
+		Copy(treePrefab, root, new Vector3(-8, Ground, 9));
 		Rock rock = Box("Rock", root, new Vector3(-6, Ground + 0.5f, 6), new Vector3(1.5f, 1, 1.5f)).AddComponent<Rock>();
 		rock.objectType = DamageType.Rock;
 		rock.HP = rock.maxHp = 20;
@@ -441,7 +442,7 @@ public static partial class Scenes
 		Vector3 c = new Vector3(x * SegmentScale, Ground - 0.5f, z * SegmentScale);
 		GameObject tile = Box("Segment " + x + "_" + z, null, c, new Vector3(SegmentScale, 1, SegmentScale));
 		tile.tag = "Terrain";
-		UnityEngine.Object.Instantiate(treePrefab, c + new Vector3(10, 0.5f, 10), Quaternion.identity).name = "Tree";
+		Copy(treePrefab, null, c + new Vector3(10, 0.5f, 10));
 		Pickup(AllItems.Stone, tile.transform, c.x - 10, c.z + 10);
 	}
 	#endregion

@@ -57,8 +57,8 @@ public class InterfaceController : MonoBehaviour
 
 	//tabs
 	public GameObject[] Panels;
-	// Indices into Panels; placing shows the game canvas, whose placing buttons LockAttack turns on.
-	public enum panelType { game, player, cooking, placing = game }
+	// Indices into Panels; placing shows the game canvas (0), whose placing buttons LockAttack turns on.
+	public enum panelType { placing }
 	public GameObject[] PlayerTabs;
 	public Text tabName;
     public GameObject crouch;

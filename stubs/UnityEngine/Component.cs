@@ -1,7 +1,5 @@
 // Part of the stand-in for Unity: Component, Behaviour and MonoBehaviour (coroutines, Invoke).
-using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -38,9 +38,9 @@ namespace UnityEngine
 		internal static readonly List<string> buildOrder = new List<string>();
 		internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		internal static readonly List<SceneData> scenes = new List<SceneData>();
-		internal static SceneData active, buildScene;
-		static SceneData ddol;
-		static int building, sceneHandles, version, cacheVersion = -1;
+		internal static SceneData active;
+		static SceneData buildScene, ddol; // buildScene: the scene whose builder is running
+		static int sceneHandles, version, cacheVersion = -1;
 		static readonly List<GameObject> all = new List<GameObject>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<Invocation> invokes = new List<Invocation>();
@@ -52,29 +52,31 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			// OnDisable lets behaviours leave static events; OnDestroy is not run, so no "quitting" flag sticks.
-			foreach (var b in all.ToArray().SelectMany(g => g.components.OfType<Behaviour>()).Where(b => b.onEnabled).ToArray()) { b.onEnabled = false; Call(b, "OnDisable"); }
+			foreach (var b in all.SelectMany(g => g.components.OfType<Behaviour>()).Where(b => b.onEnabled).ToArray()) Disable(b);
 			foreach (var g in all) MarkDestroyed(g);
 			all.Clear(); scenes.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); loads.Clear();
 			builders.Clear(); buildOrder.Clear(); resources.Clear();
-			active = buildScene = ddol = null; building = 0; fixedAccum = 0; version++;
+			active = buildScene = ddol = null; fixedAccum = 0; version++;
 			SceneManager.ClearEvents();
 			Time.Reset(); Random.Reset(); Input.Reset(); PlayerPrefs.Reset(); Application.quitRequested = false; EngineHost.OpenedURL = null; SystemInfo.memory = null;
 		}
+		static void Disable(Behaviour b) { if (b.onEnabled) { b.onEnabled = false; Call(b, "OnDisable"); } }
 		static void MarkDestroyed(GameObject g) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
 
 		internal static IEnumerable<GameObject> Live() => all.ToArray();
 
 		internal static SceneData CurrentScene()
 		{
-			if (building > 0) return buildScene;
+			if (buildScene != null) return buildScene;
 			if (active == null) { active = new SceneData { handle = ++sceneHandles, name = "" }; scenes.Add(active); }
 			return active;
 		}
 		internal static void Register(GameObject g) { g.sceneData = CurrentScene(); all.Add(g); version++; }
 
+		static GameObject GO(Object o) => o as GameObject ?? (o as Component)?.go;
 		internal static void MakeAsset(Object obj)
 		{
-			var g = obj as GameObject ?? (obj as Component)?.go;
+			var g = GO(obj);
 			if (g == null) return;
 			foreach (var t in Subtree(g.tr)) { t.go.isAsset = true; t.go.sceneData = null; all.Remove(t.go); }
 			version++;
@@ -89,7 +91,7 @@ namespace UnityEngine
 		internal static void MoveToScene(GameObject g, SceneData s) { if (g.isAsset) return; foreach (var t in Subtree(g.tr)) t.go.sceneData = s; }
 		internal static void DontDestroy(Object o)
 		{
-			var g = o as GameObject ?? (o as Component)?.go;
+			var g = GO(o);
 			if (g == null || g.isAsset) return;
 			if (ddol == null) ddol = new SceneData { handle = ++sceneHandles, name = "DontDestroyOnLoad" };
 			MoveToScene(g.tr.root.go, ddol);
@@ -125,10 +127,10 @@ namespace UnityEngine
 				{
 					if (!(c is Behaviour b) || b.destroyed || o.destroyed) continue;
 					bool act = o.activeInHierarchy;
-					if (act && !b.awoken && building == 0) { b.awoken = true; Call(b, "Awake"); if (b.destroyed) continue; }
+					if (act && !b.awoken && buildScene == null) { b.awoken = true; Call(b, "Awake"); if (b.destroyed) continue; }
 					bool on = o.activeInHierarchy && b.enabled && b.awoken;
 					if (on && !b.onEnabled) { b.onEnabled = true; Call(b, "OnEnable"); }
-					else if (!on && b.onEnabled) { b.onEnabled = false; Call(b, "OnDisable"); }
+					else if (!on) Disable(b);
 					if (!o.activeInHierarchy && b is MonoBehaviour mb) StopCoroutines(mb, _ => true);
 				}
 			}
@@ -254,8 +256,7 @@ namespace UnityEngine
 				var sub = Subtree(g.tr).Select(t => t.go).ToList();
 				if (!g.isAsset)
 				{
-					foreach (var x in sub) foreach (var b in x.components.OfType<Behaviour>().ToArray())
-						if (b.onEnabled) { b.onEnabled = false; Call(b, "OnDisable"); }
+					foreach (var x in sub) foreach (var b in x.components.OfType<Behaviour>().ToArray()) Disable(b);
 					foreach (var x in sub) foreach (var b in x.components.OfType<Behaviour>().ToArray())
 						if (b.awoken) Call(b, "OnDestroy");
 				}
@@ -268,7 +269,7 @@ namespace UnityEngine
 				if (c is Transform) return;
 				if (c is Behaviour b && !c.go.isAsset)
 				{
-					if (b.onEnabled) { b.onEnabled = false; Call(b, "OnDisable"); }
+					Disable(b);
 					if (b.awoken) Call(b, "OnDestroy");
 				}
 				c.go.components.Remove(c);
@@ -292,19 +293,22 @@ namespace UnityEngine
 		}
 
 		// ---- scenes ----
-		internal static void QueueLoad(string name, LoadSceneMode mode, AsyncOperation op) => loads.Add(new LoadRequest { name = name, mode = mode, op = op });
+		internal static bool QueueLoad(string name, LoadSceneMode mode, AsyncOperation op)
+		{
+			if (!builders.ContainsKey(name))
+			{
+				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered by the host");
+				return false;
+			}
+			loads.Add(new LoadRequest { name = name, mode = mode, op = op });
+			return true;
+		}
 		static void ProcessLoads()
 		{
 			foreach (var r in loads.ToArray()) { loads.Remove(r); Load(r); }
 		}
 		static void Load(LoadRequest r)
 		{
-			if (!builders.TryGetValue(r.name, out var build))
-			{
-				Debug.LogError("Scene '" + r.name + "' couldn't be loaded because it has not been registered by the host");
-				if (r.op != null) r.op.done = true;
-				return;
-			}
 			if (r.mode == LoadSceneMode.Single)
 			{
 				foreach (var s in scenes.ToArray()) Unload(s);
@@ -313,11 +317,10 @@ namespace UnityEngine
 			var sd = new SceneData { handle = ++sceneHandles, name = r.name };
 			scenes.Add(sd);
 			if (r.mode == LoadSceneMode.Single || active == null) active = sd;
-			var prev = buildScene;
-			building++; buildScene = sd;
-			try { build(); }
+			buildScene = sd;
+			try { builders[r.name](); }
 			catch (Exception e) { Debug.LogException(e); }
-			finally { building--; buildScene = prev; }
+			finally { buildScene = null; }
 			foreach (var g in all.ToArray()) if (g.tr.par is null) Refresh(g);
 			if (r.op != null) r.op.done = true;
 			SceneManager.RaiseLoaded(new Scene(sd), r.mode);
@@ -341,7 +344,7 @@ namespace UnityEngine
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
 		{
 			if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
-			var src = original as GameObject ?? (original as Component)?.go;
+			var src = GO(original);
 			if (src == null)
 			{
 				var copy = original.ShallowCopy();
@@ -352,7 +355,6 @@ namespace UnityEngine
 			var root = CloneTree(src, map);
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Component oc && !(oc is Transform)) CopyFields(oc, pair.Value, map);
-				else if (pair.Key is RectTransform ort) ((RectTransform)pair.Value).sizeDelta = ort.sizeDelta;
 			root.name = src.name + "(Clone)";
 			var sd = CurrentScene();
 			foreach (var t in Subtree(root.tr)) { t.go.sceneData = sd; all.Add(t.go); }
@@ -372,6 +374,7 @@ namespace UnityEngine
 				var n = (Component)New(c.GetType());
 				if (n is Behaviour nb) nb.disabled = ((Behaviour)c).disabled;
 				if (n is Transform nt) { nt.lp = src.tr.lp; nt.lr = src.tr.lr; nt.ls = src.tr.ls; g.tr = nt; }
+				if (n is RectTransform nr) nr.sizeDelta = ((RectTransform)c).sizeDelta;
 				n.go = g; g.components.Add(n); map[c] = n;
 			}
 			foreach (var ch in src.tr.children)
@@ -388,19 +391,23 @@ namespace UnityEngine
 		// Unity copies serialized fields (public or [SerializeField]); engine components copy their whole state.
 		static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth = 0)
 		{
-			for (var t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+			// MonoBehaviour and its bases (the engine's own bookkeeping) and ValueType are not copied.
+			for (var t = src.GetType(); t != typeof(ValueType) && !t.IsAssignableFrom(typeof(MonoBehaviour)); t = t.BaseType)
 			{
 				bool engine = t.Assembly == engineAsm;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (engine || Serialized(f)) f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
 			}
 		}
-		static bool Serialized(FieldInfo f) => !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && SerializableType(f.FieldType);
+		// Public or [SerializeField], and not [NonSerialized] (JsonUtility's rule too).
+		internal static bool Marked(FieldInfo f) => (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+		internal static Type ElementType(Type t) => t.IsArray ? t.GetElementType()
+			: t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+		static bool Serialized(FieldInfo f) => !f.IsInitOnly && Marked(f) && SerializableType(f.FieldType);
 		static bool SerializableType(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == engineAsm) return true;
-			if (t.IsArray) return SerializableType(t.GetElementType());
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
+			if (ElementType(t) is Type et) return SerializableType(et);
 			return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
 		}
 		static object CopyValue(object v, Dictionary<object, object> map, int depth)

@@ -11,8 +11,7 @@ namespace UnityEngine
 {
 	public static class JsonUtility
 	{
-		static IEnumerable<FieldInfo> Fields(Type t) => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.Where(f => (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)));
+		static IEnumerable<FieldInfo> Fields(Type t) => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(Engine.Marked);
 
 		public static string ToJson(object obj) => obj == null ? "" : Write(obj, obj.GetType()).ToJsonString();
 		public static T FromJson<T>(string json) => (T)Read(JsonNode.Parse(json), typeof(T));
@@ -25,7 +24,7 @@ namespace UnityEngine
 			if (t == typeof(float)) return JsonValue.Create((float)v);
 			if (t == typeof(double)) return JsonValue.Create((double)v);
 			if (t.IsPrimitive) return JsonValue.Create(Convert.ToInt64(v));
-			var et = ElementType(t);
+			var et = Engine.ElementType(t);
 			if (et != null)
 			{
 				var a = new JsonArray();
@@ -38,9 +37,6 @@ namespace UnityEngine
 			return o;
 		}
 
-		static Type ElementType(Type t) => t.IsArray ? t.GetElementType()
-			: t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-
 		static object Read(JsonNode n, Type t)
 		{
 			if (n == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
@@ -48,7 +44,7 @@ namespace UnityEngine
 			if (t.IsEnum) return Enum.ToObject(t, n.GetValue<long>());
 			if (t == typeof(bool)) return n.GetValue<bool>();
 			if (t.IsPrimitive) return Convert.ChangeType(n.GetValue<double>(), t, CultureInfo.InvariantCulture);
-			var et = ElementType(t);
+			var et = Engine.ElementType(t);
 			if (et != null)
 			{
 				var items = n.AsArray().Select(x => Read(x, et)).ToList();

@@ -1,10 +1,6 @@
 // Part of the stand-in for Unity: UnityEngine.Object (names, cloning, destruction, lookup).
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {

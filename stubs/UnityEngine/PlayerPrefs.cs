@@ -35,10 +35,6 @@ namespace UnityEngine
 		public static int GetInt(string key) => Get(key, "int") is string s ? int.Parse(s, CultureInfo.InvariantCulture) : 0;
 		public static string GetString(string key) => Get(key, "string") ?? "";
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
-		static void Save()
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-			File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs));
-		}
+		static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs)); // persistentDataPath makes the folder
 	}
 }

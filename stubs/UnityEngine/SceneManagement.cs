@@ -25,14 +25,8 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(sceneName, mode, null);
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
-			if (!Engine.builders.ContainsKey(sceneName))
-			{
-				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been registered by the host");
-				return null;
-			}
 			var op = new AsyncOperation();
-			Engine.QueueLoad(sceneName, mode, op);
-			return op;
+			return Engine.QueueLoad(sceneName, mode, op) ? op : null;
 		}
 		public static Scene GetSceneByName(string name) => new Scene(Engine.scenes.FirstOrDefault(s => s.name == name));
 		public static bool UnloadScene(string sceneName)
