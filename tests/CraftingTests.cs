@@ -14,7 +14,6 @@ public class CraftingTests : IslandTest
 		return Play("click " + Commands.PathOf(Object.FindObjectsOfType<T>().First(s => s.id == (int)item && s.gameObject.activeInHierarchy).transform), "show");
 	}
 
-	static string Error() { return Commands.Find("ErrorPanel") == null ? null : Commands.Find("ErrorPanel/Text").GetComponent<UnityEngine.UI.Text>().text; }
 
 	[Fact]
 	public void TheAxeCraftsFromItsIngredientsOrErrs()
@@ -24,7 +23,7 @@ public class CraftingTests : IslandTest
 		Assert.Contains("Ingredients/CraftSlot(Clone) [slot] SharpStone", recipe);
 		Assert.Contains("Ingredients/CraftSlot(Clone)#1 [slot] Stick x2", recipe);
 		Play("click Crafting/Craft");
-		Assert.StartsWith("Not enough resources!", Error());
+		Assert.StartsWith("Not enough resources!", ErrorText());
 		Play("click ErrorPanel/Close");
 		Add(AllItems.SharpStone, 1);
 		Add(AllItems.Stick, 3);
@@ -50,14 +49,14 @@ public class CraftingTests : IslandTest
 	public void CraftErrorsSkipForGoldAndForceCraft()
 	{
 		Play("click Bag", "click TabButtons/Crafting", "click Crafting/Craft");
-		Assert.Equal("Select what you want to craft.", Error());
+		Assert.Equal("Select what you want to craft.", ErrorText());
 		Play("click ErrorPanel/Close");
 		Choose<CraftSlot>(AllItems.ProcessedStick);
 		Add(AllItems.Stick, 2);
 		Play("click Crafting/Craft", "click Crafting/Craft");
-		Assert.Contains("5 GOLD", Error());
+		Assert.Contains("5 GOLD", ErrorText());
 		Play("click ErrorPanel/Action");
-		Assert.NotNull(Error());
+		Assert.NotNull(ErrorText());
 		Assert.Equal(0, Count(AllItems.ProcessedStick));
 		Play("click ErrorPanel/Close");
 		PlayerPrefs.SetInt(PlayerStats.GOLD_KEY, 7);
@@ -75,7 +74,7 @@ public class CraftingTests : IslandTest
 	{
 		CookingPot pot = Commands.Find("World/CookingPot").GetComponent<CookingPot>();
 		Play("click Bag", "click TabButtons/Cooking", "click OpenCooking", "click Cook");
-		Assert.Equal("Select what you want to craft.", Error());
+		Assert.Equal("Select what you want to craft.", ErrorText());
 		Play("click ErrorPanel/Close", "click CookingCanvas/Close");
 		Assert.DoesNotContain("CookingButton", Play("show"));
 		Play("walk CookingPot", "wait 3.1");
@@ -83,7 +82,7 @@ public class CraftingTests : IslandTest
 		Play("click CookingButton");
 		Assert.Contains("Ingredients/CraftSlot(Clone) [slot] BadWater", Play("click Recipes/FreshWater", "show"));
 		Play("click CookingCanvas/Cook");
-		Assert.NotNull(Error());
+		Assert.NotNull(ErrorText());
 		Play("click ErrorPanel/Close");
 		Add(AllItems.BadWater, 1);
 		Play("click CookingCanvas/Cook");

@@ -88,6 +88,9 @@ public abstract class GameTest : IDisposable
 
 	protected static bool Shown(string path) { return Commands.Find(path) != null; }
 
+	// The error dialog's text, or null while it is closed.
+	protected static string ErrorText() { return Shown("ErrorPanel") ? Commands.Find("ErrorPanel/Text").GetComponent<UnityEngine.UI.Text>().text : null; }
+
 	protected void NoException() { Assert.DoesNotContain("Exception", log.ToString()); }
 
 	public virtual void Dispose()

@@ -10,7 +10,6 @@ public class ServicesTests : GameTest
 {
 	static Text TipText() { return Commands.Find("GameUI/Tip/Text").GetComponent<Text>(); }
 	static bool TipShown() { return Commands.Find("GameUI/Tip/Back").GetComponent<Image>().enabled; }
-	static string ErrorText() { return Commands.Find("ErrorPanel") == null ? null : Commands.Find("ErrorPanel/Text").GetComponent<Text>().text; }
 
 	[Fact]
 	public void TipsShowForAWhileOrStayAndBlockDropsTimedOnes()

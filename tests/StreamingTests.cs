@@ -13,7 +13,7 @@ public class StreamingTests : GameTest
 	{
 		PlayerStats.instance.transform.position = new Vector3(0, Scenes.Ground, 160);
 		EngineHost.Run(1);
-		Assert.Equal("Congratulations! You have found new island. Do you want to load it?", Commands.Find("ErrorPanel/Text").GetComponent<Text>().text);
+		Assert.Equal("Congratulations! You have found new island. Do you want to load it?", ErrorText());
 	}
 
 	[Fact]

@@ -97,7 +97,7 @@ public class TutorialTests : GameTest
 		Play("click Accept");
 		// By day the tent refuses; at night sleeping in it passes the night.
 		TapAhead();
-		Assert.Equal("You can sleep only at night.", Commands.Find("ErrorPanel/Text").GetComponent<Text>().text);
+		Assert.Equal("You can sleep only at night.", ErrorText());
 		Play("click ErrorPanel/Close", "wait 40");
 		Assert.True(SunController.isNight());
 		TapAhead();
