@@ -192,8 +192,6 @@ public static partial class Scenes
 			Items[(AllItems)id] = Asset(ItemPrefab((AllItems)id));
 			EngineHost.RegisterResource("Items/" + name, Items[(AllItems)id]);
 			EngineHost.RegisterResource("Sprites/" + name, new Sprite { name = name });
-			// The code names sprites by the enum's ToString too, which may give an alias (Axe).
-			EngineHost.RegisterResource("Sprites/" + (AllItems)id, Resources.Load<Sprite>("Sprites/" + name));
 		}
 		GameObject arrows = new GameObject("Arrows");
 		arrows.AddComponent<Rigidbody>().isKinematic = true;

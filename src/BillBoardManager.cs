@@ -8,7 +8,7 @@ public class BillBoardManager : MonoBehaviour {
 
     public static GameObject par
     {
-        get { return _par ?? (_par = new GameObject("Billboard")); }
+        get { return _par != null ? _par : (_par = new GameObject("Billboard")); }
     }
 
     public void SetBillBoardParent()

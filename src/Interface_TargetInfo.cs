@@ -1,4 +1,5 @@
 using System.Collections;
+using MyTools.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -226,7 +226,7 @@ public class InventoryDB : MonoBehaviour
 			{
 				inventoryDB.RemoveItem(record.GetName().NameToId(), record.count);
 			}
-			inventoryDB.AddItem(cookItemID,((AllItems)cookItemID == AllItems.Mush) ? 10 : 1);
+			inventoryDB.AddItem(cookItemID,((AllItems)cookItemID == AllItems.Mushroom) ? 10 : 1);
 		}
 		else
 		{

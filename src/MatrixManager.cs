@@ -20,6 +20,18 @@ public class MatrixManager : MonoBehaviour
 		instance = this;
 	}
 
+	private void OnEnable()
+	{
+		SaveController.onSave += Save;
+		SaveController.onLoad += Load;
+	}
+
+	private void OnDisable()
+	{
+		SaveController.onSave -= Save;
+		SaveController.onLoad -= Load;
+	}
+
 	public void NewElement(PlaceItem root, PlaceItem element, int matrixId, Vector2 delta)
 	{
 		SerializableMatrix rootCell;
@@ -36,10 +48,11 @@ public class MatrixManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Replaces this slot's entries in matrix.xml and keeps the other slots' entries.
+	/// Replaces the save slot's entries in matrix.xml and keeps the other slots' entries.
 	/// </summary>
-	public void Save(int saveID)
+	public void Save()
 	{
+		int saveID = MySingleton.saveID;
 		List<SerializableMatrix> all = SaveLoadMatrix.Load().FindAll(saved => saved.saveID != saveID);
 		foreach (SerializableMatrix cell in cells.Values)
 		{
@@ -49,9 +62,9 @@ public class MatrixManager : MonoBehaviour
 		SaveLoadMatrix.Save(all);
 	}
 
-	public void Load(int saveID)
+	public void Load()
 	{
-		foreach (SerializableMatrix cell in SaveLoadMatrix.Load().FindAll(saved => saved.saveID == saveID))
+		foreach (SerializableMatrix cell in SaveLoadMatrix.Load().FindAll(saved => saved.saveID == MySingleton.saveID))
 		{
 			GameObject go = Instantiate(Resources.Load(SaveController.resoursesPath + cell.part.GetObjectPath())) as GameObject;
 			go.transform.position = cell.part.GetPosition();

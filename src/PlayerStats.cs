@@ -139,7 +139,7 @@ public class PlayerStats : EnviromentObject
 
         if (PlayerPrefs.HasKey(GOLD_KEY))
         {
-            AddGold(PlayerPrefs.GetInt(GOLD_KEY));
+            AddGold(0);
         }
     }
 

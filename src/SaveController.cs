@@ -159,7 +159,6 @@ public class SaveController : MonoBehaviour
       PlayerStats.instance.spawnPlace = spawnPlace;
 
     LoadLocation();
-    MatrixManager.instance.Load(saveID);
     if (onLoad != null)
       onLoad();
   }
@@ -169,7 +168,6 @@ public class SaveController : MonoBehaviour
     // SaveLocation runs first and, when isDestroyOnSave is set, despawns the saved objects from
     // the scene.
     SaveLocation(saveID);
-    MatrixManager.instance.Save(saveID);
     SavePlayerPosition(saveID);
     bSaveDataBase(saveID);
     if (onSave != null)

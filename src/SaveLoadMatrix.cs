@@ -13,9 +13,9 @@ internal static class SaveLoadMatrix
 	private static readonly string filename = "matrix.xml";
 	
 	/// <summary>
-	/// Relative path, resolved against the process working directory.
+	/// Under Application.persistentDataPath, with the game's other saves.
 	/// </summary>
-	private  static string fullPath { get { return "Assets/StreamingAssets/" + filename; } }
+	private  static string fullPath { get { return Application.persistentDataPath + "/" + filename; } }
 	
 	public static void Save(List<SerializableMatrix> serialMatrix)
 	{

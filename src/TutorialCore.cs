@@ -238,12 +238,12 @@ public class TutorialCore : MonoBehaviour
             SharpStoneHasBeenEquiped = true;
         }
 
-        if (id == (int)AllItems.Axe)
+        if (id == (int)AllItems.MakeshiftStoneAxe)
         {
             axeHasBeenEquiped = true;
         }
 
-        if (id == (int)AllItems.PrimitiveStick)
+        if (id == (int)AllItems.ProcessedStick)
         {
             prStickHasBeenEquiped = true;
         }
@@ -273,7 +273,7 @@ public class TutorialCore : MonoBehaviour
             sharpStoneChoosedInventory = true;
         }
 
-        if (id == (int)AllItems.Axe)
+        if (id == (int)AllItems.MakeshiftStoneAxe)
         {
             axeChoosedInventory = true;
         }
@@ -291,12 +291,12 @@ public class TutorialCore : MonoBehaviour
             sharpStoneChoosed = true;
         }
 
-        if (item.id == (int)AllItems.Axe)
+        if (item.id == (int)AllItems.MakeshiftStoneAxe)
         {
             axeChoosed = true;
         }
 
-        if (item.id == (int)AllItems.PrimitiveStick)
+        if (item.id == (int)AllItems.ProcessedStick)
         {
             prStickChoosed = true;
         }
@@ -323,7 +323,7 @@ public class TutorialCore : MonoBehaviour
             case (int)AllItems.Meat:
                 meatPickuped = true;
                 break;
-            case (int)AllItems.DirtyWater:
+            case (int)AllItems.BadWater:
                 waterGathered = true;
                 break;
             case (int)AllItems.FreshWater:
@@ -341,14 +341,14 @@ public class TutorialCore : MonoBehaviour
             case (int)AllItems.SharpStone:
                 sharpStoneCrafted = true;
                 break;
-            case (int)AllItems.Axe:
+            case (int)AllItems.MakeshiftStoneAxe:
                 axeCrafted = true;
                 break;
-            case (int)AllItems.PrimitiveStick:
+            case (int)AllItems.ProcessedStick:
                 prStickCrafted = true;
                 break;
             // Picking up a PrimitiveTorch is what ends the chopping step.
-            case (int)AllItems.PrimitiveTorch:
+            case (int)AllItems.Torch:
                 pickupTree = true;
                 break;
         }

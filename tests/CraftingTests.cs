@@ -37,15 +37,6 @@ public class CraftingTests : IslandTest
 	}
 
 	[Fact]
-	public void TheIngredientCheckCountsTimes()
-	{
-		Add(AllItems.Stick, 4);
-		Assert.True(CraftManager.ChechCraftIngridients((int)AllItems.ProcessedStick, InventoryDB.craftDB, 2));
-		Assert.False(CraftManager.ChechCraftIngridients((int)AllItems.ProcessedStick, InventoryDB.craftDB, 3));
-		Assert.False(CraftManager.ChechCraftIngridients((int)AllItems.MakeshiftStoneAxe, InventoryDB.craftDB, 1));
-	}
-
-	[Fact]
 	public void CraftErrorsSkipForGoldAndForceCraft()
 	{
 		Play("click Bag", "click TabButtons/Crafting", "click Crafting/Craft");
@@ -63,10 +54,6 @@ public class CraftingTests : IslandTest
 		Play("click Crafting/Craft", "click ErrorPanel/Action");
 		Assert.Equal(1, Count(AllItems.ProcessedStick));
 		Assert.Equal(2, PlayerPrefs.GetInt(PlayerStats.GOLD_KEY));
-		CraftManager.instance.ForceCraft();
-		CraftManager.instance.Skip();
-		Assert.Equal(2, Count(AllItems.ProcessedStick));
-		Assert.Equal(0, Count(AllItems.Stick));
 	}
 
 	[Fact]

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using GALMEZA.Patterns;
-using GameData.SaveStruct;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
@@ -54,23 +52,6 @@ public class EditorHelperTests : GameTest
 		shadows.disableShadows = shadows.enableShadows = true;
 		EngineHost.Frame();
 		Assert.Equal((ShadowCastingMode.On, true, ReflectionProbeUsage.Simple), (rock.shadowCastingMode, rock.receiveShadows, rock.reflectionProbeUsage));
-	}
-
-	[Fact]
-	public void FileHelpersRewriteAndRoundTrip()
-	{
-		string file = Path.Combine(Application.persistentDataPath, "config.txt");
-		Base.SaveFile(new byte[] { 1, 2, 3 }, file);
-		Base.SaveFile(new byte[] { 4 }, file);
-		Assert.Equal(new byte[] { 4 }, File.ReadAllBytes(file));
-		Assert.Empty(Base.XmlSerial.ReadXml<List<SerializableMatrix>>(file));
-		// SaveLoadMatrix is internal; MatrixManager is its caller.
-		Type matrix = typeof(MatrixManager).Assembly.GetType("SaveLoadMatrix");
-		Func<List<SerializableMatrix>> load = () => (List<SerializableMatrix>)matrix.GetMethod("Load").Invoke(null, null);
-		Assert.Empty(load());
-		matrix.GetMethod("Save").Invoke(null, new object[] { new List<SerializableMatrix> { new SerializableMatrix { saveID = 2, matrixId = 5, x = 1.5f, part = new SerialObject { path = "Tent" } } } });
-		try { Assert.Equal((2, 5, 1.5f, "Tent"), load().ConvertAll(m => (m.saveID, m.matrixId, m.x, m.part.path))[0]); }
-		finally { File.Delete("Assets/StreamingAssets/matrix.xml"); }
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,25 +11,20 @@ using Xunit;
 // them, its own data folder, the scenes registered and the content folder served (once); the game's log is kept.
 public abstract class GameTest : IDisposable
 {
-	static readonly string repo = FindRepo();
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 	protected readonly StringWriter log = new StringWriter();
 	readonly TextWriter console = Console.Out;
 
 	static GameTest()
 	{
-		Directory.SetCurrentDirectory(repo);
 		ContentServer.Start(ContentServer.Folder());
 	}
 
 	protected GameTest()
 	{
 		Console.SetOut(log);
-		File.Delete(Path.Combine(repo, "Assets", "StreamingAssets", "matrix.xml"));
 		Start();
 	}
-
-	static string FindRepo([CallerFilePath] string source = "") => Path.GetDirectoryName(Path.GetDirectoryName(source));
 
 	void Start()
 	{
@@ -46,6 +40,9 @@ public abstract class GameTest : IDisposable
 				if (!t.ContainsGenericParameters && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly && (UnityEngine.Object)f.GetValue(null) == null)
 					f.SetValue(null, null);
 		CnControls.CnInputManager.Reset();
+		// Nor an ad that a test loaded, nor a product that a test paid for.
+		typeof(AppodealAds.Unity.Api.Appodeal).GetField("loaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+		((System.Collections.Generic.HashSet<string>)typeof(UM_InAppPurchaseManager).GetField("paid", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		Scenes.Register();
 	}
 

@@ -25,6 +25,16 @@ public class InventoryTests : IslandTest
 	}
 
 	[Fact]
+	public void WaterIsLoggedAndSlottedUnderItsOwnName()
+	{
+		InventoryDB.inventoryDB.AddItem((int)AllItems.Bucket, 1);
+		Play("click Bag", "click Weapon", "click Items/InventorySlot", "click ContextMenu/Equip", "click Close");
+		Assert.Contains("Log/LoggingSlot [slot] BadWater x1", Play("walk Shore", "tap Water", "wait 2", "show"));
+		Assert.Equal("Dirty water", Commands.Find("Log/LoggingSlot/Name").GetComponent<Text>().text);
+		Assert.Contains("[slot] BadWater x1", Play("click Bag", "click All", "show"));
+	}
+
+	[Fact]
 	public void BattleModeShrinksTheReachToNothing()
 	{
 		Play("click Battle", "walk Banana", "tap Banana", "wait 2");

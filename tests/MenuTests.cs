@@ -54,8 +54,9 @@ public class MenuTests : GameTest
 	[InlineData(false)]
 	public void OfflineTheLocalConfigIsUsedAndTheMenuStillLoads(bool localConfig)
 	{
+		string config = Path.Combine(Application.streamingAssetsPath, "config");
 		Application.streamingAssetsPath = Application.persistentDataPath;
-		if (localConfig) File.Copy("Assets/StreamingAssets/config", Path.Combine(dataPath, "config"));
+		if (localConfig) File.Copy(config, Path.Combine(dataPath, "config"));
 		string url = Environment.GetEnvironmentVariable(ContentServer.UrlVariable);
 		Environment.SetEnvironmentVariable(ContentServer.UrlVariable, "http://127.0.0.1:9");
 		try { Launch(); }

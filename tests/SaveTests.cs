@@ -62,6 +62,7 @@ public class SaveTests : GameTest
 		MatrixManager.instance.NewElement(foundation, wall, foundation.matrixId, new Vector2(0, 1));
 		p.transform.eulerAngles = new Vector3(0, 90, 0);
 		SaveController.instance.SaveAll(0);
+		Assert.True(File.Exists(Path.Combine(dataPath, "matrix.xml")));
 		// The player turns with the camera from the next step on, so the angle is read from the save.
 		Assert.Equal(90, SaveController.GetFloat("AngY", 0), 3);
 

@@ -159,15 +159,15 @@ public class ServicesTests : GameTest
 	{
 		NewGame();
 		Play("click Bag", "click TabButtons/Crafting");
-		Object.FindObjectsOfType<CraftSlot>().First(s => s.id == (int)GameItems.AllItems.Axe).SetActive();
+		Object.FindObjectsOfType<CraftSlot>().First(s => s.id == (int)GameItems.AllItems.MakeshiftStoneAxe).SetActive();
 		Play("click Crafting/Craft");
 		Assert.Equal("Not enough resources! Do you wanna get it? Ads will be shown!", ErrorText());
 		Appodeal.LoadForTest(Appodeal.REWARDED_VIDEO);
 		Play("click ErrorPanel/Action");
-		Assert.Equal(0, InventoryDB.inventoryDB.GetRecord((int)GameItems.AllItems.Axe).count);
+		Assert.Equal(0, InventoryDB.inventoryDB.GetRecord((int)GameItems.AllItems.MakeshiftStoneAxe).count);
 		Appodeal.LoadForTest(Appodeal.REWARDED_VIDEO);
 		Play("click SkipVideo");
-		Assert.Equal(1, InventoryDB.inventoryDB.GetRecord((int)GameItems.AllItems.Axe).count);
+		Assert.Equal(1, InventoryDB.inventoryDB.GetRecord((int)GameItems.AllItems.MakeshiftStoneAxe).count);
 	}
 
 	[Fact]

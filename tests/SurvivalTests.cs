@@ -100,12 +100,15 @@ public class SurvivalTests : IslandTest
 	}
 
 	[Fact]
-	public void GoldAddsToTheSavedValueWithTextAndSound()
+	public void GoldAddsToTheSavedValueWithTextAndSoundAndShowsItAtTheNextStart()
 	{
 		PlayerPrefs.SetInt(PlayerStats.GOLD_KEY, 40);
 		GameEvents.EventManager.Instance.AddGold(10);
 		Assert.Equal(50, PlayerPrefs.GetInt(PlayerStats.GOLD_KEY));
 		Assert.Contains("Gold: \"50 GOLD\"", Play("show"));
 		Assert.Equal("goldSound", Object.FindObjectOfType<SoundSystem>().GetComponent<AudioSource>().lastOneShot.name);
+		Restart();
+		Assert.Contains("Gold: \"50 GOLD\"", Play("click Play", "click NewGame", "wait 2", "show"));
+		Assert.Equal(50, PlayerPrefs.GetInt(PlayerStats.GOLD_KEY));
 	}
 }

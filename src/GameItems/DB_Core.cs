@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 namespace GameItems
@@ -49,13 +47,9 @@ namespace GameItems
 			return Resources.Load<Sprite>("Sprites/" + name);
 		}
 
-		/// <summary>
-		/// The first member declared with that value, so the other names after Last never stand in
-		/// for an item's own name (enum ToString may pick either).
-		/// </summary>
 		public static string IdToName(int id)
 		{
-			return typeof(AllItems).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => (int)f.GetValue(null) == id).Name;
+			return ((AllItems)id).ToString();
 		}
 
 		public static int ItemToId(AllItems item)

@@ -115,15 +115,7 @@ namespace GameItems
 		/// <summary>
 		/// Last is one past the highest item id and is not an item itself.
 		/// </summary>
-		Last,
-		/// <summary>
-		/// Other names the code uses for items above; as aliases they move no id.
-		/// </summary>
-		Axe = MakeshiftStoneAxe,
-		PrimitiveStick = ProcessedStick,
-		DirtyWater = BadWater,
-		PrimitiveTorch = Torch,
-		Mush = Mushroom
+		Last
 	}
 
 	/// <summary>
