@@ -426,10 +426,18 @@ public static partial class Scenes
 		Pickup(AllItems.Banana, root, 3, 0);
 		Pickup(AllItems.Stick, root, 0, 3);
 		Pickup(AllItems.Stick, root, 1, 4);
-		Pickup(AllItems.Stone, root, -3, 0);
-		Pickup(AllItems.Stone, root, -4, 1);
+		// Stones lie in heaps of one to three (the random count stops short of maxCount).
+		Set(Pickup(AllItems.Stone, root, -3, 0), "maxCount", 4);
+		Set(Pickup(AllItems.Stone, root, -4, 1), "maxCount", 4);
 		Pickup(AllItems.Bucket, root, 0, -3);
 		Pickup(AllItems.Apple, root, 2, -4);
+		// A bush: twigs at every picking, apples and a banana by chance; it bears again a minute later.
+		GameObject bush = Go("Bush", root, 10, Ground + 0.5f, -2);
+		SphereCollider leaves = bush.AddComponent<SphereCollider>();
+		leaves.radius = 0.6f;
+		leaves.isTrigger = true;
+		DB_Items crop = Set(bush.AddComponent<DB_Items>(), "id", (int)AllItems.Apple, "items", new[] { AllItems.Stick, AllItems.Apple, AllItems.Banana }, "counts", new[] { 2, 2, 1 }, "chances", new[] { 1f, 0.6f, 0.3f });
+		crop.isPickupAble = crop.DontDestroyOnPickup = true;
 		CreepSpawnSpot boars = Go("BoarSpot", root, 20, Ground, 20).AddComponent<CreepSpawnSpot>(), wolves = Go("WolfSpot", root, 30, Ground, -30).AddComponent<CreepSpawnSpot>();
 		boars.isRandomize = wolves.isRandomize = false;
 		boars.thisPride = new CreepSpawnSpot.Pride { creepPrefab = boarPrefab, creepNum = 3 };

@@ -36,6 +36,25 @@ public class CraftingTests : IslandTest
 		Assert.Equal(1, Count(AllItems.MakeshiftStoneAxe));
 	}
 
+	// Each recipe takes what the island gives: sticks and stones, logs of felled trees, leather of creeps, and what crafts from them.
+	[Fact]
+	public void ToolsAndBuildingPartsCraftFromWhatTheIslandGives()
+	{
+		AllItems[] given = { AllItems.Stick, AllItems.Stone, AllItems.Log, AllItems.Leather, AllItems.SharpStone, AllItems.ProcessedStick };
+		Play("click Bag", "click TabButtons/Crafting");
+		Assert.Contains("Ingredients/CraftSlot(Clone)#1 [slot] Leather", Choose<CraftSlot>(AllItems.MakeshiftWoodenBow));
+		foreach (AllItems item in new[] { AllItems.MakeshiftWoodenBow, AllItems.MakeshiftWoodenArrows, AllItems.FishingRod, AllItems.Hook, AllItems.Torch, AllItems.WoodenFoundation, AllItems.WoodenWall })
+		{
+			Choose<CraftSlot>(item);
+			var recipe = InventoryDB.craftDB.GetTableData(item).Select(r => ((AllItems)r.GetName().NameToId(), r.count)).ToList();
+			Assert.Subset(given.ToHashSet(), recipe.Select(r => r.Item1).ToHashSet());
+			foreach (var (part, count) in recipe) Add(part, count);
+			Play("click Crafting/Craft", "wait " + (DataService.GetItemData(item).craftTime + 1));
+			Assert.Equal(1, Count(item));
+			Assert.All(recipe, r => Assert.Equal(0, Count(r.Item1)));
+		}
+	}
+
 	[Fact]
 	public void TheIngredientCheckCountsTimes()
 	{

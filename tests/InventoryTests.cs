@@ -52,13 +52,28 @@ public class InventoryTests : IslandTest
 		Assert.True(water.gameObject.activeSelf);
 		Play("wait 61");
 		Assert.True(water.canInteract);
+	}
 
-		DB_Items bush = Scenes.Go("Bush").AddComponent<DB_Items>();
-		Scenes.Set(bush, "items", new[] { AllItems.Apple, AllItems.Meat }, "counts", new[] { 2, 1 }, "chances", new[] { 1f, 0f }, "DontUsePool", true);
-		bush.Use();
-		Assert.Equal(2, Count(AllItems.Apple));
-		Assert.Equal(0, Count(AllItems.Meat));
-		Assert.Equal(0, bush.id);
+	[Fact]
+	public void TheBushGivesByOneRollAndBearsAgainAndStonesComeInHeaps()
+	{
+		DB_Item bush = Item("Bush");
+		for (int picking = 1; picking <= 2; picking++)
+		{
+			int apples = Count(AllItems.Apple), bananas = Count(AllItems.Banana);
+			Play("walk Bush", "tap Bush", "wait 2");
+			Assert.Equal(2 * picking, Count(AllItems.Stick));
+			apples = Count(AllItems.Apple) - apples;
+			bananas = Count(AllItems.Banana) - bananas;
+			Assert.Contains(apples, new[] { 0, 2 });
+			// Every entry likelier than the one roll drops: a banana (0.3) comes only with apples (0.6).
+			Assert.True(bananas == 0 || (bananas == 1 && apples == 2));
+			Assert.Equal((int)AllItems.Plant, bush.id);
+			Assert.False(bush.canInteract);
+			Play("wait 59");
+		}
+		Play("walk Stone", "tap Stone", "wait 2");
+		Assert.InRange(Count(AllItems.Stone), 1, 3);
 	}
 
 	[Fact]
@@ -98,15 +113,17 @@ public class InventoryTests : IslandTest
 	}
 
 	[Fact]
-	public void EatingAddsTheScoresAndSpendsOne()
+	public void AnAppleTakenInTheLocationIsEatenForItsScores()
 	{
+		Play("walk Apple", "tap Apple", "wait 2", "click Bag");
+		Assert.Contains("Items/InventorySlot#1 [slot] Apple x1", Play("show"));
 		Player.eat_Level = 500;
 		Player.water_Level = 500;
-		Play("click Bag", "click Items/InventorySlot", "click ContextMenu/Eat");
-		Assert.InRange(Player.eat_Level, 648, 650);
-		Assert.InRange(Player.water_Level, 528, 530);
-		Assert.Equal(1, Count(AllItems.Banana));
-		Assert.Contains("Items/InventorySlot [slot] Banana x1", Play("show"));
+		Play("click Items/InventorySlot#1", "click ContextMenu/Eat");
+		Assert.InRange(Player.eat_Level, 598, 600);
+		Assert.InRange(Player.water_Level, 548, 550);
+		Assert.Equal(0, Count(AllItems.Apple));
+		Assert.Contains("Items/InventorySlot#1 [slot] Campfire x1", Play("show"));
 	}
 
 	[Fact]
