@@ -130,7 +130,7 @@ public static partial class Scenes
 		settings.waterMaterials = new[] { Mat(), Mat() };
 		InputDoubleClick taps = sys.AddComponent<InputDoubleClick>();
 		AdvertiseService ads = sys.AddComponent<AdvertiseService>();
-		sys.AddComponent<ShopManager>();
+		ShopManager shopManager = sys.AddComponent<ShopManager>();
 		Set(sys.AddComponent<SerifController>(), "serif", serifPrefab);
 		PlacingItemSystem placing = sys.AddComponent<PlacingItemSystem>();
 		SoundSystem sound = Go("Sound").AddComponent<SoundSystem>();
@@ -227,10 +227,16 @@ public static partial class Scenes
 		Button close = Btn("Close", pp, () => ic.SetActivePanel(game), "Close");
 		Tgl("Sound", pp, settings.SetSound, true, "Sound");
 		Btn("GoldVideo", pp, () => ads.ShowRewardedVideo(1), "+5 gold");
-		GameObject shop = Ui("Shop", pp);
-		BillingItem offer = shop.AddComponent<BillingItem>();
-		Set(offer, "nameText", Txt("Name", shop.transform), "priceText", Txt("Price", shop.transform), "description", Txt("Description", shop.transform), "itemImage", Img("Image", shop.transform));
-		Btn("Buy", shop.transform, offer.Purcase, "Buy");
+		Transform shop = Ui("Shop", pp).transform;
+		var offers = new BillingItem[3];
+		for (int i = 0; i < offers.Length; i++)
+		{
+			Transform o = Ui("Offer" + (i + 1), shop).transform;
+			BillingItem offer = offers[i] = o.gameObject.AddComponent<BillingItem>();
+			Set(offer, "nameText", Txt("Name", o), "priceText", Txt("Price", o), "description", Txt("Description", o), "itemImage", Img("Image", o));
+			Btn("Buy", o, offer.Purcase, "Buy");
+		}
+		Set(shopManager, "items", offers);
 		GameObject invTab = Ui("Inventory", pp), equipTab = Ui("Equipment", pp, false), craftTab = Ui("Crafting", pp, false), cookTab = Ui("Cooking", pp, false);
 		ic.PlayerTabs = new[] { invTab, equipTab, craftTab, cookTab };
 		Transform tabButtons = Ui("TabButtons", pp).transform;

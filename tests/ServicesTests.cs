@@ -171,24 +171,21 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void BuyingGoldFailsUnpaidAndAddsGoldWhenPaid()
+	public void TheShopListsTheProductsAndBuyingFailsUnpaidAndAddsGoldWhenPaid()
 	{
 		NewGame();
-		Assert.True(ShopManager.isConected);
-		Play("click Bag");
-		Object.FindObjectOfType<BillingItem>().InitProduct(new UM_InAppProduct { id = "gold_50", DisplayName = "50 gold", Description = "A bag of gold", LocalizedPrice = "$0.99", Texture = new Texture2D() });
-		string screen = Play("show");
-		Assert.Contains("Shop/Name: \"50 gold\"", screen);
-		Assert.Contains("Shop/Price: \"$0.99\"", screen);
+		string screen = Play("click Bag", "show");
+		Assert.Contains("Shop/Offer1/Name: \"100 gold\"", screen);
+		Assert.Contains("Shop/Offer3/Price: \"$7.99\"", screen);
 		int gold = PlayerPrefs.GetInt(PlayerStats.GOLD_KEY);
-		Play("click Shop/Buy", "wait 2");
-		Assert.Equal("Product gold_50 purchase Failed", UM_ExampleStatusBar.text);
+		Play("click Offer2/Buy", "wait 2");
+		Assert.Equal("Product gold_500 purchase Failed", UM_ExampleStatusBar.text);
 		Assert.Equal(gold, PlayerPrefs.GetInt(PlayerStats.GOLD_KEY));
 
-		UM_InAppPurchaseManager.PayForTest("gold_50");
-		Play("click Shop/Buy", "wait 2");
-		Assert.Equal("Product gold_50 purchase Success", UM_ExampleStatusBar.text);
-		Assert.Equal(gold + 50, PlayerPrefs.GetInt(PlayerStats.GOLD_KEY));
+		UM_InAppPurchaseManager.PayForTest("gold_500");
+		Play("click Offer2/Buy", "wait 2");
+		Assert.Equal("Product gold_500 purchase Success", UM_ExampleStatusBar.text);
+		Assert.Equal(gold + 500, PlayerPrefs.GetInt(PlayerStats.GOLD_KEY));
 	}
 
 	[Fact]

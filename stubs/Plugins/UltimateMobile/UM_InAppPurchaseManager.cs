@@ -1,6 +1,10 @@
-// Stand-in for the Ultimate Mobile in-app billing plug-in: every purchase finishes unpaid unless a test's own call pays for it.
+// Stand-in for the Ultimate Mobile in-app billing plug-in: the game's products come from the list that ships with it
+// (StreamingAssets/products.txt: id, name, description and price, tab-separated, one product a line); every purchase
+// finishes unpaid unless a test's own call pays for it.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public class UM_InAppProduct
@@ -28,9 +32,13 @@ public class UM_InAppPurchaseManager
     public event Action<UM_BillingConnectionResult> OnServiceConnected;
     public event Action<UM_PurchaseResult> OnPurchaseFinished;
 
-    // The store is always reachable; only payment is withheld.
+    public static List<UM_InAppProduct> InAppProducts { get; private set; }
+
+    // The store is always reachable; only payment is withheld. A product's icon is a blank texture named after it.
     public void Connect()
     {
+        InAppProducts = File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "products.txt")).Select(l => l.Split('\t'))
+            .Select(f => new UM_InAppProduct { id = f[0], DisplayName = f[1], Description = f[2], LocalizedPrice = f[3], Texture = new Texture2D { name = f[0] } }).ToList();
         if (OnServiceConnected != null) OnServiceConnected(new UM_BillingConnectionResult { isSuccess = true });
     }
 
