@@ -51,6 +51,22 @@ public class SurvivalTests : IslandTest
 	}
 
 	[Fact]
+	public void RainComesInPlayAndChillsThePlayerOutdoors()
+	{
+		Play("walk Shore");
+		float before = Player.warm_Level;
+		Play("wait 10");
+		float dry = Player.warm_Level - before;
+		Play("wait 50");
+		Assert.True(RainScript.instance.isRain);
+		before = Player.warm_Level;
+		Play("wait 10");
+		Assert.Equal(dry - 20, Player.warm_Level - before);
+		Play("wait 30");
+		Assert.False(RainScript.instance.isRain);
+	}
+
+	[Fact]
 	public void ALitFireWarmsOnlyBelowThreeQuarters()
 	{
 		Play("walk Campfire", "wait 0.1");
