@@ -7,7 +7,8 @@ public static class Program
 {
 	public static void Main()
 	{
-		ContentServer.Start(ContentServer.Folder());
+		// An address set beforehand is used as it is (one nothing answers at plays offline).
+		if (Environment.GetEnvironmentVariable(ContentServer.UrlVariable) == null) ContentServer.Start(ContentServer.Folder());
 		Scenes.Register();
 		SceneManager.LoadScene("ContentManager");
 		EngineHost.Run(2f);

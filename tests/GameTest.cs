@@ -56,14 +56,20 @@ public abstract class GameTest : IDisposable
 		EngineHost.Run(seconds);
 	}
 
-	// The first scene, which adds the menu.
-	protected static void Launch() { Load("ContentManager"); }
+	// The first scene, which adds the menu; offline, nothing answers at the content server's address.
+	protected static void Launch(bool offline = false)
+	{
+		string url = Environment.GetEnvironmentVariable(ContentServer.UrlVariable);
+		if (offline) Environment.SetEnvironmentVariable(ContentServer.UrlVariable, "http://127.0.0.1:9");
+		try { Load("ContentManager"); }
+		finally { Environment.SetEnvironmentVariable(ContentServer.UrlVariable, url); }
+	}
 
 	// The program closed and started again on the same data folder.
-	protected void Restart()
+	protected void Restart(bool offline = false)
 	{
 		Start();
-		Launch();
+		Launch(offline);
 	}
 
 	// A new game from the menu, past the tutorial unless it is asked for.

@@ -56,15 +56,27 @@ public class MenuTests : GameTest
 	{
 		Application.streamingAssetsPath = Application.persistentDataPath;
 		if (localConfig) File.Copy("Assets/StreamingAssets/config", Path.Combine(dataPath, "config"));
-		string url = Environment.GetEnvironmentVariable(ContentServer.UrlVariable);
-		Environment.SetEnvironmentVariable(ContentServer.UrlVariable, "http://127.0.0.1:9");
-		try { Launch(); }
-		finally { Environment.SetEnvironmentVariable(ContentServer.UrlVariable, url); }
+		Launch(true);
 		string screen = Play("show");
 		Assert.Contains("Title: \"Offline mode\"", screen);
 		Assert.DoesNotContain("ContentSlot", screen);
 		Assert.Equal(localConfig, log.ToString().Contains("InitializeManifest manifest"));
 		Assert.True(Shown("MenuCanvas/Main/NewGame"));
+		NoException();
+	}
+
+	// Offline, a new game plays from the bundles an online run left in the cache, unless a new version cleaned it out.
+	[Theory]
+	[InlineData(1, "GameScene")]
+	[InlineData(0, "loadingScene")]
+	public void OfflineANewGamePlaysFromTheBundleCache(int versionPlayed, string scene)
+	{
+		PlayerPrefs.SetInt("Tutorial", 1);
+		Launch();
+		PlayerPrefs.SetInt("version", versionPlayed);
+		Restart(true);
+		Play("click PlayOffline", "click NewGame", "wait 2");
+		Assert.Equal(scene, Application.loadedLevelName);
 		NoException();
 	}
 

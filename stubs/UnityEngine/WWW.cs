@@ -1,4 +1,5 @@
-// Part of the stand-in for Unity: WWW (HTTP GET and file:// reads, finished when constructed) and Caching.
+// Part of the stand-in for Unity: WWW (HTTP GET and file:// reads, finished when constructed) and Caching (the bundle
+// cache: a folder under persistentDataPath).
 using System;
 using System.IO;
 using System.Net.Http;
@@ -32,11 +33,28 @@ namespace UnityEngine
 			catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
 		}
 		public void Dispose() { }
+
+		// As Unity: a bundle cached by its file name and this version loads from the cache, else it is downloaded and kept there.
+		public static WWW LoadFromCacheOrDownload(string url, int version)
+		{
+			string file = Path.Combine(Caching.path, Path.GetFileName(new Uri(url).AbsolutePath), version.ToString());
+			if (File.Exists(file)) return new WWW(new Uri(file).AbsoluteUri);
+			var download = new WWW(url);
+			if (download.error != null) return download;
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllBytes(file, download.bytes);
+			return download;
+		}
 	}
 
 	public static class Caching
 	{
+		internal static string path => Path.Combine(Application.persistentDataPath, "UnityCache");
 		public static bool ready => true;
-		public static bool CleanCache() => true;
+		public static bool CleanCache()
+		{
+			if (Directory.Exists(path)) Directory.Delete(path, true);
+			return true;
+		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the AssetBundles plug-in's manager: downloads bundles from the set URL with WWW and loads their scenes through SceneManager.
+// Stand-in for the AssetBundles plug-in's manager: loads bundles from Unity's cache or downloads them from the set URL, and loads their scenes through SceneManager.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,7 +30,7 @@ namespace AssetBundles
                 DontDestroyOnLoad(go);
                 current = go.AddComponent<AssetBundleManager>();
             }
-            if (!IsBundleLoaded(name) && !IsBundleLoading(name)) current.loading[name] = new WWW(BaseDownloadingURL + name);
+            if (!IsBundleLoaded(name) && !IsBundleLoading(name)) current.loading[name] = WWW.LoadFromCacheOrDownload(BaseDownloadingURL + name, 0);
         }
 
         public static IEnumerator Initialize(string manifestName)
