@@ -10,7 +10,7 @@ using UnityEngine.UI;
 // The typed commands a person (or a test) plays the game with.
 public static class Commands
 {
-	public const string Help = "commands: click <path> | tap <name> | axis <name> <value> | button <name> <0|1> | walk <name> | wait <seconds> | show | quit";
+	public const string Help = "commands: click <path> | tap <name> | axis <name> <value> | slide <path> <value> | button <name> <0|1> | walk <name> | wait <seconds> | show | quit";
 
 	// Runs one command line and returns what it prints; quit gives null. An exception is logged, as Unity does.
 	public static string Run(string line)
@@ -31,6 +31,7 @@ public static class Commands
 			case "tap": return Tap(arg);
 			case "walk": return Walk(arg);
 			case "axis": CnInputManager.SetAxis(a[0], Num(a[1])); return "";
+			case "slide": return Slide(a[0], Num(a[1]));
 			case "button": CnInputManager.SetButton(a[0], a[1] == "1"); return "";
 			case "wait": EngineHost.Run(Num(arg)); return "";
 			case "show": return Show();
@@ -81,6 +82,16 @@ public static class Commands
 		if (b != null) b.onClick.Invoke();
 		else if (t != null) t.isOn = !t.isOn;
 		else return "not a button or toggle: " + path;
+		EngineHost.Frame();
+		return "";
+	}
+
+	// Drags a slider to that value; its onValueChanged fires.
+	static string Slide(string path, float value)
+	{
+		Slider s = Find(path)?.GetComponent<Slider>();
+		if (s == null) return "not a slider: " + path;
+		s.value = value;
 		EngineHost.Frame();
 		return "";
 	}

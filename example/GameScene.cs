@@ -14,23 +14,26 @@ public static partial class Scenes
 {
 	static void Game(bool tutorial)
 	{
-		// The world
+		// The world. The island's top is at Ground in both scenes (creeps wander on terrain at 10 or more); the sea lies at 10,
+		// and in the tutorial at 0: GameBoat holds the boat at these heights.
+		float sea = tutorial ? 0 : 10;
 		Transform world = Go("World").transform;
 		Box("Island", world, new Vector3(0, Ground - 0.5f, 0), new Vector3(100, 1, 100)).tag = "Terrain";
-		GameObject water = Box("Water", world, new Vector3(0, 10, 0), new Vector3(1000, 10, 1000), true);
+		GameObject water = Box("Water", world, new Vector3(0, sea, 0), new Vector3(1000, 10, 1000), true);
 		water.GetComponent<BoxCollider>().center = new Vector3(0, -5, 0);
 		water.AddComponent<MeshRenderer>().material = Mat();
 		DB_Item waterItem = water.AddComponent<DB_Item>();
 		Set(waterItem, "id", (int)AllItems.BadWater, "count", 1, "maxCount", 2);
 		waterItem.DontDestroyOnPickup = waterItem.DontUsePool = true;
 		water.AddComponent<GameWater>();
-		// The west edge of the island (the streamed segments reach east and north of it).
-		Go("Shore", world, -49, Ground, 0);
-		// The sea floor around the island: a beach of terraces a step lower each (boxes hold no slope; one floor never
-		// lies under the next: the game's step check takes the last, lowest, hit), down to where a swimmer's head is above the water.
-		for (int k = 1; k <= 4; k++)
+		// The west edge of the island (the streamed segments reach east and north of it); in the tutorial, the beach below it.
+		Go("Shore", world, tutorial ? -73 : -49, Ground, 0);
+		// The shore and the sea floor around the island: terraces a step lower each, down to the sea and on to where a swimmer's
+		// head is above the water (boxes hold no slope; one floor never lies under the next: the game's step check takes the last, lowest, hit).
+		int steps = (int)((Ground - sea) / 0.45f) + 3;
+		for (int k = 1; k <= steps; k++)
 		{
-			float a = 49 + k, b = k < 4 ? a + 1 : 500, y = Ground - 0.5f - 0.45f * k;
+			float a = 49 + k, b = k < steps ? a + 1 : 500, y = Ground - 0.5f - 0.45f * k;
 			foreach (int s in new[] { -1, 1 })
 			{
 				Box("Seabed", world, new Vector3(s * (a + b) / 2, y, 0), new Vector3(b - a, 1, 2 * b));
@@ -41,7 +44,7 @@ public static partial class Scenes
 		Pot(pot);
 		GameObject fire = Box("Campfire", world, new Vector3(-5, Ground + 0.2f, 2.5f), new Vector3(1, 0.4f, 1));
 		Fire(fire, true);
-		GameObject boat = Box("Boat", world, new Vector3(55, 10, 0), new Vector3(2, 0.6f, 4));
+		GameObject boat = Box("Boat", world, new Vector3(51 + steps, sea, 0), new Vector3(2, 0.6f, 4));
 		CharacterController boatCc = boat.AddComponent<CharacterController>();
 		boatCc.enabled = false;
 		Set(boat.AddComponent<GameBoat>(), "cc", boatCc, "seatPosition", Go("Seat", boat.transform, 0, 0.5f).transform);
@@ -226,6 +229,12 @@ public static partial class Scenes
 		ic.tabName = Txt("TabName", pp, "Inventory");
 		Button close = Btn("Close", pp, () => ic.SetActivePanel(game), "Close");
 		Tgl("Sound", pp, settings.SetSound, true, "Sound");
+		// The camera's sensitivity, from the control's 1.
+		Slider sensitivity = Ui("Sensitivity", pp).AddComponent<Slider>();
+		sensitivity.value = sensitivity.minValue = 1;
+		sensitivity.maxValue = 10;
+		sensitivity.onValueChanged.AddListener(userControl.ChangeSensetivity);
+		Txt("Label", sensitivity.transform, "Sensitivity");
 		Btn("GoldVideo", pp, () => ads.ShowRewardedVideo(1), "+5 gold");
 		GameObject shop = Ui("Shop", pp);
 		BillingItem offer = shop.AddComponent<BillingItem>();
@@ -296,9 +305,6 @@ public static partial class Scenes
 		Set(cs, "DB", inventory, "firetext", Txt("CookTime", cp), "itemName", Txt("ItemName", cp), "itemImage", Img("ItemImage", cp), "temperatureText", Txt("Temperature", cp),
 			"temperatureFill", Bar("TemperatureBar", cp), "craftRoot", Ui("Ingredients", cp).transform);
 		cs.prefab = craftSlotPrefab;
-		var cookDb = new DataService(InventoryDB.DB_COOK_KEY);
-		foreach (string name in cookDb.GetAllTableNames()) Slot<CookingSlot>(name, ic.containerCooking.transform).InitializeSlot(name, 1);
-		cookDb.Close();
 		Btn("Cook", cp, cs.CookButton, "Cook");
 		Btn("Close", cp, () => ic.SetActivePanel(game), "Close");
 
@@ -344,7 +350,7 @@ public static partial class Scenes
 		Pickup(AllItems.Bucket, tw, 0, -17);
 		Pickup(AllItems.Torch, tw, 8, 4); // by the tree: the chopping lesson ends when a torch is picked up
 		for (int i = 0; i < 5; i++) Pickup(AllItems.Stick, tw, 3 + i, -6); // the five sticks a tent takes
-		Box("TutorialEnd", tw, new Vector3(70, 10, 0), new Vector3(4, 4, 30), true).AddComponent<Scenario.TutorialTrigger>();
+		Box("TutorialEnd", tw, boat.transform.position + new Vector3(0, 0, 20), new Vector3(30, 4, 4), true).AddComponent<Scenario.TutorialTrigger>(); // off the island, ahead of the boat
 		GameObject rock = Box("CaveRock", tw, new Vector3(0, Ground + 4, -22), new Vector3(3, 3, 1));
 		Image back = Img("Back", g, false);
 		GameObject gesture = Gesture("Gesture", g);

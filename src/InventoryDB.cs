@@ -49,6 +49,7 @@ public class InventoryDB : MonoBehaviour
 		// Creating DataBases
 		craftDB = new DataService(DB_CRAFT_KEY);
 		cookDB = new DataService(DB_COOK_KEY);
+		CreatingCraftSlots<GameCook.CookingSlot>(InterfaceController.Instance.containerCooking.transform, cookDB, prefabSlotCook, ItemTypes.None);
 		if (Application.loadedLevelName == "TutorialEvolve" || Application.loadedLevelName == "TutorialEvolveNewBU")
 		{
 			ConnectTutorialDB();

@@ -80,7 +80,7 @@ public class CraftingTests : IslandTest
 		Play("walk CookingPot", "wait 3.1");
 		Assert.Equal(23, pot.temperature);
 		Play("click CookingButton");
-		Assert.Contains("Ingredients/CraftSlot(Clone) [slot] BadWater", Play("click Recipes/FreshWater", "show"));
+		Assert.Contains("Ingredients/CraftSlot(Clone) [slot] BadWater", Choose<CookingSlot>(AllItems.FreshWater));
 		Play("click CookingCanvas/Cook");
 		Assert.NotNull(ErrorText());
 		Play("click ErrorPanel/Close");

@@ -30,6 +30,13 @@ public class TutorialTests : GameTest
 		Play("wait 1.2");
 	}
 
+	// Down the island's cliff into the sea by the boat, a step back from it (so the tap reaches the boat alone), on board.
+	static void Board()
+	{
+		Play("walk Boat", "wait 1.5", "axis Vertical -1", "wait 0.3", "axis Vertical 0", "wait 0.3", "tap Boat", "wait 1.2");
+		Assert.Equal("Seat", PlayerStats.instance.transform.parent.name);
+	}
+
 	static void StartTutorial()
 	{
 		NewGame(true);
@@ -59,7 +66,10 @@ public class TutorialTests : GameTest
 		Choose<InventorySlot>(AllItems.Bucket);
 		Play("click Equip", "click PlayerCanvas/Close");
 		Assert.Equal("Tap on any water.", Tip());
-		Play("walk Shore", "tap Water", "wait 2", "walk CookingPot", "wait 0.5", "click CookingButton");
+		// Down the island's cliff to the beach for water, and back up the shore's steps.
+		Play("walk Shore", "wait 1", "tap Water", "wait 2", "axis Vertical -1", "wait 5", "axis Vertical 0");
+		Assert.Equal(Scenes.Ground, PlayerStats.instance.transform.position.y, 1);
+		Play("walk CookingPot", "wait 0.5", "click CookingButton");
 		Choose<GameCook.CookingSlot>(AllItems.FreshWater);
 		Play("click CookingCanvas/Cook", "wait 2", "click CookingCanvas/Close", "click Bag", "click TabButtons/Inventory");
 		Assert.Equal("Drink pure water", Tip());
@@ -98,7 +108,7 @@ public class TutorialTests : GameTest
 		// By day the tent refuses; at night sleeping in it passes the night.
 		TapAhead();
 		Assert.Equal("You can sleep only at night.", ErrorText());
-		Play("click ErrorPanel/Close", "wait 40");
+		Play("click ErrorPanel/Close", "wait 34");
 		Assert.True(SunController.isNight());
 		TapAhead();
 		Assert.Equal(2, TOD_Sky.Instance.Cycle.Day);
@@ -119,10 +129,8 @@ public class TutorialTests : GameTest
 		Object.FindObjectsOfType<DB_Item>().Single(x => x.id == (int)AllItems.Meat).name = "DroppedMeat";
 		Play("click Battle", "walk DroppedMeat", "tap DroppedMeat", "wait 2");
 		Assert.Equal("Come to boat and tap on it.", Tip());
-		// A step back from the boat, into the water, so the tap reaches the boat alone.
-		Play("walk Boat", "axis Vertical -1", "wait 0.3", "axis Vertical 0", "wait 0.3", "tap Boat", "wait 1.2");
+		Board();
 		Assert.Equal("Leave this island.", Tip());
-		Assert.Equal("Seat", PlayerStats.instance.transform.parent.name);
 	}
 
 	[Fact]
@@ -130,7 +138,8 @@ public class TutorialTests : GameTest
 	{
 		StartTutorial();
 		Assert.False(PlayerPrefs.HasKey("Tutorial"));
-		Play("walk TutorialEnd", "wait 3");
+		Board();
+		Play("axis Vertical 1", "wait 6", "axis Vertical 0", "wait 3");
 		Assert.True(PlayerPrefs.HasKey("Tutorial"));
 		Assert.Equal("GameScene", Application.loadedLevelName);
 		Assert.NotNull(Object.FindObjectOfType<SaveController>());

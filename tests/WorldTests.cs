@@ -85,6 +85,21 @@ public class WorldTests : IslandTest
 	}
 
 	[Fact]
+	public void TheSensitivitySliderTurnsThePlayerFurther()
+	{
+		Transform p = Player.transform;
+		float Turn()
+		{
+			float yaw = p.eulerAngles.y;
+			Play("axis MouseTouchX 1000", "wait 0.02", "axis MouseTouchX 0", "wait 0.1");
+			return Mathf.Repeat(p.eulerAngles.y - yaw, 360);
+		}
+		Assert.Equal(20, Turn(), 1);
+		Play("click Bag", "slide Sensitivity 3", "click PlayerCanvas/Close");
+		Assert.Equal(60, Turn(), 1);
+	}
+
+	[Fact]
 	public void PlayerSwimsAfloatOffTheShoreAndWalksOutOfTheWater()
 	{
 		Transform p = Player.transform;
@@ -100,5 +115,38 @@ public class WorldTests : IslandTest
 		Assert.False((bool)swim.GetValue(character));
 		Assert.True(p.position.x > -50);
 		Assert.Equal(Scenes.Ground, p.position.y, 1);
+	}
+}
+
+// PlayerController, the first-person controller that no scene holds, on a player as a Unity user sets one up.
+public class FirstPersonTests : GameTest
+{
+	[Fact]
+	public void PlayerControllerWalksAndTurnsByTheAxesWithItsAnimator()
+	{
+		PlayerController controller = null;
+		EngineHost.RegisterScene("Test", () =>
+		{
+			Scenes.Box("Ground", null, new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
+			GameObject player = Scenes.Go("Player", null, 0, 1, 0);
+			player.AddComponent<CharacterController>();
+			player.AddComponent<Rigidbody>().isKinematic = true; // PlayerController reads its fall speed from the body
+			player.AddComponent<AudioSource>();
+			Animator anim = player.AddComponent<Animator>();
+			anim.applyRootMotion = true;
+			anim.SetRootMotion("Forward", 1);
+			GameObject eye = Scenes.Go("Camera", player.transform, 0, 0.7f);
+			eye.tag = "MainCamera";
+			eye.AddComponent<Camera>();
+			controller = Scenes.Set(player.AddComponent<PlayerController>(), "m_Animator", anim, "walkSpeed", 3f);
+		});
+		Load("Test", 0.1f);
+		Transform p = controller.transform;
+		Play("axis Vertical 1", "wait 1", "axis Vertical 0", "wait 0.5");
+		Assert.InRange(p.position.z, 2.5f, 3.5f);
+		Assert.Equal(1, p.position.y, 2);
+		Play("axis MouseTouchX 450", "wait 0.02", "axis MouseTouchX 0", "axis Vertical 1", "wait 1", "axis Vertical 0", "wait 0.5");
+		Assert.Equal(90, p.eulerAngles.y, 0);
+		Assert.InRange(p.position.x, 2.5f, 3.5f);
 	}
 }

@@ -42,12 +42,18 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state, stateTime);
 
-		// Each state plays a clip of one second; scripts on the object get OnAnimatorMove as in Unity.
+		// Each state plays a clip of one second; scripts on the object get OnAnimatorMove as in Unity. With none to take it,
+		// root motion that is on moves the object itself, through its CharacterController when it has one.
 		void Update()
 		{
 			stateTime += Time.deltaTime * speed;
 			deltaPosition = motionParameter != null && values.TryGetValue(motionParameter, out var f) && f is float v ? transform.forward * (v * motionSpeed * speed * Time.deltaTime) : Vector3.zero;
-			foreach (var m in GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled)) Engine.Call(m, "OnAnimatorMove");
+			var scripts = GetComponents<MonoBehaviour>().Where(m => Engine.Find(m.GetType(), "OnAnimatorMove", 0) != null).ToArray();
+			foreach (var m in scripts.Where(m => m.isActiveAndEnabled)) Engine.Call(m, "OnAnimatorMove");
+			if (scripts.Length > 0 || !applyRootMotion) return;
+			var cc = GetComponent<CharacterController>();
+			if (cc != null && cc.enabled) cc.Move(deltaPosition);
+			else transform.position += deltaPosition;
 		}
 	}
 

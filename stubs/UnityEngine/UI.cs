@@ -86,10 +86,16 @@ namespace UnityEngine.UI
 
 	public class Slider : UIBehaviour
 	{
+		public class SliderEvent : UnityEvent<float> { }
 		float v;
+		public SliderEvent onValueChanged { get; } = new SliderEvent();
 		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1;
-		public float value { get => v; set => v = Mathf.Clamp(value, minValue, maxValue); }
+		public float value
+		{
+			get => v;
+			set { float c = Mathf.Clamp(value, minValue, maxValue); if (c == v) return; v = c; onValueChanged.Invoke(c); }
+		}
 	}
 
 	public class Dropdown : UIBehaviour
