@@ -56,6 +56,7 @@ public class AdvertiseService : MonoBehaviour,AppodealAds.Unity.Common.IRewarded
     {
         if (Appodeal.isLoaded(Appodeal.REWARDED_VIDEO))
         {
+            rewartId = -1;
             Appodeal.show(Appodeal.REWARDED_VIDEO);
         }
     }

@@ -29,6 +29,9 @@ public class AquaLens : MonoBehaviour
     void OnEnable()
     {
         GameEvents.EventManager.Instance.dryLense += StartDrying;
+        // Disabling the lens stopped a running drying; it goes on from there.
+        if (dryEnum != null)
+            StartCoroutine(dryEnum);
     }
     void OnDisable()
     {

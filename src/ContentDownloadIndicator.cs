@@ -51,8 +51,8 @@ public class ContentDownloadIndicator
 
             settingsButton.SetActive(state);
 
-            panelAnimator.ResetTrigger("In");
-            panelAnimator.SetTrigger("Out");
+            panelAnimator.ResetTrigger(state ? "In" : "Out");
+            panelAnimator.SetTrigger(state ? "Out" : "In");
         }
     }
 

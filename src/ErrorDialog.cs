@@ -78,6 +78,7 @@ public class ErrorDialog : MonoBehaviour {
 	public ErrorDialog()
 	{
 		errorString = new Dictionary<ErrorType, string>();
+		errorAction = new Dictionary<ErrorType, UnityAction>();
 
 		errorString.Add (ErrorType.CantSleep, "You can sleep only at night.");
 
@@ -133,8 +134,9 @@ public class ErrorDialog : MonoBehaviour {
         if (actionType != ActionType.onlyCansel)
         {
             UnityAction errorBehaviour;
-            errorAction.TryGetValue(ErrorType.Fishing, out errorBehaviour);
-            ActionButton.GetComponent<Button>().onClick.AddListener(errorBehaviour);
+            RemoveListeners(ActionButton);
+            if (errorAction.TryGetValue(error, out errorBehaviour))
+                ActionButton.GetComponent<Button>().onClick.AddListener(errorBehaviour);
         }
     }
 

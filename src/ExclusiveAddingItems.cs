@@ -78,6 +78,7 @@ public class ExclusiveAddingItems : MonoBehaviour
     /// Nothing here sets it false, so Rotate keeps turning the background while the panel lives.
     /// </summary>
     private bool rotate = true;
+    private IEnumerator rotating;
 
     #region UnityMethods
 
@@ -134,9 +135,8 @@ public class ExclusiveAddingItems : MonoBehaviour
         {
             if (Instance.toNextStage)
             {
-                // Adding or taking a whole unit of alpha overshoots, and Color clamps it to 1 or
-                // 0.
-                img.color += Color.black * (isPlus ? 1 : -1);
+                // Sets alpha to exactly 1 or 0.
+                img.color += Color.black * (isPlus ? 1 - img.color.a : -img.color.a);
                 yield break;
             }
             img.color += Color.black * Time.deltaTime * speedPerSecond * (isPlus ? 1 : -1);
@@ -165,10 +165,13 @@ public class ExclusiveAddingItems : MonoBehaviour
 
         Image IMG = bg.GetComponent<Image>();                                  // затемнение фона
         // Alpha is dropped to zero so the fade-in starts from transparent.
-        IMG.color -= Color.black;
+        IMG.color -= Color.black * IMG.color.a;
         yield return AlphaFade(bg.GetComponent<Image>(), true, 1);
         // Started, not awaited, so rotation runs beside the rest of the sequence.
-        StartCoroutine(Rotate(bg, 10f));                                           // Затем фон начинает вращаться
+        if (rotating != null)
+            StopCoroutine(rotating);
+        rotating = Rotate(bg, 10f);
+        StartCoroutine(rotating);                                           // Затем фон начинает вращаться
 
         // An empty text plays the random joke lines instead of a given message.
         if (text == string.Empty)
@@ -189,19 +192,19 @@ public class ExclusiveAddingItems : MonoBehaviour
     private IEnumerator FunnyTexts()                                // Смешная серия текста, запускается сама в функции Scripting
     {
         // Each stage first zeroes text alpha so the new line fades in from transparent.
-        actionText.color -= Color.black;
+        actionText.color -= Color.black * actionText.color.a;
         SetRandomText(actionText, sPre);
 
         yield return AlphaFade(actionText, true, 1);
         yield return AlphaFade(actionText, false, 1);
 
-        actionText.color -= Color.black;
+        actionText.color -= Color.black * actionText.color.a;
         SetRandomText(actionText, sAct);
 
         yield return AlphaFade(actionText, true, 1);
         yield return AlphaFade(actionText, false, 1);
 
-        actionText.color -= Color.black;
+        actionText.color -= Color.black * actionText.color.a;
         SetRandomText(actionText, sPost);
 
         yield return AlphaFade(actionText, true, 1);                    // На финальной стадии выводиться извещение о выдачи

@@ -54,7 +54,7 @@ internal class IconDynamic : MonoBehaviour {
             // Scale runs from 1 at progress 0 down to _scaleFinish at progress 1; with 0.4 and
             // progress 0.5 it is 0.7.
             float scale = (1 - progress) * (1 - _scaleFinish) + _scaleFinish;
-            rect.anchoredPosition = Vector2.Lerp (_start, _finish, _time);
+            rect.anchoredPosition = Vector2.Lerp (_start, _finish, progress);
             rect.localScale = Vector3.one * scale;
             _time += Time.deltaTime;
         }

@@ -129,8 +129,8 @@ public class SoundSystem : MonoBehaviour
             yield break;
         }
         // 30 steps of 0.03 s and 0.03 volume, about 0.9 s each way. From 1.0 it dips to about 0.1
-        // and returns to 1.0; volume is clamped to 0..1, so from 0.5 it bottoms at 0 and ends at
-        // 0.9.
+        // and returns to 1.0; volume is clamped to 0..1, so from 0.5 it bottoms at 0, and the rise
+        // stops at the set volume.
         for (int i = 0; i < 30; i++)
         {
             yield return new WaitForSeconds(0.03f);
@@ -143,7 +143,7 @@ public class SoundSystem : MonoBehaviour
         for (int i = 0; i < 30; i++)
         {
             yield return new WaitForSeconds(0.03f);
-            audioSource.volume = audioSource.volume + 0.03f;
+            audioSource.volume = Mathf.Min(audioSource.volume + 0.03f, MySingleton.Instance.masterVolume);
         }
 
         this._musicSwap = null;

@@ -148,6 +148,13 @@ public class EditorHelperTests : GameTest
 		Assert.True(lens.enabled);
 		EngineHost.Run(1f);
 		Assert.False(lens.enabled);
+		// Switched off and on while drying, it still dries.
+		GameEvents.EventManager.Instance.DryLense();
+		EngineHost.Run(0.5f);
+		lens.gameObject.SetActive(false);
+		lens.gameObject.SetActive(true);
+		EngineHost.Run(3f);
+		Assert.False(lens.enabled);
 	}
 
 	[Fact]

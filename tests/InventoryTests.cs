@@ -11,6 +11,7 @@ public class InventoryTests : IslandTest
 	public void ATapOnAPickupInReachAddsItWithLogAndIcon()
 	{
 		DB_Item banana = Item("Banana");
+		Scenes.Set(Object.FindObjectOfType<Effect2DMoveIcon>(), "Duration", 2f);
 		Play("walk Banana");
 		Assert.NotNull(banana.icon);
 		Play("tap Banana", "wait 0.5");
@@ -22,6 +23,10 @@ public class InventoryTests : IslandTest
 		Assert.Null(banana.icon);
 		Assert.Equal("Banana", Commands.Find("Effects/MoveIcon").GetComponent<Image>().sprite.name);
 		Assert.Contains("Log/LoggingSlot [slot] Banana x1", Play("show"));
+		// A two-second flight is still on its way to the bag after one second.
+		Play("wait 1");
+		Vector2 icon = ((RectTransform)Commands.Find("Effects/MoveIcon").transform).anchoredPosition, bag = Commands.Find("Bag").GetComponent<RectTransform>().anchoredPosition;
+		Assert.InRange(Vector3.Distance(icon, bag), 100, 1000);
 	}
 
 	[Fact]

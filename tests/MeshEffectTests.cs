@@ -57,6 +57,11 @@ public class MeshEffectTests : GameTest
 		z.sprite = new Sprite();
 		// Blank placeholder art has no geometry, so the label's own mesh is dropped.
 		Assert.Empty(Modify(z, V(0, 0, White), V(1, 0, White), V(0, 1, White)));
+		// A quad of four vertices is drawn as its two triangles, each corner mapped to its own texture point.
+		z.sprite.OverrideGeometry(new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) }, new ushort[] { 0, 2, 1, 2, 3, 1 });
+		var quad = Modify(z);
+		Assert.Equal(new[] { (0f, 0f), (0f, 300f), (600f, 0f), (0f, 300f), (600f, 300f), (600f, 0f) }, quad.Select(u => (u.position.x, u.position.y)));
+		Assert.Equal(quad.Select(u => (u.position.x / 600, u.position.y / 300)), quad.Select(u => (u.uv0.x, u.uv0.y)));
 		var verts = Enumerable.Range(0, 6).Select(i => V(i, i, White)).ToList();
 		z.ModifyVertices(verts);
 		Assert.Equal(new[] { 300f, 0, 300, 300, 0, 300 }, verts.Select(u => u.position.z));

@@ -53,6 +53,9 @@ public class ServicesTests : GameTest
 		Assert.Equal("You can sleep only at night.", ErrorText());
 		Play("click ErrorPanel/Action");
 		Assert.Equal(1, acted);
+		ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.CraftFail, ErrorDialog.ActionType.onlyAction);
+		Assert.Equal("Not enough resources! Do you wanna get it? Ads will be shown!", ErrorText());
+		Assert.Null(Commands.Find("ErrorPanel/Close"));
 
 		ErrorDialog.Instance.SetError("Free text", () => acted++, () => cancelled++);
 		Assert.Equal("Free text", ErrorText());
@@ -102,6 +105,11 @@ public class ServicesTests : GameTest
 		Assert.Equal(1, audio.volume);
 		EngineHost.Run(3);
 		Assert.Equal("jungleNight", audio.clip.name);
+		// Muted while the music changes: the change does not raise it again.
+		water.position = new Vector3(0, 20, 0);
+		EngineHost.Run(0.5f);
+		Play("click PlayerCanvas/Sound", "wait 3");
+		Assert.Equal(0, audio.volume);
 	}
 
 	[Fact]
@@ -125,6 +133,11 @@ public class ServicesTests : GameTest
 		Play("click GoldVideo", "wait 2");
 		Assert.Equal(gold + 5, PlayerPrefs.GetInt(PlayerStats.GOLD_KEY));
 		Assert.Null(ErrorText());
+		// A video shown without a reward asked for grants none.
+		Appodeal.LoadForTest(Appodeal.REWARDED_VIDEO);
+		AdvertiseService.Instance.ShowNonSkipableAds();
+		Play("wait 2");
+		Assert.Equal(gold + 5, PlayerPrefs.GetInt(PlayerStats.GOLD_KEY));
 	}
 
 	[Fact]

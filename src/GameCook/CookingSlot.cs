@@ -24,6 +24,7 @@ namespace GameCook
 
 			SetActiveCountText(false);
 			image.color = Color.white;
+			countText.text = count.ToString();
 
 			// Count text and colour are reset on every call; sprite and name are only reloaded
 			// when the id changes.
@@ -33,7 +34,6 @@ namespace GameCook
 			this.id = id;
 			// The item id is cast straight to AllItems, so ids must match that enum's values.
 			_typeItem = (AllItems)id;
-			countText.text = count.ToString();
 
 			nameRes = _typeItem.ToString();
 			image.sprite = DB_Core.GetItemSprite(nameRes);

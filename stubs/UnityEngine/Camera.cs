@@ -86,8 +86,11 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Vector2[] vertices { get; } = new Vector2[0];
-		public Vector2[] uv { get; } = new Vector2[0];
+		public Vector2[] vertices { get; private set; } = new Vector2[0];
+		public Vector2[] uv { get; private set; } = new Vector2[0];
+		public ushort[] triangles { get; private set; } = new ushort[0];
+		// Vertices in the sprite's rect: a placeholder's rect is its whole 1x1 texture, one unit a pixel, pivot at the corner.
+		public void OverrideGeometry(Vector2[] vertices, ushort[] triangles) { this.vertices = uv = vertices; this.triangles = triangles; }
 	}
 
 	public class Font : Object { }

@@ -11,7 +11,7 @@ namespace UnityEngine.UI
         public Sprite sprite;
  
 		/// <summary>
-		/// Discards the existing geometry and rebuilds it from the sprite's vertices, scaled by 600
+		/// Discards the existing geometry and rebuilds it from the sprite's triangles, scaled by 600
 		/// in x and 300 in y. The sprite must be assigned.
 		/// </summary>
 		public override void ModifyMesh(VertexHelper vertexHelper)
@@ -22,13 +22,14 @@ namespace UnityEngine.UI
 			var vertexList = new List<UIVertex>();
 
 			vertexHelper.Clear();
-			foreach (Vector2 sv in sprite.vertices)
+			foreach (ushort t in sprite.triangles)
             {
+                Vector2 sv = sprite.vertices[t];
                 vertexList.Add(new UIVertex()
                 {
                     color = Color.white,
                     position = new Vector3(sv.x * 600, sv.y * 300,0),
-                    uv0 = sprite.uv[0],
+                    uv0 = sprite.uv[t],
                     uv1 = sprite.uv[1]
                 });
 			}
