@@ -140,9 +140,9 @@ public static partial class Scenes
 		Set(sound, "audioSource", sound.GetComponent<AudioSource>());
 		sound.player = player.transform;
 		foreach (FieldInfo f in typeof(SoundSystem).GetFields().Where(f => f.FieldType == typeof(AudioClip))) f.SetValue(sound, new AudioClip { name = f.Name });
-		// The autosave keeps placed objects in the world; in the tutorial the save controller is switched off (it
-		// saves nothing there), but placing and game over still reach it.
-		Set(sys.AddComponent<SaveController>(), "activate", new GameObject[0], "isDestroyOnSave", false).enabled = !tutorial;
+		// In the tutorial the save controller is switched off (it saves nothing there), but placing and game over
+		// still reach it.
+		Set(sys.AddComponent<SaveController>(), "activate", new GameObject[0]).enabled = !tutorial;
 		if (!tutorial)
 		{
 			sys.AddComponent<LocationLoader>();

@@ -205,7 +205,7 @@ public class ContentManager : MonoBehaviour
     public void SaveConfig(Config config, string path)
     {
         var str = JsonUtility.ToJson(config);
-        GALMEZA.Patterns.Base.SaveFile(str.Select(c => (byte)c).ToArray(), path);
+        GALMEZA.Patterns.Base.SaveFile(Encoding.UTF8.GetBytes(str), path);
     }
 
     public Config LoadLocalConfig(string path)
@@ -234,7 +234,7 @@ public class ContentManager : MonoBehaviour
             yield return null;
         }
         if (download.error != null) Debug.LogError("LoadingBundle error" + download.error);
-        GALMEZA.Patterns.Base.SaveFile(download.text.Select(c => (byte)c).ToArray(), savePath + dataName);
+        else GALMEZA.Patterns.Base.SaveFile(download.bytes, savePath + dataName);
         download.Dispose();
     }
 

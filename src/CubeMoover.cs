@@ -21,7 +21,7 @@ public class CubeMoover : MonoBehaviour
 	void Start()
 	{
 		anims = GetComponentsInChildren<Animator>();
-		oldPos = transform.position;
+		oldPos = transform.parent.position;
 		newPos = oldPos + Vector3.up * 2;
 		selfTrans = transform.parent;
 	}

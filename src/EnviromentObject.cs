@@ -27,8 +27,9 @@ public class EnviromentObject : MonoBehaviour, IEnviromentObject
 
     public virtual void OnEnable()
     {
-        // HP is restored on every enable, which includes respawn from the pool.
+        // HP and hittability are restored on every enable, which includes respawn from the pool.
         HP = maxHp;
+        isHitAble = true;
     }
 
     public virtual float GetDamage(int damage, GameItems.DamageType damageType, RaycastHit hit, Transform sender)
@@ -41,8 +42,8 @@ public class EnviromentObject : MonoBehaviour, IEnviromentObject
         if (!isHitAble) return (float) HP/maxHp;
         HP -= damage;
         if(HP >0)return (float) HP/maxHp;
-        // Cleared before Destroy so hits during despawn cannot destroy twice; OnEnable does not
-        // reset it.
+        // Cleared before Destroy so hits during despawn cannot destroy twice; OnEnable sets it
+        // again.
         isHitAble = false;
         Destroy();
         return (float)HP / maxHp;

@@ -29,10 +29,10 @@ public class GameFire:InteractableBase, PlaceAble
 	[SerializeField]
 	private Collider trigger;
 	/// <summary>
-	/// Runs for the object's lifetime; when unlit it yields one frame per loop, so it idles without
-	/// blocking.
+	/// Runs while the object is active, started again on each enable (a respawn from the pool); when
+	/// unlit it yields one frame per loop, so it idles without blocking.
 	/// </summary>
-	IEnumerator Start()
+	IEnumerator Burning()
 	{
 		Debug.LogWarning("Start ENUMER");
 		while(true)
@@ -59,6 +59,11 @@ public class GameFire:InteractableBase, PlaceAble
 			}
 			yield return null;
 		}
+	}
+
+	void OnEnable()
+	{
+		StartCoroutine(Burning());
 	}
 	 
 	public void Place()
@@ -121,8 +126,8 @@ public class GameFire:InteractableBase, PlaceAble
         if (warmable != null)
         {
             warmableObjects.Remove(collider.gameObject);
-            // This sends the current state to the objects still inside; the one that left gets no
-            // Warm(false) call from here.
+            // The one that left is no longer warmed; the objects still inside get the current state.
+            warmable.Warm(false);
             SetFire(fire);
         }
     }

@@ -189,6 +189,8 @@ public class InventoryDB : MonoBehaviour
 	{
         if (inventoryDB != null)
 		    inventoryDB.Close();
+		craftDB.Close();
+		cookDB.Close();
 	}
     #endregion
 

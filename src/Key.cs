@@ -15,7 +15,7 @@ public class Key
     switch (keyType)
     {
       case KeyTypes.BOOL:
-        return value[0] == 0;
+        return value[0] == '1';
 
       case KeyTypes.FLOAT:
         float result = 0f;

@@ -148,7 +148,7 @@ public class LocationManager : MonoBehaviour
                 SceneManager.UnloadScene(scenesToRemove[i]);
             }
 
-            scenesToRemove.Remove(scenesToRemove[i]);
+            scenesToRemove.RemoveAt(i--);
         }
     }
 
@@ -286,6 +286,8 @@ public class LocationManager : MonoBehaviour
                 var isLoaded = SceneManager.GetSceneByName(scene.sceneName).isLoaded;
                 if (isLoaded)
                 {
+                    // SceneLoaded will not come for it, so it leaves the pending list here.
+                    ToLoadScenes.Remove(scene);
                     continue;
                 }
                 Debug.LogWarning("AddScene");

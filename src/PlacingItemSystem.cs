@@ -318,7 +318,8 @@ public class PlacingItemSystem : MonoBehaviour
 		{
 			InventoryDB.inventoryDB.RemoveItem(_placeData.id,1);
 			// The next copy is loaded by item name from Resources; TurnOn is called without a
-			// TurnOff first, so the coroutine reference is replaced.
+			// TurnOff first, so the running coroutine is stopped here before it is replaced.
+			StopCoroutine(_placing);
 			TurnOn(placingItem = SmartPool.Instance.Spawn(Resources.Load("Items/" + DB_Core.IdToName(_placeData.id)) as GameObject));
 			_placeData = placingItem.GetComponent<PlaceItem>();
 		}

@@ -77,9 +77,10 @@ public class Rock : EnviromentObject {
 	
 	public void PeriodDrop(RaycastHit hit)
 	{
-		if (periodTrefabs == null) 
+		if (periodTrefabs == null || periodTrefabs.Length == 0) 
 		{
 			Debug.LogError ("dropPrefabs == null" );
+			return;
 		}
 		// Spawned 0.2 back toward the camera from the hit point.
 		InteractionController.instance.

@@ -20,7 +20,7 @@ public class SaveController : MonoBehaviour
   private GameObject tempGO;
   private string objPath;
   public GameObject[] activate;
-  public bool isDestroyOnSave = true;
+  public bool isDestroyOnSave = false;
   public List<GameObject> objects = new List<GameObject>();
 
   public static string loadPath

@@ -102,8 +102,9 @@ public class SunController : MonoBehaviour
     void UpdateInterfaceTime()
     {
         // Sidereal hours to degrees, -15 per hour: 6 h gives -90, 12 h gives -180. Sent every
-        // frame.
-        EventManager.Instance.UpdateInterfaceTime(-360f * TOD_Sky.Instance.LocalSiderealTime / 24f);
+        // frame while there is a sky.
+        if (TOD_Sky.Instance != null)
+            EventManager.Instance.UpdateInterfaceTime(-360f * TOD_Sky.Instance.LocalSiderealTime / 24f);
     }
 
 }

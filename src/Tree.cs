@@ -118,10 +118,11 @@ public class Tree : Rock {
     }
 
     private void Drop() {
-        var trr = TreeManager.instance.trees.FirstOrDefault(x => x.name == gameObject.name);
+        var splitedName = gameObject.name.Split(new[] { '(' })[0];
+        var trr = TreeManager.instance.trees.FirstOrDefault(x => x.name == splitedName);
 
         if (trr == null) {
-            Debug.LogError("Trr not found: " + gameObject.name);
+            Debug.LogError("Trr not found: " + splitedName);
             return;
 
         }

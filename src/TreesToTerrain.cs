@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 /// <summary>
 /// Editor helper. Ticking setParent re-parents every grandchild to the MeshCollider object beneath
@@ -18,7 +19,7 @@ public class TreesToTerrain : MonoBehaviour {
             setParent = false;
             foreach(Transform parrent in this.transform)
             {
-                foreach(Transform child in parrent)
+                foreach(Transform child in parrent.Cast<Transform>().ToArray())
                 {
                     // Casts down from 100 units above. If several mesh colliders are hit, the last
                     // one in RaycastAll's unordered result wins.

@@ -57,6 +57,19 @@ public class CombatTests : ActionTest
 	}
 
 	[Fact]
+	public void AnObjectBackFromThePoolTakesDamageAgain()
+	{
+		Equip(AllItems.MakeshiftStoneAxe);
+		EnviromentObject bush = Scenes.Box("Bush", null, new Vector3(0, Scenes.Ground + 1, 5), Vector3.one * 2).AddComponent<EnviromentObject>();
+		bush.HP = bush.maxHp = 5;
+		Play("click Battle", "walk Bush", "tap Bush", "wait 0.6");
+		Assert.False(bush.gameObject.activeSelf);
+		SmartPool.Instance.Spawn(bush.gameObject, new Vector3(0, Scenes.Ground + 1, 5), Quaternion.identity);
+		Play("walk Bush", "tap Bush", "wait 0.6");
+		Assert.False(bush.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void AWornAxeBreaksOnTheCreepItHurts()
 	{
 		Equip(AllItems.MakeshiftStoneAxe, 5);

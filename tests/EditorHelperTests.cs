@@ -38,7 +38,8 @@ public class EditorHelperTests : GameTest
 		icon.sprite = new Sprite { name = "Leaf" };
 		Set(tools.AddComponent<ChangeToAtals>(), "GetImages", true, "SetNew", true);
 		Collider terrain = Go("Terrain", null, 3, -1, 3).AddComponent<MeshCollider>();
-		Transform palm = Go("Palm", Go("Group", tools.transform).transform, 3, 0, 3).transform;
+		Transform group = Go("Group", tools.transform).transform;
+		Transform palm = Go("Palm", group, 3, 0, 3).transform, palm2 = Go("Palm", group, 3, 0, 3).transform;
 		Set(tools.AddComponent<TreesToTerrain>(), "setParent", true);
 		var optimize = Set(tools.AddComponent<Optimize>(), "O", true);
 		Application.streamingAssetsPath = Application.persistentDataPath;
@@ -47,6 +48,7 @@ public class EditorHelperTests : GameTest
 		Assert.Equal((ShadowCastingMode.Off, false, ReflectionProbeUsage.Off), (rock.shadowCastingMode, rock.receiveShadows, rock.reflectionProbeUsage));
 		Assert.Same(atlas, icon.sprite);
 		Assert.Same(terrain.transform, palm.parent);
+		Assert.Same(terrain.transform, palm2.parent);
 		Assert.False((bool)typeof(Optimize).GetField("O", Private).GetValue(optimize));
 		Assert.Equal("table", Assert.Single(Base.XmlSerial.ReadXml<List<MySingleton.DatabaseStuct>>(dataPath + "/DBStuctXML.xml")).tableName);
 		shadows.disableShadows = shadows.enableShadows = true;
@@ -60,6 +62,8 @@ public class EditorHelperTests : GameTest
 		Func<string, string, object> value = (type, text) => SetEnum(Set(new Key(), "value", text), "keyType", type).GetValue();
 		Assert.Equal(103f, value("FLOAT", "1x3"));
 		Assert.Equal("1x3", value("STRING", "1x3"));
+		Assert.Equal(true, value("BOOL", "1"));
+		Assert.Equal(false, value("BOOL", "0"));
 	}
 
 	[Fact]
@@ -116,10 +120,13 @@ public class EditorHelperTests : GameTest
 			ground = Go("Ground").AddComponent<MeshRenderer>();
 			sun = Go("Sun").AddComponent<TOD_Sky>();
 			fps = Set(Go("Fps").AddComponent<FPSTEST>(), "skyDome", sky, "sunControlelr", sun, "water", water, "canvases", new[] { hud }, "terrains", new[] { ground }, "Admincanvas", admin);
+			Go("Day").AddComponent<SunController>();
 		});
 		Assert.False(admin.activeSelf);
 		fps.SwapSkyEnable(); fps.SwapWaterEnable(); fps.SwapCanvases(); fps.SwapTerrains(); fps.SwapLocation(); fps.SwapActive(admin);
 		Assert.Equal(new[] { false, false, false, false, false, false, true }, new[] { sky.activeSelf, sun.enabled, water.activeSelf, hud.activeSelf, ground.enabled, location.activeSelf, admin.activeSelf });
+		EngineHost.Frame(); // the day clock runs on with the sky switched off
+		NoException();
 		fps.SwapSkyEnable(); fps.SwapLocation();
 		Assert.True(sky.activeSelf && sun.enabled && location.activeSelf);
 		Slider slider = Go("Slider").AddComponent<Slider>();
@@ -154,7 +161,7 @@ public class EditorHelperTests : GameTest
 	public void CubeRisesWhileThePlayerIsInsideAndSinksAfter()
 	{
 		Transform platform = Go("Platform").transform;
-		GameObject cube = Go("Cube", platform);
+		GameObject cube = Go("Cube", platform, 0, 1);
 		cube.AddComponent<BoxCollider>().isTrigger = true;
 		Go("Side", cube.transform).AddComponent<Animator>();
 		LineRenderer line = cube.AddComponent<LineRenderer>();
@@ -162,7 +169,7 @@ public class EditorHelperTests : GameTest
 		EngineHost.Frame();
 		GameObject player = Go("Player");
 		player.tag = "Player";
-		player.AddComponent<BoxCollider>().size = new Vector3(1, 6, 1);
+		player.AddComponent<BoxCollider>().size = new Vector3(1, 8, 1);
 		EngineHost.Run(3f);
 		Assert.InRange(platform.position.y, 2f, 2.05f);
 		Assert.True(line.enabled);

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -51,6 +53,31 @@ public class StreamingTests : GameTest
 		Assert.True(fog == null);
 		Assert.True(Loaded("0_0") && Loaded("1_0"));
 		Assert.Null(Commands.Find("ErrorPanel"));
+	}
+
+	// A content server that answers all but the global map: the map saved by an earlier launch stays, and the world streams.
+	[Fact]
+	public void AMapThatFailsToDownloadKeepsTheSavedOne()
+	{
+		PlayerPrefs.SetInt("Tutorial", 1);
+		Launch();
+		string map = File.ReadAllText(Path.Combine(dataPath, "globalMap.xml")), folder = Path.Combine(dataPath, "content"), url = Environment.GetEnvironmentVariable(ContentServer.UrlVariable);
+		Directory.CreateDirectory(Path.Combine(folder, "AssetBundles"));
+		foreach (string f in Directory.GetFiles(Path.Combine(ContentServer.Folder(), "AssetBundles")))
+			if (Path.GetFileName(f) != "globalMap.xml") File.Copy(f, Path.Combine(folder, "AssetBundles", Path.GetFileName(f)));
+		ContentServer.Start(folder);
+		try
+		{
+			Restart();
+			Assert.Equal(map, File.ReadAllText(Path.Combine(dataPath, "globalMap.xml")));
+			Play("click NewGame", "wait 2");
+			Assert.True(Loaded("0_0"));
+		}
+		finally
+		{
+			ContentServer.Stop();
+			Environment.SetEnvironmentVariable(ContentServer.UrlVariable, url);
+		}
 	}
 
 	[Fact]

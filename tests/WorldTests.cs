@@ -28,6 +28,32 @@ public class WorldTests : IslandTest
 		Assert.True(fire.IsFire());
 		Assert.True(pot.isFireNear);
 		Assert.Equal(life, Life(fire), 0);
+
+		// A pot taken out of the fire's reach cools.
+		pot.transform.position += Vector3.right * 20;
+		Play("wait 0.1");
+		Assert.False(pot.isFireNear);
+	}
+
+	[Fact]
+	public void ABurntOutCampfireBackFromThePoolBurnsDownAgain()
+	{
+		GameFire Place()
+		{
+			// The only one in the bag, so no next copy follows.
+			InventoryDB.inventoryDB.RemoveItem((int)GameItems.AllItems.Campfire, 99);
+			InventoryDB.inventoryDB.AddItem((int)GameItems.AllItems.Campfire, 1);
+			PlacingItemSystem.Instance.Place((int)GameItems.AllItems.Campfire);
+			Play("wait 0.1", "click Placing/Accept");
+			return SaveController.instance.objects[SaveController.instance.objects.Count - 1].GetComponent<GameFire>();
+		}
+		GameFire fire = Place();
+		typeof(GameFire).GetField("lifePoints", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(fire, 1f);
+		Play("wait 1.5");
+		Assert.False(fire.gameObject.activeSelf);
+		Assert.Same(fire, Place());
+		Play("wait 2.1");
+		Assert.InRange(Life(fire), 597, 598);
 	}
 
 	[Fact]

@@ -16,7 +16,8 @@ namespace UnityEngine
 		public Transform root { get { var t = this; while (!(t.par is null)) t = t.par; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+		// As Unity's: by index over the current children, so a child moved away mid-loop shifts the rest.
+		public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 		public int GetSiblingIndex() => par is null ? 0 : par.children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{

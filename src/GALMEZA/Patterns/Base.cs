@@ -27,9 +27,8 @@ namespace GALMEZA.Patterns
             if (savemode == SaveMode.Rewrite)
                 File.Delete(path);
 
-            FileStream readStream = new FileStream(path, FileMode.Append);
-            readStream.Write(data, 0, data.Length);
-            readStream.Dispose();
+            using (FileStream readStream = new FileStream(path, FileMode.Append))
+                readStream.Write(data, 0, data.Length);
         }
 
         public static Vector3 Vector3Round(Vector3 vector)
@@ -80,6 +79,7 @@ namespace GALMEZA.Patterns
             if (w.error != null)
             {
                 error(w.error);
+                w.Dispose();
                 yield break;
             }
 

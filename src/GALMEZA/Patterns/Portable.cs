@@ -28,8 +28,8 @@ namespace GALMEZA.Patterns
         {
             get
             {
-                // The static flag is never reset, so once any instance is destroyed or the app
-                // quits, Instance returns null from then on.
+                // The static flag is never reset, so once the app quits, Instance returns null
+                // from then on.
                 if (applicationIsQuitting) return null;
                 if (_instance == null)
                 {
@@ -62,7 +62,6 @@ namespace GALMEZA.Patterns
         protected virtual void OnDestroy()
         {
             _instance = null;
-            applicationIsQuitting = true;
         }
 
         protected virtual void OnApplicationQuit()

@@ -28,8 +28,8 @@ namespace GALMEZA.Patterns
         {
             get
             {
-                // After OnDestroy or OnApplicationQuit, this flag stays set, so Instance yields
-                // null rather than creating a new object.
+                // After OnApplicationQuit, this flag stays set, so Instance yields null rather
+                // than creating a new object.
                 if (applicationIsQuitting) return null;
                 if (_instance == null)
                 {
@@ -62,7 +62,6 @@ namespace GALMEZA.Patterns
         protected virtual void OnDestroy()
         {
             _instance = null;
-            applicationIsQuitting = true;
         }
 
         protected virtual void OnApplicationQuit()
