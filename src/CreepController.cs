@@ -98,14 +98,14 @@ public class CreepController : EnviromentObject
 		// The herd's wander coroutine is shared, so a dying member cancels it for the whole herd.
 		if(GetComponentInParent<CreepSpawnSpot>().changeTargetCorr != null)
 		{
-			StopCoroutine(GetComponentInParent<CreepSpawnSpot>().changeTargetCorr);
+			GetComponentInParent<CreepSpawnSpot>().StopCoroutine(GetComponentInParent<CreepSpawnSpot>().changeTargetCorr);
 			GetComponentInParent<CreepSpawnSpot>().changeTargetCorr = null;
 		}
 			
 		GetComponent<UnityEngine.NavMeshAgent>().enabled = false;
 		if (attackCor != null)
 		{
-			StopCoroutine(attackCor);
+			GetComponentInParent<CreepSpawnSpot>().StopCoroutine(attackCor);
 			attackCor = null;
 		}
 		rigidCollider.enabled = false;
@@ -154,9 +154,9 @@ public class CreepController : EnviromentObject
 
 	/// <summary>
 	/// Picks a random point around the creep, raised by 2 units per sphereMulti, and drops it onto
-	/// terrain at height 10 or more.
+	/// terrain at height 10 or more; after 100 misses the creep keeps its place.
 	/// </summary>
-	public void RandomizePoint(float sphereMulti)
+	public void RandomizePoint(float sphereMulti, int tries = 100)
 	{
 		randomPoint = transform.position + (Random.insideUnitSphere + Vector3.up * 2) * sphereMulti;
 
@@ -170,8 +170,10 @@ public class CreepController : EnviromentObject
 			}
 		}
 
-		// Retries with no limit until a valid terrain hit is found.
-		RandomizePoint(sphereMulti);
+		if (tries > 0)
+			RandomizePoint(sphereMulti, tries - 1);
+		else
+			randomPoint = transform.position;
 	}
 
 	public void SetReactionDistance(float value)

@@ -144,6 +144,7 @@ public class EquipSystem : MonoBehaviour
         InventoryDB.inventoryDB.SetDurability(db_item.id, (int) equipedItemDurability);
         Interface_AttackButton.instance.Disable();
         SmartPool.Instance.Despawn(_weaponEquiped.gameObject);
+        _weaponEquiped = null;
     }
 
     public void DestroyWeapon()

@@ -28,8 +28,8 @@ public class InteractionController : MonoBehaviour
             foreach (var hit in hits)
             {
                 // GetComponents returns an empty array rather than null when nothing is found, so
-                // the parent lookup after ?? is reached only if the first call yields null.
-                var interactables = hit.collider.GetComponents<GameItems.Interactable>() ??
+                // the parent lookup runs when that array is empty.
+                var interactables = hit.collider.GetComponents<GameItems.Interactable>().Length > 0 ? hit.collider.GetComponents<GameItems.Interactable>() :
                                     hit.collider.GetComponentsInParent<GameItems.Interactable>();
                 if (interactables == null) return;
                 // Only the first interactable on a collider that allows interaction is used; a

@@ -63,7 +63,7 @@ public class PickupTrigger : MonoBehaviour
 	}
 	void OnTriggerEnter(Collider _collider)
 	{
-		Interactable[] _go = (_collider.GetComponents<Interactable>() ?? null) ?? _collider.GetComponentsInParent<Interactable>();
+		Interactable[] _go = _collider.GetComponents<Interactable>().Length > 0 ? _collider.GetComponents<Interactable>() : _collider.GetComponentsInParent<Interactable>();
 	
 
 
@@ -85,7 +85,7 @@ public class PickupTrigger : MonoBehaviour
 
 	void OnTriggerExit(Collider _collider)
 	{
-		Interactable[] _go = (_collider.GetComponents<Interactable>());
+		Interactable[] _go = _collider.GetComponents<Interactable>().Length > 0 ? _collider.GetComponents<Interactable>() : _collider.GetComponentsInParent<Interactable>();
 
 		if (_go == null)
 			return;

@@ -112,11 +112,12 @@ public class PlayerAttack : MonoBehaviour
 	IEnumerator BowAttack(RaycastHit[] hits)
 	{
 
-		// With no arrows only a tip is shown; the shot still goes ahead.
+		// With no arrows only a tip is shown and no shot is made.
 		if (InventoryDB.inventoryDB.GetRecord(22).count <= 0)
 		{
 			EventManager.Instance.SetTip("Not enough arrows.");
 			Debug.Log("Недостаточно стрел");
+			yield break;
 		}
 		Debug.Log("BowAttack");
 		EnviromentObject eo = null;
@@ -277,6 +278,12 @@ public class PlayerAttack : MonoBehaviour
 				anim.SetFloat("Fishing", 0); 
 				StartCoroutine(FishingDelay());
 			}
+		}
+		else
+		{
+			EventManager.Instance.SetTip("You cant`t go fishing here");
+			anim.SetFloat("Fishing", 0);
+			StartCoroutine(FishingDelay());
 		}
 		yield return null;
 	}

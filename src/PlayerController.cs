@@ -217,10 +217,10 @@ public class PlayerController : MonoBehaviour
         {
             // The ray starts 0.1 above the animator's position, so it does not begin at or under
             // the ground surface.
-            Ray groundRay = new Ray(m_Animator.transform.position + Vector3.up * 0.1f, Vector3.down);
+            Ray groundRay = new Ray((m_Animator != null ? m_Animator.transform : transform).position + Vector3.up * 0.1f, Vector3.down);
             my_isGrounded = Physics.SphereCast(groundRay, 0.3f, rayToGroundLenght);
             my_isGrounded = Physics.Raycast(groundRay, rayToGroundLenght);
-            Debug.DrawLine(m_Animator.transform.position + Vector3.up * 0.1f, transform.position + Vector3.down * rayToGroundLenght);
+            Debug.DrawLine((m_Animator != null ? m_Animator.transform : transform).position + Vector3.up * 0.1f, transform.position + Vector3.down * rayToGroundLenght);
         }
     }
 
@@ -296,8 +296,8 @@ public class PlayerController : MonoBehaviour
         {
             // Airborne with the animator, this is the only place forward speed enters the move
             // vector. The grounded animator branch below adds only vertical speed.
-            if (AnimatorUsed)movePow = Vector3.forward * forwardSpeed + Vector3.up * _moveDir.y;
-            _moveDir += Physics.gravity * _gravityMultiplier;
+            if (AnimatorUsed)movePow = Vector3.forward * forwardSpeed;
+            _moveDir += Physics.gravity * _gravityMultiplier * Time.deltaTime;
         }
 
 

@@ -76,6 +76,26 @@ public class CombatTests : ActionTest
 	}
 
 	[Fact]
+	public void AnAxeTakenOffMidSwingComesBackAsWornAsItWas()
+	{
+		Equip(AllItems.MakeshiftStoneAxe, 2);
+		Play("click Battle", "walk Location/Tree", "tap Location/Tree", "click Bag", "click Equipment", "click Equipment/Weapon", "wait 0.6");
+		Assert.Equal(1, Count(AllItems.MakeshiftStoneAxe));
+		Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.MakeshiftStoneAxe).durability);
+	}
+
+	[Fact]
+	public void TheBowShootsNoArrowItHasNot()
+	{
+		Equip(AllItems.MakeshiftWoodenBow);
+		CreepController wolf = Get<CreepController>("WolfSpot/Wolf");
+		Play("click Battle", "walk WolfSpot/Wolf", "tap WolfSpot/Wolf", "wait 1");
+		Assert.Contains("Not enough arrows.", Play("show"));
+		Assert.Equal(30, wolf.HP);
+		Assert.Equal(0, Count(AllItems.MakeshiftWoodenArrows));
+	}
+
+	[Fact]
 	public void TheBowSpendsAnArrowOnACreepOnly()
 	{
 		InventoryDB.inventoryDB.AddItem((int)AllItems.MakeshiftWoodenArrows, 3);

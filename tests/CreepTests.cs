@@ -22,12 +22,16 @@ public class CreepTests : ActionTest
 		Assert.Equal(580, PlayerStats.instance.health_Level);
 		InventoryDB.inventoryDB.AddItem((int)AllItems.MakeshiftWoodenArrows, 2);
 		Equip(AllItems.MakeshiftWoodenBow);
-		Play("click Battle", "tap WolfSpot/Wolf", "wait 1", "tap WolfSpot/Wolf", "wait 1");
+		Play("click Battle", "tap WolfSpot/Wolf", "wait 1", "tap WolfSpot/Wolf");
+		// The bite pending as it dies is called off with it.
+		for (int i = 0; i < 50 && wolf.creepState != CreepController.State.death; i++)
+			Play("wait 0.02");
+		float health = PlayerStats.instance.health_Level;
+		Play("wait 1");
 		Assert.Equal(CreepController.State.death, wolf.creepState);
 		Assert.Null(wolf.transform.parent);
 		Assert.Equal(1, Dropped(AllItems.Meat));
 		Assert.Equal(1, Dropped(AllItems.Leather));
-		float health = PlayerStats.instance.health_Level;
 		Play("wait 2");
 		Assert.Equal(health, PlayerStats.instance.health_Level);
 		// Two minutes later the spot brings it back whole.
@@ -37,6 +41,18 @@ public class CreepTests : ActionTest
 		Assert.Same(Commands.Find("WolfSpot"), wolf.transform.parent.gameObject);
 		Assert.Equal(30, wolf.HP);
 		Assert.NotEqual(CreepController.State.death, wolf.creepState);
+	}
+
+	[Fact]
+	public void AHerdWithNoHighGroundAroundStaysWhereItIs()
+	{
+		foreach (Collider c in Object.FindObjectsOfType<Collider>().Where(c => c.CompareTag("Terrain")))
+			c.gameObject.tag = "Untagged";
+		CreepController boss = Herd("BoarSpot").First();
+		Vector3 from = boss.transform.position;
+		Play("wait 8");
+		NoException();
+		Assert.True(Vector3.Distance(from, boss.transform.position) < 3);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using GameItems;
+using UnityEngine;
 using Xunit;
 
 public class FishingTests : ActionTest
@@ -62,5 +63,17 @@ public class FishingTests : ActionTest
 		Assert.Contains(tip, screen);
 		Assert.DoesNotContain("FishingPull", screen);
 		Assert.Equal(0, Count(AllItems.Fish));
+	}
+
+	[Fact]
+	public void NothingBelowTheCastEndsItAsLand()
+	{
+		InventoryDB.inventoryDB.AddItem((int)AllItems.Hook, 1);
+		Equip(AllItems.FishingRod);
+		// Past the sea's edge nothing lies under the line.
+		Play("click Battle", "walk Shore");
+		PlayerStats.instance.transform.position += new Vector3(-480, 0, 0);
+		Play("tap Water", "wait 1");
+		Assert.Contains("You cant`t go fishing here", Play("show"));
 	}
 }

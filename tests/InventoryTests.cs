@@ -25,6 +25,20 @@ public class InventoryTests : IslandTest
 	}
 
 	[Fact]
+	public void APickupWhoseColliderIsOnAChildShowsAndIsTaken()
+	{
+		DB_Item banana = Item("Banana");
+		Object.Destroy(banana.GetComponent<SphereCollider>());
+		SphereCollider bunch = Scenes.Go("Bunch", banana.transform).AddComponent<SphereCollider>();
+		bunch.radius = 0.4f;
+		bunch.isTrigger = true;
+		Play("wait 0.1", "walk Banana");
+		Assert.NotNull(banana.icon);
+		Play("tap Banana", "wait 1.2");
+		Assert.Equal(3, Count(AllItems.Banana));
+	}
+
+	[Fact]
 	public void WaterIsLoggedAndSlottedUnderItsOwnName()
 	{
 		InventoryDB.inventoryDB.AddItem((int)AllItems.Bucket, 1);

@@ -82,6 +82,16 @@ public class WorldTests : IslandTest
 		Assert.True(p.position.y > Scenes.Ground + 1);
 		Play("wait 2");
 		Assert.Equal(Scenes.Ground, p.position.y, 1);
+
+		// At half speed a physics step comes every other frame; a press in either frame jumps.
+		Time.timeScale = 0.5f;
+		for (int i = 0; i < 2; i++)
+		{
+			Play("wait 0.02", "button Jump 1", "wait 0.6", "button Jump 0");
+			Assert.True(p.position.y > Scenes.Ground + 1);
+			Play("wait 4");
+		}
+		Time.timeScale = 1;
 	}
 
 	[Fact]
@@ -121,8 +131,8 @@ public class WorldTests : IslandTest
 // PlayerController, the first-person controller that no scene holds, on a player as a Unity user sets one up.
 public class FirstPersonTests : GameTest
 {
-	[Fact]
-	public void PlayerControllerWalksAndTurnsByTheAxesWithItsAnimator()
+	// With an animator whose walk moves the player (root motion), or with none.
+	static PlayerController Build(bool animator, params object[] fields)
 	{
 		PlayerController controller = null;
 		EngineHost.RegisterScene("Test", () =>
@@ -132,21 +142,43 @@ public class FirstPersonTests : GameTest
 			player.AddComponent<CharacterController>();
 			player.AddComponent<Rigidbody>().isKinematic = true; // PlayerController reads its fall speed from the body
 			player.AddComponent<AudioSource>();
-			Animator anim = player.AddComponent<Animator>();
-			anim.applyRootMotion = true;
-			anim.SetRootMotion("Forward", 1);
+			Animator anim = animator ? player.AddComponent<Animator>() : null;
+			if (animator) anim.applyRootMotion = true;
+			if (animator) anim.SetRootMotion("Forward", 1);
 			GameObject eye = Scenes.Go("Camera", player.transform, 0, 0.7f);
 			eye.tag = "MainCamera";
 			eye.AddComponent<Camera>();
-			controller = Scenes.Set(player.AddComponent<PlayerController>(), "m_Animator", anim, "walkSpeed", 3f);
+			controller = Scenes.Set(player.AddComponent<PlayerController>(), fields);
+			controller.m_Animator = anim;
+			controller.AnimatorUsed = animator;
 		});
 		Load("Test", 0.1f);
-		Transform p = controller.transform;
+		return controller;
+	}
+
+	[Fact]
+	public void PlayerControllerWalksTurnsAndJumpsByTheAxesWithItsAnimator()
+	{
+		Transform p = Build(true, "walkSpeed", 3f, "jumpSpeed", 5f, "_gravityMultiplier", 1f).transform;
 		Play("axis Vertical 1", "wait 1", "axis Vertical 0", "wait 0.5");
 		Assert.InRange(p.position.z, 2.5f, 3.5f);
 		Assert.Equal(1, p.position.y, 2);
 		Play("axis MouseTouchX 450", "wait 0.02", "axis MouseTouchX 0", "axis Vertical 1", "wait 1", "axis Vertical 0", "wait 0.5");
 		Assert.Equal(90, p.eulerAngles.y, 0);
 		Assert.InRange(p.position.x, 2.5f, 3.5f);
+		// Near the top half a second after the jump: 5 m/s up against gravity gives 1.27 m.
+		Play("button Jump 1", "wait 0.5", "button Jump 0");
+		Assert.InRange(p.position.y - 1, 1.1f, 1.45f);
+		Play("wait 1");
+		Assert.Equal(1, p.position.y, 2);
+	}
+
+	[Fact]
+	public void PlayerControllerWalksWithoutAnAnimator()
+	{
+		Transform p = Build(false, "walkSpeed", 3f, "rayToGroundLenght", 1.2f).transform;
+		Play("axis Vertical 1", "wait 1", "axis Vertical 0");
+		NoException();
+		Assert.InRange(p.position.z, 2.5f, 3.5f);
 	}
 }

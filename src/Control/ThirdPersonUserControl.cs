@@ -119,15 +119,18 @@ namespace Control
 			}
         }
 
-        void FixedUpdate()
+        void Update()
         {
 			if (!m_Jump)
             {
-                // Latched until consumed below, so a press isn't overwritten by a later step
-                // without one.
+                // Read each frame (a press shows only in its frame) and latched until the next
+                // physics step consumes it, so a press isn't overwritten by a later frame without one.
                 m_Jump = CnInputManager.GetButtonDown("Jump");
             }
+        }
 
+        void FixedUpdate()
+        {
 			_moveV = CnInputManager.GetAxis( verticalAxisMove);     // vertical for Move
 			_moveH = CnInputManager.GetAxis(horizontalAxisMove);    // horizontal for Move
 			// Pitch accumulates; yaw is a per-step delta added to the camera axis.

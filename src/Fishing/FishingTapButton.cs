@@ -66,8 +66,8 @@ namespace Fishing
         private IEnumerator Retip()
         {
             yield return new WaitForSeconds(1f);
-            // Always turns the tip back on, whatever state was passed before.
-            SetTip(true);
+            // Always turns the tip back on, whatever state was passed before; no new timer starts.
+            tip.SetActive(true);
         }
 
         // Случайно выбирает позицию кнопки из массива Vector4
