@@ -33,7 +33,7 @@ public class GameBoat : InteractableBase
 
     private bool state;
 
-    private float time = 0;
+    private float lastInputTime = 0;
 
     private Vector3 translation;
 
@@ -79,10 +79,10 @@ public class GameBoat : InteractableBase
         translate /= 3;
         // A new input is taken only once every freq seconds (2 by default); in between, the stored
         // one keeps steering.
-        if ((time + freq) < Time.timeSinceLevelLoad)
+        if ((lastInputTime + freq) < Time.timeSinceLevelLoad)
         {
             Debug.Log("Set Translation");
-            time = Time.timeSinceLevelLoad;
+            lastInputTime = Time.timeSinceLevelLoad;
             translation = translate;
         }
         cc.Move(translation.z * transform.forward);

@@ -1041,17 +1041,17 @@ public class TutorialCore : MonoBehaviour
 
     IEnumerator RotateCheck()
     {
-        float moveTime = 0f;
+        float rotateTime = 0f;
         while (true)
         {
             if (CnInputManager.GetAxis(ThirdPersonUserControl.instance.horizontalAxisCamera) != 0 && CnInputManager.GetAxis(ThirdPersonUserControl.instance.verticalAxisCamera) != 0)
             {
-                moveTime += Time.deltaTime;
+                rotateTime += Time.deltaTime;
                 Unhightlight();
             }
             
             // Same rule as MoveCheck, but on the camera axes with a half-second threshold.
-            if (moveTime > 0.5f)
+            if (rotateTime > 0.5f)
             {
                 break;
             }
@@ -1059,22 +1059,22 @@ public class TutorialCore : MonoBehaviour
         }
     }
 
-    private void HighlightObject(Transform targetTranform, Transform objTransform, int priority)
+    private void HighlightObject(Transform targetTranform, Transform overlay, int priority)
     {
-        objTransform.gameObject.SetActive(true);
+        overlay.gameObject.SetActive(true);
         // Reparenting moves the shared overlay, so each highlight takes it away from the element
         // it last marked.
-        objTransform.SetParent(targetTranform.parent);
+        overlay.SetParent(targetTranform.parent);
         // Places the overlay next to the target in the same parent. Priority 1 puts it just after
         // the target so it draws on top, 0 puts it at the target's index so it ends up behind, and
         // -1 puts it one slot earlier. Only priority 1 moves the overlay onto the target's
         // position. Every other priority keeps its old position.
-        objTransform.SetSiblingIndex(targetTranform.GetSiblingIndex() + priority);
+        overlay.SetSiblingIndex(targetTranform.GetSiblingIndex() + priority);
         if(priority == 1)
-            objTransform.position = targetTranform.position;
+            overlay.position = targetTranform.position;
         // Reparenting keeps world scale, so the local scale is reset to one. Otherwise the overlay
         // would inherit a distorted size from its previous parent.
-        objTransform.localScale = Vector3.one;
+        overlay.localScale = Vector3.one;
 
     }
 

@@ -27,8 +27,8 @@ namespace GALMEZA.Patterns
             if (savemode == SaveMode.Rewrite)
                 File.Delete(path);
 
-            using (FileStream readStream = new FileStream(path, FileMode.Append))
-                readStream.Write(data, 0, data.Length);
+            using (FileStream writeStream = new FileStream(path, FileMode.Append))
+                writeStream.Write(data, 0, data.Length);
         }
 
         public static Vector3 Vector3Round(Vector3 vector)
