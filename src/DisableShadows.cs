@@ -21,8 +21,7 @@ public class DisableShadows : MonoBehaviour {
         if (disableShadows)
         {
             disableShadows = false;
-            Renderer[] rs = gameObject.GetComponentsInChildren<Renderer>();
-            foreach (Renderer r in rs)
+            foreach (Renderer r in gameObject.GetComponentsInChildren<Renderer>())
             {
                 r.shadowCastingMode = ShadowCastingMode.Off;
                 r.receiveShadows = false;
@@ -35,8 +34,7 @@ public class DisableShadows : MonoBehaviour {
         if (enableShadows)
         {
             enableShadows = false;
-            Renderer[] rs = gameObject.GetComponentsInChildren<Renderer>();
-            foreach (Renderer r in rs)
+            foreach (Renderer r in gameObject.GetComponentsInChildren<Renderer>())
             {
                 r.shadowCastingMode = ShadowCastingMode.On;
                 r.receiveShadows = true;

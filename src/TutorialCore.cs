@@ -587,7 +587,7 @@ public class TutorialCore : MonoBehaviour
 
         pathToPot.SetActive(true);
         //Find pot and drink!!!!!!!!!
-        GameObject point = SmartPool.Instance.Spawn(pointer, holdest.transform.position, Quaternion.identity);
+        GameObject point = SmartPool.Instance.Spawn(pointer, holdest.position, Quaternion.identity);
       
         EventManager.Instance.SetStaticTip(Localization.GetTutorialLane("Come to") + " " + Localization.GetItemName(AllItems.CookingPot.ToString()));
         
@@ -869,7 +869,7 @@ public class TutorialCore : MonoBehaviour
         PlayerStats.instance.StartStatsTick();
         PlayerStats.instance.SetDefaultStats();
 
-        GameObject point = SmartPool.Instance.Spawn(pointer, holdest.transform.position, Quaternion.identity);
+        GameObject point = SmartPool.Instance.Spawn(pointer, holdest.position, Quaternion.identity);
 
         EventManager.Instance.SetStaticTip(Localization.GetTutorialLane("Come to") + " " + Localization.GetItemName(AllItems.CookingPot.ToString()));
         while (InventoryDB.instance.nearestPot == null)
