@@ -72,7 +72,7 @@ public class Rock : EnviromentObject {
 		}
 
 		SetHighDelta ();
-		return  (float)(HP )/( (float)maxHp );
+		return  (float)(HP )/( maxHp );
 	}
 	
 	public void PeriodDrop(RaycastHit hit)
