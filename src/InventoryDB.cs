@@ -96,8 +96,8 @@ public class InventoryDB : MonoBehaviour
 			{
 				continue;
 			}
-			TempSlot = GameObject.Instantiate(prefab) as GameObject;
-			if (!TempSlot) { TempSlot = GameObject.Instantiate(prefab) as GameObject; }
+			TempSlot = GameObject.Instantiate(prefab);
+			if (!TempSlot) { TempSlot = GameObject.Instantiate(prefab); }
 			TempSlot.transform.SetParent(root);
 			TempSlot.transform.localScale = Vector3.one;
 			T _slot = TempSlot.GetComponent<T>();
@@ -220,7 +220,7 @@ public class InventoryDB : MonoBehaviour
 	/// </summary>
 	void CookButton(int value)
 	{
-		int cookItemID = (int)value;
+		int cookItemID = value;
 		var itemData = DataService.GetItemData(cookItemID);
 		if (CraftManager.ChechCraftIngridients(cookItemID, cookDB, 1))
 		{
