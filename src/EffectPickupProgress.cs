@@ -54,10 +54,9 @@ public class EffectPickupProgress : MonoBehaviour {
 
 		Vector2 viewPos = (Vector2)SettingsController.Instance.GetNPCamera ().WorldToViewportPoint (_args.WorldPosition);
 
-		var sd = _canvRect.sizeDelta;
 		// Viewport position times canvas size times lossy scale gives the screen-space point
 		// assigned to the world position below.
-		Vector2 canvasPos = new Vector2 (sd.x * viewPos.x * _canvRect.transform.lossyScale.x, _canvRect.sizeDelta.y * viewPos.y * _canvRect.transform.lossyScale.y);
+		Vector2 canvasPos = new Vector2 (_canvRect.sizeDelta.x * viewPos.x * _canvRect.transform.lossyScale.x, _canvRect.sizeDelta.y * viewPos.y * _canvRect.transform.lossyScale.y);
 
 		pickupIndicator.transform.position = canvasPos;
 

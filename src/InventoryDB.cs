@@ -100,10 +100,8 @@ public class InventoryDB : MonoBehaviour
 			if (!TempSlot) { TempSlot = GameObject.Instantiate(prefab); }
 			TempSlot.transform.SetParent(root);
 			TempSlot.transform.localScale = Vector3.one;
-			T _slot = TempSlot.GetComponent<T>();
-			_slot.InitializeSlot(item,1);
-			T slot = TempSlot.GetComponent<T>();
-            slot.SetActiveCountText(false);
+			TempSlot.GetComponent<T>().InitializeSlot(item,1);
+            TempSlot.GetComponent<T>().SetActiveCountText(false);
         }
 	}
 
