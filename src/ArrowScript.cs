@@ -77,26 +77,26 @@ public class ArrowScript : MonoBehaviour
     [SerializeField]
     float _magnitude;
 
-    IEnumerator FollowTarget(Transform _tran, EnviromentObject eo)
+    IEnumerator FollowTarget(Transform _target, EnviromentObject eo)
     {
         if (!_transform)
             _transform = transform;
-        _startMagnitude = Vector3.Distance(_transform.position, _tran.position);
+        _startMagnitude = Vector3.Distance(_transform.position, _target.position);
         while (true)
         {
-            _magnitude = Vector3.Distance(_transform.position, _tran.position);
+            _magnitude = Vector3.Distance(_transform.position, _target.position);
             if (_magnitude < 3)
             {
 
                 trailRenderer.enabled = false;
                 Invoke ("Despawn", 5f);
                 eo.GetDamage (15, DamageType.Creep, PlayerStats.instance.transform);
-                _transform.parent = _tran;
+                _transform.parent = _target;
                 break;
             }
             _delta.y = -Mathf.Sin(Mathf.PI*_magnitude / _startMagnitude) * 3.0f;
             Debug.Log("follow NOW");
-            _transform.up = Vector3.Normalize(_transform.position - _tran.position + _delta);
+            _transform.up = Vector3.Normalize(_transform.position - _target.position + _delta);
             _transform.Translate(0, -1.0f * launchForce * Time.deltaTime, 0);
             yield return null;
         }

@@ -32,7 +32,7 @@ public class ThirdPersonCharacter : MonoBehaviour
     private bool isCheck = true;
 
     private float delay = 0.6f;
-    private float last = 1;
+    private float nextStepTime = 1;
 
     private int oldLeg = 0;
     private int newLeg = 0;
@@ -177,9 +177,9 @@ public class ThirdPersonCharacter : MonoBehaviour
             if (newLeg != oldLeg)
             {
                 // Accepts at most one leg change per delay (0.6 s).
-                if (Time.time > last)
+                if (Time.time > nextStepTime)
                 {
-                    last = Time.time + delay;
+                    nextStepTime = Time.time + delay;
                 }
             }
         }
