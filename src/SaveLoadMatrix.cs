@@ -59,7 +59,7 @@ public	static void WriteToXmlFile<T>(string filePath, T objectToWrite, bool appe
 		{
 			// Any open or parse failure yields a fresh object instead of throwing, so Load gives
 			// an empty list when matrix.xml is absent.
-			return (T)default(T) ?? new T();
+			return default(T) ?? new T();
 		}
 		finally
 		{

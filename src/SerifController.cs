@@ -16,7 +16,7 @@ public class SerifController : MonoBehaviour
 
 	public static void CreateSerif(RaycastHit hit, GameItems.DamageType type)
 	{
-		var mark = Instantiate(instance.serif, hit.point, Quaternion.LookRotation(hit.normal)) as GameObject;
+		var mark = Instantiate(instance.serif, hit.point, Quaternion.LookRotation(hit.normal));
 		mark.transform.SetParent(hit.collider.transform);
 	}
 }
