@@ -204,8 +204,7 @@ public class ContentManager : MonoBehaviour
 
     public void SaveConfig(Config config, string path)
     {
-        var str = JsonUtility.ToJson(config);
-        GALMEZA.Patterns.Base.SaveFile(Encoding.UTF8.GetBytes(str), path);
+        GALMEZA.Patterns.Base.SaveFile(Encoding.UTF8.GetBytes(JsonUtility.ToJson(config)), path);
     }
 
     public Config LoadLocalConfig(string path)

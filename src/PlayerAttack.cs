@@ -168,8 +168,7 @@ public class PlayerAttack : MonoBehaviour
 
 		InventoryDB.inventoryDB.RemoveItem( GameItems.DB_Core.ItemToId(GameItems.AllItems.MakeshiftWoodenArrows),  1);
 		RefreshArrows();
-		Vector3 _temp = currentArrow.transform.position;
-		currentArrow.transform.position = _temp;
+		currentArrow.transform.position = currentArrow.transform.position;
 		currentArrow.transform.SetParent(null);
 		currentArrow.transform.up = Camera.main.transform.forward;
 		currentArrow.GetComponent<ArrowScript>().LaunchToTarget(eo.transform, eo);
