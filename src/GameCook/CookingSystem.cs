@@ -85,13 +85,13 @@ namespace GameCook
             firetext.text = DataService.GetItemData(item.id).craftTime.ToString();
             foreach (var recep in InventoryDB.cookDB.GetTableData(DB_Core.IdToName(item.id)))
             {
-                var goo = Instantiate(prefab);
-                goo.transform.SetParent(craftRoot);
+                var slotGO = Instantiate(prefab);
+                slotGO.transform.SetParent(craftRoot);
                 // Reset after parenting, since SetParent keeps world scale and a scaled canvas
                 // would otherwise resize the slot.
-                goo.transform.localScale = Vector3.one;
-                goo.GetComponent<BaseSlot>().InitializeSlot(recep.name, recep.count);
-                goo.GetComponent<BaseSlot>().SetActiveCountText(true);
+                slotGO.transform.localScale = Vector3.one;
+                slotGO.GetComponent<BaseSlot>().InitializeSlot(recep.name, recep.count);
+                slotGO.GetComponent<BaseSlot>().SetActiveCountText(true);
             }
         }
 

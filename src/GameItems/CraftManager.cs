@@ -52,11 +52,11 @@ namespace GameItems
 			timeText.text = DataService.GetItemData(item.id).craftTime.ToString();
 			foreach (var recep in InventoryDB.craftDB.GetTableData(name))
 			{
-				var goo = Instantiate(prefab);
-				goo.transform.SetParent(craftRoot);
-				goo.transform.localScale = Vector3.one;
-				goo.GetComponent<BaseSlot>().InitializeSlot(recep.name, recep.count);
-				goo.GetComponent<BaseSlot>().SetActiveCountText(true);
+				var slotGO = Instantiate(prefab);
+				slotGO.transform.SetParent(craftRoot);
+				slotGO.transform.localScale = Vector3.one;
+				slotGO.GetComponent<BaseSlot>().InitializeSlot(recep.name, recep.count);
+				slotGO.GetComponent<BaseSlot>().SetActiveCountText(true);
 			}
 			if (setInfo != null)
 				setInfo(item);
