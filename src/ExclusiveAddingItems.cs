@@ -100,14 +100,14 @@ public class ExclusiveAddingItems : MonoBehaviour
         // Cleared first so a skip from an earlier stage does not rush the item reveal.
         toNextStage = false;
 
-        foreach (KeyValuePair<int, int> obj in itemsToAdd)
+        foreach (KeyValuePair<int, int> item in itemsToAdd)
         {
             GameObject go = SmartPool.Instance.Spawn(prefab);   // Выделяем память и создаем префаб предмета
             go.transform.SetParent(root);                       // Отправляем его в список выдах предметов
             // Parenting under a UI root can alter scale, so it is reset to one.
             go.transform.localScale = Vector3.one;
 
-            go.GetComponent<InventorySlot>().InitializeSlot(obj.Key, obj.Value);        // Задаем его идентификатор
+            go.GetComponent<InventorySlot>().InitializeSlot(item.Key, item.Value);        // Задаем его идентификатор
             // Marked empty after initialization, so the slot only shows the item.
             go.GetComponent<InventorySlot>().isEmpty = true;
 
@@ -153,9 +153,9 @@ public class ExclusiveAddingItems : MonoBehaviour
         // Pooled slots from a previous run are returned before new ones are spawned.
         if (spawned.Count > 0)  // Удаляет предметы, добавленные в список если есть необходимбость (2+ выдача предметов без выкл. панели)
         {
-            foreach (GameObject obj in spawned)
+            foreach (GameObject slot in spawned)
             {
-                SmartPool.Instance.Despawn(obj);
+                SmartPool.Instance.Despawn(slot);
             }
         }
         spawned.Clear();
@@ -163,9 +163,9 @@ public class ExclusiveAddingItems : MonoBehaviour
         root.gameObject.SetActive(true);
         acceptButton.SetActive(false);
 
-        Image IMG = bg.GetComponent<Image>();                                  // затемнение фона
+        Image bgImage = bg.GetComponent<Image>();                                  // затемнение фона
         // Alpha is dropped to zero so the fade-in starts from transparent.
-        IMG.color -= Color.black * IMG.color.a;
+        bgImage.color -= Color.black * bgImage.color.a;
         yield return AlphaFade(bg.GetComponent<Image>(), true, 1);
         // Started, not awaited, so rotation runs beside the rest of the sequence.
         if (rotating != null)
@@ -216,11 +216,11 @@ public class ExclusiveAddingItems : MonoBehaviour
     #endregion MAIN FUNCTIONS
 
     #region ADDITIONAL FUNCTIONS
-    private void SetRandomText(Text text, string[] arr)                                              // Устанавливет случайную строку(текст) в массиве
+    private void SetRandomText(Text text, string[] lines)                                              // Устанавливет случайную строку(текст) в массиве
     {
         // The upper bound of the int Random.Range is exclusive, so every index is valid; an empty
         // array would throw.
-        text.text = arr[Random.Range(0, arr.Length)];
+        text.text = lines[Random.Range(0, lines.Length)];
     }
 
     private IEnumerator Rotate(Transform transf, float speedPerSecond)                               // Функция вращения объекта Transform вокруг оси Z
