@@ -85,29 +85,29 @@ public class SmartPool : MonoBehaviour
         return t.gameObject;
     }
 
-    IEnumerator DespCor(GameObject prefab, float time)
+    IEnumerator DespCor(GameObject go, float time)
     {
         yield return new WaitForSeconds(time);
-        Despawn(prefab);
+        Despawn(go);
     }
 
-    public void Despawn(GameObject prefab)
+    public void Despawn(GameObject go)
     {
-        if (prefab == null)
+        if (go == null)
         {
             Debug.LogError("TRY TO DESPAWN NULL");
             return;
         }
         // An unknown object gets a new pool named after it.
-        var targetPool = (FindTargetPool(prefab) ?? AddPool(prefab));
+        var targetPool = (FindTargetPool(go) ?? AddPool(go));
 
-        targetPool.Despawn(prefab);
+        targetPool.Despawn(go);
     }
 
-    public void Despawn(GameObject prefab, float time)
+    public void Despawn(GameObject go, float time)
     {
         // Runs on this component, so it stops if this object is disabled.
-        StartCoroutine(DespCor(prefab, time));
+        StartCoroutine(DespCor(go, time));
     }
 
     public void DespawnAll()
