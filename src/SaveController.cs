@@ -17,7 +17,7 @@ public class SaveController : MonoBehaviour
   public static Action onLoad;
   public static event Action levelLoaded;
 
-  private GameObject tempGO;
+  private GameObject loadedObject;
   private string objPath;
   public GameObject[] activate;
   public bool isDestroyOnSave = false;
@@ -299,12 +299,12 @@ public class SaveController : MonoBehaviour
       objPath = serialObject.GetObjectPath();
       // The stored path is relative to Resources/Items/, and the object name is reset to it so
       // later saves key by that path.
-      tempGO = Instantiate(Resources.Load(resoursesPath + objPath)) as GameObject;
-      tempGO.transform.position = serialObject.GetPosition();
-      tempGO.transform.rotation = serialObject.GetRotation();
-      tempGO.name = objPath;
-      tempGO.GetComponent<GameItems.PlaceItem>().Place();
-      objects.Add(tempGO);
+      loadedObject = Instantiate(Resources.Load(resoursesPath + objPath)) as GameObject;
+      loadedObject.transform.position = serialObject.GetPosition();
+      loadedObject.transform.rotation = serialObject.GetRotation();
+      loadedObject.name = objPath;
+      loadedObject.GetComponent<GameItems.PlaceItem>().Place();
+      objects.Add(loadedObject);
     }
   }
 }

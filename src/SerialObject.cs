@@ -19,10 +19,10 @@ public class SerialObject
 	public SerialObject(GameObject go, string path)
 	{
 		this.path = path;
-		Vector3 p = go.transform.position;
-		Vector3 a = go.transform.eulerAngles;
-		position = new[] { p.x, p.y, p.z };
-		angles = new[] { a.x, a.y, a.z };
+		Vector3 pos = go.transform.position;
+		Vector3 euler = go.transform.eulerAngles;
+		position = new[] { pos.x, pos.y, pos.z };
+		angles = new[] { euler.x, euler.y, euler.z };
 	}
 
 	public string GetObjectPath()
