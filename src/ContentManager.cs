@@ -92,9 +92,9 @@ public class ContentManager : MonoBehaviour
     }
 
     static bool isLoading = false;
-    public static UnityEngine.Events.UnityAction<Scene, LoadSceneMode> _contentManagerLoaded = (sc, mode) => 
+    public static UnityEngine.Events.UnityAction<Scene, LoadSceneMode> _contentManagerLoaded = (scene, mode) => 
         {
-            if (sc.name == sceneName)
+            if (scene.name == sceneName)
             {
                 Debug.LogWarning("[ContentManager] LoadScene !Finished!");
                 isLoading = false;
@@ -174,13 +174,13 @@ public class ContentManager : MonoBehaviour
 
     void CreateContentSlots(string[] availableContent)
     {
-        foreach (Bundle node in config.bundles)
+        foreach (Bundle bundle in config.bundles)
         {
             GameObject slotGO = GameObject.Instantiate(contentPrafab);
             slotGO.transform.SetParent(contentSlotsRoot);
             slotGO.transform.localScale = Vector3.one;
-            Debug.LogWarning(node.name);
-            slotGO.GetComponent<ContentSlot>().UpdateSlot(node.name, node.name,node.link);
+            Debug.LogWarning(bundle.name);
+            slotGO.GetComponent<ContentSlot>().UpdateSlot(bundle.name, bundle.name,bundle.link);
         }
     }
 

@@ -25,10 +25,10 @@ public class LocationLoader : MonoBehaviour {
 		}
 	}
 
-	public  void LoadScene(string str)
+	public  void LoadScene(string sceneName)
 	{
 
-		Application.LoadLevelAdditive(str);
+		Application.LoadLevelAdditive(sceneName);
 }
 
 	private void SetSettingsLow()

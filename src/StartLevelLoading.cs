@@ -18,15 +18,15 @@ public class StartLevelLoading : MonoBehaviour
     }
 
 
-    public IEnumerator LoadLevel(string indexLevel)
+    public IEnumerator LoadLevel(string levelName)
     {
-        Debug.Log(string.Format("[Start Level Loading: {0}]", indexLevel));
+        Debug.Log(string.Format("[Start Level Loading: {0}]", levelName));
 
         // The main menu loads directly, skipping the cache wait and ContentManager; only this path
         // drives the load bar.
-        if (indexLevel == "MainMenu") {
+        if (levelName == "MainMenu") {
 
-            AsyncOperation async = Application.LoadLevelAsync(indexLevel);
+            AsyncOperation async = Application.LoadLevelAsync(levelName);
 
             while (!async.isDone)
             {
@@ -43,16 +43,16 @@ public class StartLevelLoading : MonoBehaviour
         }
         // These two names map to differently named scenes; any other name is passed as both
         // arguments.
-        if (indexLevel == "island_gamescene_scenes") {
-            yield return ContentManager.Instance.LoadSceneAnync(indexLevel, "GameScene", UnityEngine.SceneManagement.LoadSceneMode.Single);
-        } else if (indexLevel == "island_tutorial_100_scenes") {
+        if (levelName == "island_gamescene_scenes") {
+            yield return ContentManager.Instance.LoadSceneAnync(levelName, "GameScene", UnityEngine.SceneManagement.LoadSceneMode.Single);
+        } else if (levelName == "island_tutorial_100_scenes") {
             
-            yield return ContentManager.Instance.LoadSceneAnync(indexLevel, "TutorialEvolve", UnityEngine.SceneManagement.LoadSceneMode.Single);
+            yield return ContentManager.Instance.LoadSceneAnync(levelName, "TutorialEvolve", UnityEngine.SceneManagement.LoadSceneMode.Single);
         } else {
-            yield return ContentManager.Instance.LoadSceneAnync(indexLevel, indexLevel, UnityEngine.SceneManagement.LoadSceneMode.Single); 
+            yield return ContentManager.Instance.LoadSceneAnync(levelName, levelName, UnityEngine.SceneManagement.LoadSceneMode.Single); 
         }
 
-        Debug.LogWarning(indexLevel + " isDone");
+        Debug.LogWarning(levelName + " isDone");
     }
 
     public void Load(string value)
