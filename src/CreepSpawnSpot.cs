@@ -117,9 +117,7 @@ public class CreepSpawnSpot : MonoBehaviour
 			// moving.
 			differencePosition = creepTrans.InverseTransformDirection(differencePosition);
 
-			float sm = 0;
-			var s = (differencePosition / Time.deltaTime);
-			sm = s.sqrMagnitude;
+			float sqrSpeed = (differencePosition / Time.deltaTime).sqrMagnitude;
 
 
 
@@ -140,7 +138,7 @@ public class CreepSpawnSpot : MonoBehaviour
 
 					// Compares squared speed against half the scaled agent speed, e.g. speed 4 at
 					// scale 1 gives idle below 2.
-					if (sm < ((creepNavAgent.speed * creepTrans.lossyScale.x) / 2))
+					if (sqrSpeed < ((creepNavAgent.speed * creepTrans.lossyScale.x) / 2))
 					{
 						creepContr.creepState = CreepController.State.idle;
 						creepAnim.Play("idle");
@@ -177,7 +175,7 @@ public class CreepSpawnSpot : MonoBehaviour
 					else if (creepContr.toTheHome)
 					{
 						// Homing ends once the creep has nearly stopped.
-						if (sm < ((creepNavAgent.speed * creepTrans.lossyScale.x) / 2))
+						if (sqrSpeed < ((creepNavAgent.speed * creepTrans.lossyScale.x) / 2))
 						{
 							creepContr.toTheHome = false;
 						}
@@ -221,14 +219,14 @@ public class CreepSpawnSpot : MonoBehaviour
 
 									// Flee: briefly turns the enemy to face the creep to get a
 									// point 30 units behind it, then restores its rotation.
-									Vector3 buf = creepContr.enemy.eulerAngles;
+									Vector3 enemyAngles = creepContr.enemy.eulerAngles;
 									creepContr.enemy.LookAt(creepPos);
-									Vector3 buff = creepContr.enemy.position + creepContr.enemy.forward * 30;
+									Vector3 fleePoint = creepContr.enemy.position + creepContr.enemy.forward * 30;
 
 									if(creepNavAgent.enabled)
-										creepNavAgent.SetDestination(buff);
+										creepNavAgent.SetDestination(fleePoint);
 
-									creepContr.enemy.eulerAngles = buf;
+									creepContr.enemy.eulerAngles = enemyAngles;
 
 
 									creepContr.creepState = CreepController.State.run;
@@ -254,7 +252,7 @@ public class CreepSpawnSpot : MonoBehaviour
 					}
 					else
 					{
-						if (sm < ((creepNavAgent.speed * creepTrans.lossyScale.x) / 2))
+						if (sqrSpeed < ((creepNavAgent.speed * creepTrans.lossyScale.x) / 2))
 						{
 							creepContr.toTheHome = false;
 							creepContr.creepState = CreepController.State.idle;
@@ -290,35 +288,35 @@ public class CreepSpawnSpot : MonoBehaviour
 	/// </summary>
 	public Transform ChangeEnemy(Transform pride)
 	{
-		var tempList = new List<Transform>();
+		var children = new List<Transform>();
 		for (int i = 0; i < pride.childCount; i++)
 		{
-			tempList.Add(pride.GetChild(i));
+			children.Add(pride.GetChild(i));
 		}
 
 		// Bubble sort by scale, largest first; restarts from the beginning after each swap.
-		for (int i = 0; i < tempList.Count - 1; i++)
+		for (int i = 0; i < children.Count - 1; i++)
 		{
-			if (tempList[i].lossyScale.magnitude < tempList[i + 1].lossyScale.magnitude)
+			if (children[i].lossyScale.magnitude < children[i + 1].lossyScale.magnitude)
 			{
-				tempList.Reverse(i, 2);
+				children.Reverse(i, 2);
 				i = -1;
 			}
 		}
 
-		Transform chanceTrans;
+		Transform chosenChild;
 		if (pride.childCount > 0)
 		{
-			int chanceInt = Random.Range(0, tempList.Count);
-			chanceTrans = tempList[chanceInt];
-			pride = chanceTrans.parent;
+			int chosenIndex = Random.Range(0, children.Count);
+			chosenChild = children[chosenIndex];
+			pride = chosenChild.parent;
 		}
 		else
 		{
 			return null;
 		}
 
-		return pride = chanceTrans;
+		return pride = chosenChild;
 	}
 
 	void ChangeTarget(CreepController creepContr, UnityEngine.NavMeshAgent navAgent)
