@@ -27,8 +27,8 @@ public class PlacingItemSystem : MonoBehaviour
 	private IEnumerator _placing;
 
 	private MeshRenderer meshRend;
-	private Material goodColor;
-	private Material badColor;
+	private Material goodMaterial;
+	private Material badMaterial;
 
 	public Shader badShader;
 
@@ -60,12 +60,12 @@ public class PlacingItemSystem : MonoBehaviour
 		hitedMatrixId = 0;
 		rootPlaceItem = null;
 		deltaMatrix = Vector2.zero;
-		foreach (var x in Physics.RaycastAll(Camera.main.transform.position, Camera.main.transform.forward, MaxLegth))
+		foreach (var hit in Physics.RaycastAll(Camera.main.transform.position, Camera.main.transform.forward, MaxLegth))
 		{
-			PlaceItem pi = x.collider.GetComponent<PlaceItem>();
+			PlaceItem pi = hit.collider.GetComponent<PlaceItem>();
 			if (pi == null)
 			{
-				pi = x.collider.GetComponentInParent<PlaceItem>();
+				pi = hit.collider.GetComponentInParent<PlaceItem>();
 				if (pi == null)
 					continue;
 			}
@@ -77,7 +77,7 @@ public class PlacingItemSystem : MonoBehaviour
 
 			// The matrix id comes from the first PlaceItem under the hit's root, which need not be
 			// the one that matched.
-			rootPlaceItem = x.transform.root.GetComponentInChildren<PlaceItem>();
+			rootPlaceItem = hit.transform.root.GetComponentInChildren<PlaceItem>();
 			hitedMatrixId = rootPlaceItem.matrixId;
 			return true;
 		}
@@ -193,11 +193,11 @@ public class PlacingItemSystem : MonoBehaviour
 		Vector3 position = placingItem.transform.position + _placeData.rayOffSet;
 		
 		if (meshRend)
-			meshRend.material = goodColor;
+			meshRend.material = goodMaterial;
 		if (Physics.RaycastAll(position, -placingItem.transform.up, _placeData.maxHeightDif).Any(minHit => minHit.transform != placingItem.transform)) return false;
 		
 		if (meshRend)
-			meshRend.material = badColor;
+			meshRend.material = badMaterial;
 		return true;
 	}
 
@@ -238,10 +238,10 @@ public class PlacingItemSystem : MonoBehaviour
 			meshRend = placingItem.GetComponent<MeshRenderer>();
 			if (meshRend != null)
 			{
-				goodColor = meshRend.material;
+				goodMaterial = meshRend.material;
 				// The bad material is a copy of the good one with badShader, so the original is
 				// restored as-is.
-				badColor = new Material(goodColor) { shader = badShader };
+				badMaterial = new Material(goodMaterial) { shader = badShader };
 			}
 		}
 		_placing = Placing(_itemSize);
