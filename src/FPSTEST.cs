@@ -76,9 +76,9 @@ public class FPSTEST : MonoBehaviour {
     public void SwapCanvases()
     {
         canvaseState = !canvaseState;
-        foreach (var obj in canvases)
+        foreach (var canvas in canvases)
         {
-            obj.SetActive(canvaseState);
+            canvas.SetActive(canvaseState);
         }
     }
 

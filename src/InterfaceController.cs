@@ -134,12 +134,12 @@ public class InterfaceController : MonoBehaviour
 	{
 		sleepIcon.SetActive(false);
 		screenFade.enabled = true;
-		float count = 0f;
-		while (count < time)
+		float elapsed = 0f;
+		while (elapsed < time)
 		{
-			screenFade.color = Color.Lerp(Color.clear, color, Mathf.Sin(Mathf.PI * count / time));
+			screenFade.color = Color.Lerp(Color.clear, color, Mathf.Sin(Mathf.PI * elapsed / time));
 			yield return null;
-			count += Time.deltaTime;
+			elapsed += Time.deltaTime;
 		}
 		// The loop can end just short of time, so the overlay is disabled explicitly rather than
 		// relying on the last colour.

@@ -22,7 +22,7 @@ namespace GameItems
 			}
 		}
 
-		private static IntHandler ben;
+		private static IntHandler chooseItemHandlers;
 
 		[SerializeField]
 		private GameObject eatButton;
@@ -45,12 +45,12 @@ namespace GameItems
 		{
 			add
 			{
-				ben += value;
+				chooseItemHandlers += value;
 			}
 
 			remove
 			{
-				ben -= value;
+				chooseItemHandlers -= value;
 			}
 		}
 
@@ -74,9 +74,9 @@ namespace GameItems
 
 		private void OnChooseItem(int id)
 		{
-			if (ben != null)
+			if (chooseItemHandlers != null)
 			{
-				ben(id);
+				chooseItemHandlers(id);
 			}
 		}
 
