@@ -30,7 +30,7 @@ public class Pool
 		}
 		else
 		{
-			go = Object.Instantiate(prefab) as GameObject;
+			go = Object.Instantiate(prefab);
 			go.name = poolName;
 		}
 		go.transform.SetParent(null);
