@@ -122,7 +122,7 @@ public class EquipSystem : MonoBehaviour
 
         if (equipedItemDurability <= 0) equipedItemDurability = 300;
 
-        _weaponEquiped.transform.SetParent(targetParent.transform);
+        _weaponEquiped.transform.SetParent(targetParent);
         
         // Example: durability 150 shows 0.5 on the attack button.
         Interface_AttackButton.instance.SetInfo(equipedItemDurability / 300, db_item.GetItemSprite());
@@ -143,7 +143,7 @@ public class EquipSystem : MonoBehaviour
         InventoryDB.inventoryDB.AddItem(db_item.id, db_item.count);
         InventoryDB.inventoryDB.SetDurability(db_item.id, (int) equipedItemDurability);
         Interface_AttackButton.instance.Disable();
-        SmartPool.Instance.Despawn(_weaponEquiped.gameObject);
+        SmartPool.Instance.Despawn(_weaponEquiped);
         _weaponEquiped = null;
     }
 

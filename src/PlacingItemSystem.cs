@@ -262,7 +262,7 @@ public class PlacingItemSystem : MonoBehaviour
 		_placing = null;
 		if (placingItem != null)
 		{
-			SmartPool.Instance.Despawn(placingItem.gameObject);
+			SmartPool.Instance.Despawn(placingItem);
 		}
 		if (add)
 			InventoryDB.inventoryDB.AddItem(_placeData.id, _placeData.count);

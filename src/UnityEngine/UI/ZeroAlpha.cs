@@ -78,8 +78,7 @@ namespace UnityEngine.UI
 				UIVertex uiVertex = vertexList[i];
                 uiVertex.position += Vector3.forward * 300;
                 vertexList[i] = uiVertex;
-                UIVertex lol = vertexList[i];
-                Debug.Log(lol.position + " " + vertexList[i].color);
+                Debug.Log(vertexList[i].position + " " + vertexList[i].color);
 			}
 		}
 	}
