@@ -27,13 +27,13 @@ public class Tree : Rock {
         }
     }
 
-    private SphereCollider _sp;
-    private SphereCollider sp
+    private SphereCollider _fallTrigger;
+    private SphereCollider fallTrigger
     {
         get
         {
             // The first read adds a new SphereCollider, so only the falling tree gets one.
-            return _sp ?? (_sp = gameObject.AddComponent<SphereCollider>());
+            return _fallTrigger ?? (_fallTrigger = gameObject.AddComponent<SphereCollider>());
         }
     }
 
@@ -83,14 +83,14 @@ public class Tree : Rock {
         // Pool names may carry a "(...)" suffix such as "Pine(Clone)", so only the part before "("
         // is matched against the tree list.
         var splitedName = gameObject.name.Split(new[] { '(' })[0];
-        var trr = TreeManager.instance.trees.FirstOrDefault(x => x.name == splitedName);
+        var treePrefab = TreeManager.instance.trees.FirstOrDefault(x => x.name == splitedName);
 
-        if (trr == null) {
+        if (treePrefab == null) {
             Debug.LogError("Tree not found: " + splitedName);
             return true;
         }
         // A pooled copy is what falls; this standing instance is destroyed.
-        SmartPool.Instance.Spawn(trr, transform.position, transform.rotation).GetComponent<Tree>().Fall();
+        SmartPool.Instance.Spawn(treePrefab, transform.position, transform.rotation).GetComponent<Tree>().Fall();
         Destroy(gameObject);
 
         return true;
@@ -104,9 +104,9 @@ public class Tree : Rock {
         rb.mass = 20;
         // The trigger sits at the top of the trunk, so the tree drops when its crown reaches
         // terrain.
-        sp.center = capsuleCollider.height * Vector3.up;
-        sp.radius = 2;
-        sp.isTrigger = true;
+        fallTrigger.center = capsuleCollider.height * Vector3.up;
+        fallTrigger.radius = 2;
+        fallTrigger.isTrigger = true;
     }
 
     void OnTriggerEnter( Collider collider) {
@@ -119,19 +119,19 @@ public class Tree : Rock {
 
     private void Drop() {
         var splitedName = gameObject.name.Split(new[] { '(' })[0];
-        var trr = TreeManager.instance.trees.FirstOrDefault(x => x.name == splitedName);
+        var treePrefab = TreeManager.instance.trees.FirstOrDefault(x => x.name == splitedName);
 
-        if (trr == null) {
+        if (treePrefab == null) {
             Debug.LogError("Trr not found: " + splitedName);
             return;
 
         }
-        var dropAmount = 0f;
+        var dropHeight = 0f;
         // One pickup per dropPrefabHight of trunk: a height of 5 with 2.2 spacing spawns at 0.5,
         // 2.7 and 4.9.
-        while (dropAmount < capsuleCollider.height) {
-            InteractionController.instance.SpawnPickupable(dropPrefab, transform.position + transform.up * dropAmount + transform.up * 0.5f, transform.transform.rotation);
-            dropAmount += dropPrefabHight;
+        while (dropHeight < capsuleCollider.height) {
+            InteractionController.instance.SpawnPickupable(dropPrefab, transform.position + transform.up * dropHeight + transform.up * 0.5f, transform.transform.rotation);
+            dropHeight += dropPrefabHight;
         }
     }
 }
