@@ -69,7 +69,7 @@ public class Tree : Rock {
                 Destroy();
             }
         }
-        return (float)HP / (float)maxHp;
+        return (float)HP / maxHp;
     }
 
     void Start() {
@@ -130,7 +130,7 @@ public class Tree : Rock {
         // One pickup per dropPrefabHight of trunk: a height of 5 with 2.2 spacing spawns at 0.5,
         // 2.7 and 4.9.
         while (dropHeight < capsuleCollider.height) {
-            InteractionController.instance.SpawnPickupable(dropPrefab, transform.position + transform.up * dropHeight + transform.up * 0.5f, transform.transform.rotation);
+            InteractionController.instance.SpawnPickupable(dropPrefab, transform.position + transform.up * dropHeight + transform.up * 0.5f, transform.rotation);
             dropHeight += dropPrefabHight;
         }
     }
