@@ -63,11 +63,11 @@ public class Localization : MonoBehaviour {
 	public static string GetValueWithinCategory(string category,string key)
 	{
 
-		List<string> g = SmartLocalization.LanguageManager.Instance.GetKeysWithinCategory(category);
+		List<string> categoryKeys = SmartLocalization.LanguageManager.Instance.GetKeysWithinCategory(category);
 		// Keys are category plus English name, e.g. "Item." + "Rope" gives "Item.Rope"; a missing
 		// key returns the English name unchanged.
-		if(g.Exists(x=>x==category+key))
-			return SmartLocalization.LanguageManager.Instance.GetTextValue(g.Find(x=>x==category+key));
+		if(categoryKeys.Exists(x=>x==category+key))
+			return SmartLocalization.LanguageManager.Instance.GetTextValue(categoryKeys.Find(x=>x==category+key));
 		else
 			return key;
 	}
@@ -90,7 +90,7 @@ public class Localization : MonoBehaviour {
 		PlayerPrefs.SetString("Language",name);
 		string category = "Menu.";
 		// Only "ru" takes the ru font; every other code uses en.
-		Font f = name =="ru" ? ru : en;
+		Font font = name =="ru" ? ru : en;
 		string oldLanguage = LanguageManager.Instance.CurrentlyLoadedCulture.languageCode;
 		// Texts are matched by their current old-language string: a Text whose content equals a
 		// Menu. value is swapped for that key's new value. Edited texts are skipped.
@@ -107,7 +107,7 @@ public class Localization : MonoBehaviour {
 						// old-language strings.
 						LanguageManager.Instance.ChangeLanguage(name);
 						t.text = LanguageManager.Instance.GetTextValue(key);
-						t.font=f;
+						t.font=font;
 						LanguageManager.Instance.ChangeLanguage(oldLanguage);
 				}
 			}
