@@ -63,37 +63,37 @@ public class PickupTrigger : MonoBehaviour
 	}
 	void OnTriggerEnter(Collider _collider)
 	{
-		Interactable[] _go = _collider.GetComponents<Interactable>().Length > 0 ? _collider.GetComponents<Interactable>() : _collider.GetComponentsInParent<Interactable>();
+		Interactable[] interactables = _collider.GetComponents<Interactable>().Length > 0 ? _collider.GetComponents<Interactable>() : _collider.GetComponentsInParent<Interactable>();
 	
 
 
 
-		if (_go == null)
+		if (interactables == null)
 			return;
-		foreach (var x in _go)
+		foreach (var interactable in interactables)
 		{
-			if (!x.canInteract)
+			if (!interactable.canInteract)
 				continue;
 			
 			// Items with a zero interact time get no icon, but the enter event still fires for
 			// them.
-			if(!Mathf.Approximately(x.interactTime,0))
-			x.SpawnIcon();
+			if(!Mathf.Approximately(interactable.interactTime,0))
+			interactable.SpawnIcon();
 		}
 		PickupTriggerEnter();
 	}
 
 	void OnTriggerExit(Collider _collider)
 	{
-		Interactable[] _go = _collider.GetComponents<Interactable>().Length > 0 ? _collider.GetComponents<Interactable>() : _collider.GetComponentsInParent<Interactable>();
+		Interactable[] interactables = _collider.GetComponents<Interactable>().Length > 0 ? _collider.GetComponents<Interactable>() : _collider.GetComponentsInParent<Interactable>();
 
-		if (_go == null)
+		if (interactables == null)
 			return;
 
-		foreach (var x in _go)
+		foreach (var interactable in interactables)
 		{
-			if (x.canInteract)
-				x.DespawnIcon();
+			if (interactable.canInteract)
+				interactable.DespawnIcon();
 		}
 	}
 
