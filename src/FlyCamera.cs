@@ -17,15 +17,15 @@ public class FlyCamera : MonoBehaviour
 	{
 		// Read through CnInputManager, so on-screen sticks drive the camera.
 		float forw = CnControls.CnInputManager.GetAxis(verticalAxisMove);
-		float rot = CnControls.CnInputManager.GetAxis(horizontalAxisMove);
+		float sideways = CnControls.CnInputManager.GetAxis(horizontalAxisMove);
 
 		if (CnControls.CnInputManager.GetButton("Jump"))
 		{
 			forw *= 30;
-			rot *= 30;
+			sideways *= 30;
 		}
 
 		// The step is per frame with no deltaTime, so distance per second follows the frame rate.
-		transform.position += transform.forward * forw + transform.right * rot;
+		transform.position += transform.forward * forw + transform.right * sideways;
 	}
 }
