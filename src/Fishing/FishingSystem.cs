@@ -74,7 +74,7 @@ namespace Fishing
         private Transform corkTrans;
         private Transform player;
         private bool pulled;
-        private bool isDeep;
+        private bool fishingOver;
         private LineRenderer trailCork;
         private IEnumerator startFishing;
         private IEnumerator _flying;
@@ -118,7 +118,7 @@ namespace Fishing
             // end.
             playerContr.Sensetivity = 0;        // Отключается возможность управления (поворот камеры)
             pulled = false;
-            isDeep = false;
+            fishingOver = false;
 
             Animator anim = player.GetComponent<Animator>();
 
@@ -159,13 +159,13 @@ namespace Fishing
         private IEnumerator CorckOnWater()
         {
             float vertAxis = 0;
-            float poquelinTime = 0;
+            float biteTime = 0;
 
             // Each fish type is equally likely; the int range excludes its upper bound.
             int fishNum = Random.Range(0, fishTypes.Length);
 
-            // Runs until a success or failure handler sets isDeep.
-            while (!isDeep)
+            // Runs until a success or failure handler sets fishingOver.
+            while (!fishingOver)
             {
                 yield return null;
 
@@ -199,7 +199,7 @@ namespace Fishing
                     if (vertAxis > 15)
                     {
                         Debug.Log(fishTypes[fishNum].fishName);
-                        isDeep = EndOfFishingGood(fishTypes[fishNum].fishMass);
+                        fishingOver = EndOfFishingGood(fishTypes[fishNum].fishMass);
 
 
                         if (isEdu)
@@ -216,7 +216,7 @@ namespace Fishing
                     else if (vertAxis < -15)
                     {
                         Debug.Log(fishTypes[fishNum].fishName);
-                        isDeep = EndOfFishingBad();
+                        fishingOver = EndOfFishingBad();
                     }
                     // Maps -15 to 15 onto scale 0 to 1; for example, a meter of 0 gives 0.5.
                     panelIndicator.localScale = new Vector3(1, (vertAxis + 15) / 30, 1);
@@ -224,7 +224,7 @@ namespace Fishing
                 else
                 {
                     // Without a tap within one second of the bite, the fish gets away.
-                    poquelinTime += deltaTime;
+                    biteTime += deltaTime;
                     corkTrans.position += Vector3.up * Mathf.Cos(Time.time * 20) * 1.5f * deltaTime;
                     BendFunc(bendForce * 1.2f + Mathf.Sin(Time.time * 5) * 2.5f);
 
@@ -234,10 +234,10 @@ namespace Fishing
                         EventManager.Instance.SetStaticTip(Localization.GetTutorialLane(eduStrings[1]));
                         EventManager.Instance.SetTipBlock(true);
                         // In the tutorial the timer is cancelled, so the bite waits for the tap.
-                        poquelinTime -= deltaTime;
+                        biteTime -= deltaTime;
                     }
-                    if (poquelinTime > 1)
-                        isDeep = EndOfFishingBad();
+                    if (biteTime > 1)
+                        fishingOver = EndOfFishingBad();
                 }
             }
         }
@@ -276,12 +276,12 @@ namespace Fishing
 
                     corkTrans.LookAt(newPos);
 
-                    float speed = Vector3.Distance(corkTrans.position, newPos);
+                    float stepLength = Vector3.Distance(corkTrans.position, newPos);
 
                     RaycastHit hit;
                     // The ray length equals the step length, so a hit inside this step's path is
                     // found.
-                    if (Physics.Raycast(corkTrans.position, corkTrans.forward, out hit, speed))
+                    if (Physics.Raycast(corkTrans.position, corkTrans.forward, out hit, stepLength))
                     {
                         if (hit.transform.GetComponent<GameWater>())
                         {
@@ -359,12 +359,12 @@ namespace Fishing
         }
 
         // Конец рыбалки - УСПЕХ
-        private bool EndOfFishingGood(int fishNum)
+        private bool EndOfFishingGood(int fishMass)
         {
             EventManager.Instance.OnFinishFishing(true);
             // Item 11 is fish; the amount added equals the fish mass, 1 to 5.
-            InventoryDB.inventoryDB.AddItem(11, fishNum);
-            EventManager.Instance.OnAddLog(11, fishNum);
+            InventoryDB.inventoryDB.AddItem(11, fishMass);
+            EventManager.Instance.OnAddLog(11, fishMass);
 
             StartCoroutine(PlayerAttack.instance.FishingDelay());
 
