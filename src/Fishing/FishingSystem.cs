@@ -350,8 +350,8 @@ namespace Fishing
             {
                 ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.HookLosed, ErrorDialog.ActionType.onlyCansel);
                 // Item 16 is the hook; the log entry with count 0 records the loss.
-                InventoryDB.inventoryDB.RemoveItem(16, 1);
-                EventManager.Instance.OnAddLog(16, 0);
+                InventoryDB.inventoryDB.RemoveItem((int)AllItems.Hook, 1);
+                EventManager.Instance.OnAddLog((int)AllItems.Hook, 0);
             }
             StartCoroutine(PlayerAttack.instance.FishingDelay());
 
@@ -363,8 +363,8 @@ namespace Fishing
         {
             EventManager.Instance.OnFinishFishing(true);
             // Item 11 is fish; the amount added equals the fish mass, 1 to 5.
-            InventoryDB.inventoryDB.AddItem(11, fishMass);
-            EventManager.Instance.OnAddLog(11, fishMass);
+            InventoryDB.inventoryDB.AddItem((int)AllItems.Fish, fishMass);
+            EventManager.Instance.OnAddLog((int)AllItems.Fish, fishMass);
 
             StartCoroutine(PlayerAttack.instance.FishingDelay());
 
