@@ -69,7 +69,7 @@ public class LocationManager : MonoBehaviour
         Debug.LogError("SceneLoaded "+scene.name);
         // Remembers whether anything was pending, so physics is released only when the batch goes
         // from pending to empty, not on unrelated scene loads.
-        var nullCount = ToLoadScenes.Count == 0;
+        var wasEmpty = ToLoadScenes.Count == 0;
         // Matches are collected first because removing from a List inside foreach throws. Every
         // entry with the loaded name is removed.
         var toRemove = new List<SceneStruct>();
@@ -86,7 +86,7 @@ public class LocationManager : MonoBehaviour
             ToLoadScenes.Remove(removeStruct);
         }
         
-        if(!nullCount && ToLoadScenes.Count == 0)
+        if(!wasEmpty && ToLoadScenes.Count == 0)
             PlayerStats.instance.transform.GetComponent<Rigidbody>().isKinematic = false;
     }
 
@@ -162,8 +162,8 @@ public class LocationManager : MonoBehaviour
 
     IEnumerator WaitButton()
     {
-        var temp = PlayerStats.instance.transform;
-        oldPos = GetProectedPosition(temp.position);
+        var playerTransform = PlayerStats.instance.transform;
+        oldPos = GetProectedPosition(playerTransform.position);
 
         // Waits frame by frame until a ContentManager exists.
         while (ContentManager.Instance == false)
@@ -203,7 +203,7 @@ public class LocationManager : MonoBehaviour
         button = false;
         // PlayerUpdate returns early while player is null, so streaming around the player starts
         // only after this assignment.
-        player = temp;
+        player = playerTransform;
 
     }
     private void ChangeWorld()
@@ -304,10 +304,10 @@ public class LocationManager : MonoBehaviour
         }
     }
 
-    void ReciveMessage(bool b)
+    void ReciveMessage(bool accepted)
     {
         reciveMarker = true;
-        loadMessage = b;
+        loadMessage = accepted;
     }
 
     /// <summary>
