@@ -219,8 +219,7 @@ public class LocationManager : MonoBehaviour
             {
                 var sceneStruct = scenesStructs[i];
                 var scene = SceneManager.GetSceneByName(sceneStruct.sceneName);
-                var isLoaded = scene.isLoaded;
-                if (isLoaded)
+                if (scene.isLoaded)
                     continue;
                 // A non-empty ToLoadScenes blocks further ChangeWorld calls until SceneLoaded
                 // drains it.
@@ -283,8 +282,7 @@ public class LocationManager : MonoBehaviour
                 {
                     yield return null;
                 }
-                var isLoaded = SceneManager.GetSceneByName(scene.sceneName).isLoaded;
-                if (isLoaded)
+                if (SceneManager.GetSceneByName(scene.sceneName).isLoaded)
                 {
                     // SceneLoaded will not come for it, so it leaves the pending list here.
                     ToLoadScenes.Remove(scene);
@@ -296,7 +294,7 @@ public class LocationManager : MonoBehaviour
             }
             else if (!fogs.ContainsKey(scene))
             {
-                var go = Instantiate(Resources.Load<GameObject>("GlobalFog") as GameObject);
+                var go = Instantiate(Resources.Load<GameObject>("GlobalFog"));
                 go.transform.position = scene.coords;
                 fogs.Add(scene, go);
                 Debug.LogError("FOG!!!");
@@ -384,7 +382,7 @@ public class LocationManager : MonoBehaviour
 
         if (notLoadBundles.Contains(sceneStruct.bundleName.ToLower()) && !fogs.ContainsKey(sceneStruct))
         {
-            var go = Instantiate(Resources.Load<GameObject>("GlobalFog") as GameObject);
+            var go = Instantiate(Resources.Load<GameObject>("GlobalFog"));
             go.transform.position = sceneStruct.coords;
             fogs.Add(sceneStruct, go);
             Debug.LogError("FOG!!!");
