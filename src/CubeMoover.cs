@@ -16,14 +16,14 @@ public class CubeMoover : MonoBehaviour
 	private Vector3 oldPos;
 	private Vector3 newPos;
 
-	private Transform selfTrans;
+	private Transform parentTrans;
 
 	void Start()
 	{
 		anims = GetComponentsInChildren<Animator>();
 		oldPos = transform.parent.position;
 		newPos = oldPos + Vector3.up * 2;
-		selfTrans = transform.parent;
+		parentTrans = transform.parent;
 	}
 
 	IEnumerator RandomSide()
@@ -43,19 +43,19 @@ public class CubeMoover : MonoBehaviour
 		mianAnim.enabled = true;
 		if (up)
 		{
-			while (selfTrans.position.y < newPos.y)
+			while (parentTrans.position.y < newPos.y)
 			{
 				yield return null;
 				// Moves one unit per second, so rising 2 units takes about 2 seconds.
-				selfTrans.position += Vector3.up * Time.deltaTime;
+				parentTrans.position += Vector3.up * Time.deltaTime;
 			}
 		}
 		else
 		{
-			while (selfTrans.position.y > oldPos.y)
+			while (parentTrans.position.y > oldPos.y)
 			{
 				yield return null;
-				selfTrans.position -= Vector3.up * Time.deltaTime;
+				parentTrans.position -= Vector3.up * Time.deltaTime;
 			}
 		}
 

@@ -43,13 +43,13 @@ public class FSManager : MonoBehaviour
     /// </summary>
     private void UpdateFastUsageInventory()                     // Обновляет ячейки быстрого доступа и закрывает те, которые уже кончились в инвентаре 
     {
-        foreach (BaseSlot it in AllFastSlots)
+        foreach (BaseSlot fastSlot in AllFastSlots)
         {
-            if (it.isEmpty)
+            if (fastSlot.isEmpty)
                 continue;
-            if (InventoryDB.inventoryDB.GetRecord(it.id).count < 1)
+            if (InventoryDB.inventoryDB.GetRecord(fastSlot.id).count < 1)
             {
-                it.SetInactive(true);
+                fastSlot.SetInactive(true);
             }
         }
     }
@@ -74,11 +74,11 @@ public class FSManager : MonoBehaviour
         }
     }
 
-    public void AddSlotToPanel(object sender, ItemData slot)
+    public void AddSlotToPanel(object sender, ItemData item)
     {
         Debug.Log("[AddSlotToPanel] ");
          // An item already on the bar is not added twice.
-         if (IsContains(slot.id))
+         if (IsContains(item.id))
             return;
         foreach(BaseSlot fastUsage in AllFastSlots)
         {
@@ -90,8 +90,8 @@ public class FSManager : MonoBehaviour
 
                 fastUsageSlots[index].SetEmpty(false);                       // Включает ячейку
 
-                fastUsageSlots[index].InitializeSlot(slot.id, slot.count);   // И инициализирует данные их для отображения пользователю
-                fastUsage.InitializeSlot(slot.id, slot.count);
+                fastUsageSlots[index].InitializeSlot(item.id, item.count);   // И инициализирует данные их для отображения пользователю
+                fastUsage.InitializeSlot(item.id, item.count);
 
                 break;
             }
@@ -100,7 +100,7 @@ public class FSManager : MonoBehaviour
 
     private bool IsContains(int id)
     {
-        return AllFastSlots.Any(obj => obj.id == id);
+        return AllFastSlots.Any(slot => slot.id == id);
     }
 
     #endregion Methods

@@ -106,9 +106,9 @@ public class SoundSystem : MonoBehaviour
         SetVolume(state ? 1 : 0);
     }
 
-    public void PlayBackGround(AudioClip cl)
+    public void PlayBackGround(AudioClip clip)
     {
-        if (this.audioSource.clip == cl) {
+        if (this.audioSource.clip == clip) {
             return;
         }
 
@@ -116,11 +116,11 @@ public class SoundSystem : MonoBehaviour
         if (_musicSwap != null)
             return;
 
-        _musicSwap = MusicSwap(cl);
+        _musicSwap = MusicSwap(clip);
         StartCoroutine(_musicSwap);
     }
 
-    IEnumerator MusicSwap(AudioClip cl)
+    IEnumerator MusicSwap(AudioClip clip)
     {
         // Muted: the clip is left unchanged, so every later request starts and ends here again.
         if (MySingleton.Instance.masterVolume == 0f)
@@ -137,7 +137,7 @@ public class SoundSystem : MonoBehaviour
             audioSource.volume = audioSource.volume - 0.03f;
         }
 
-        audioSource.clip = cl;
+        audioSource.clip = clip;
         audioSource.Play();
 
         for (int i = 0; i < 30; i++)

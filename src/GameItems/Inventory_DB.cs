@@ -20,11 +20,11 @@ namespace GameItems
         public string GetName() {
             string name = this.name;
             string nonSpace = string.Empty;
-            foreach (char a in name)
+            foreach (char c in name)
             {
-                if (a != ' ')
+                if (c != ' ')
                 {
-                    nonSpace += a;
+                    nonSpace += c;
                 }
 
                 name = nonSpace;
@@ -38,10 +38,10 @@ namespace GameItems
 
         public static explicit operator GameItems.ItemPerson (InventoryDB_Record rec)
         {
-            ItemPerson p = new ItemPerson();
-            p.itemID = rec.id;
-            p.slotID = (int)DataService.GetItemData(rec.id).equip;
-            return p;
+            ItemPerson person = new ItemPerson();
+            person.itemID = rec.id;
+            person.slotID = (int)DataService.GetItemData(rec.id).equip;
+            return person;
         }
         #endregion
     }
