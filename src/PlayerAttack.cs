@@ -101,8 +101,7 @@ public class PlayerAttack : MonoBehaviour
 	}
 	void RefreshArrows()
 	{
-		// Item 22 is counted here for the arrow display, but a shot removes MakeshiftWoodenArrows.
-		int count = InventoryDB.inventoryDB.GetRecord(22).count;
+		int count = InventoryDB.inventoryDB.GetRecord((int)GameItems.AllItems.MakeshiftWoodenArrows).count;
 		InterfaceController.Instance.arrowText.text = count.ToString(); 
 		InterfaceController.Instance.arrowText.color = (count == 0) ? Color.red : Color.green;
 	}
@@ -113,7 +112,7 @@ public class PlayerAttack : MonoBehaviour
 	{
 
 		// With no arrows only a tip is shown and no shot is made.
-		if (InventoryDB.inventoryDB.GetRecord(22).count <= 0)
+		if (InventoryDB.inventoryDB.GetRecord((int)GameItems.AllItems.MakeshiftWoodenArrows).count <= 0)
 		{
 			EventManager.Instance.SetTip("Not enough arrows.");
 			Debug.Log("Недостаточно стрел");
@@ -168,7 +167,6 @@ public class PlayerAttack : MonoBehaviour
 
 		InventoryDB.inventoryDB.RemoveItem( GameItems.DB_Core.ItemToId(GameItems.AllItems.MakeshiftWoodenArrows),  1);
 		RefreshArrows();
-		currentArrow.transform.position = currentArrow.transform.position;
 		currentArrow.transform.SetParent(null);
 		currentArrow.transform.up = Camera.main.transform.forward;
 		currentArrow.GetComponent<ArrowScript>().LaunchToTarget(eo.transform, eo);
@@ -248,8 +246,7 @@ public class PlayerAttack : MonoBehaviour
 		if (isFishing)
 			yield break;
 		isFishing = true;
-		// Item 16 is checked as the hooks needed to fish.
-		if (InventoryDB.inventoryDB.GetRecord(16).count <= 0)
+		if (InventoryDB.inventoryDB.GetRecord((int)GameItems.AllItems.Hook).count <= 0)
 		{
 			EventManager.Instance.SetTip("Not enough hooks.");
 			StartCoroutine(FishingDelay());
