@@ -384,7 +384,7 @@ public class PlayerStats : EnviromentObject
             UpdateBars();
 
             // The heal button shows at or below 20% health, which is 120 of 600.
-            InterfaceController.Instance.SetActiveHealButton(health_Level <= maxHealth*0.2f ? true : false);
+            InterfaceController.Instance.SetActiveHealButton(health_Level <= maxHealth*0.2f);
 
             // GameOver is called again every second while health stays at or below zero and the
             // tick is running.

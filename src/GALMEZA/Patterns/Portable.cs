@@ -54,7 +54,7 @@ namespace GALMEZA.Patterns
         {
             // Unity's overloaded == also treats a destroyed but still referenced component as
             // null.
-            get { return (_instance == null) ? true : false; }
+            get { return _instance == null; }
         }
 
 

@@ -54,7 +54,7 @@ namespace GALMEZA.Patterns
         {
             // Compared with Unity's == operator, so a destroyed object reports as destroyed even
             // while still referenced.
-            get { return (_instance == null) ? true : false; }
+            get { return _instance == null; }
         }
 
 
