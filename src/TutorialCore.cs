@@ -123,7 +123,7 @@ public class TutorialCore : MonoBehaviour
     private void OnEnable()
     {
         PlayerStats.playerStart += PlayerStart;
-        EventManager.Instance.onItemAdded += EventSharpStoneCrafted;
+        EventManager.Instance.onItemAdded += EventItemAdded;
         CraftManager.setInfo += CheckCraftItemChoose;
         GameItems.ContextMenu.onChooseItem += OnInvetoryItemChoose;
         EventManager.Instance.onEquip += LisenItemOnEqiup;
@@ -145,7 +145,7 @@ public class TutorialCore : MonoBehaviour
         GameBoat.OnBoatSeat -= IsOnBort;
         PlayerStats.playerStart -= PlayerStart;
         TriggerScript.crouch -= EnableCrouch;
-        EventManager.Instance.onItemAdded -= EventSharpStoneCrafted;
+        EventManager.Instance.onItemAdded -= EventItemAdded;
         CraftManager.setInfo -= CheckCraftItemChoose;
         GameItems.ContextMenu.onChooseItem -= OnInvetoryItemChoose;
         EventManager.Instance.onEquip -= LisenItemOnEqiup;
@@ -304,10 +304,10 @@ public class TutorialCore : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name, this handles every item added to the inventory and sets one progress flag
-    /// per tracked item id. Ids not listed here are ignored.
+    /// Handles every item added to the inventory and sets one progress flag per tracked item id.
+    /// Ids not listed here are ignored.
     /// </summary>
-    private void EventSharpStoneCrafted(int id)
+    private void EventItemAdded(int id)
     {
         switch (id)
         {
