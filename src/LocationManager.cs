@@ -185,8 +185,6 @@ public class LocationManager : MonoBehaviour
         {
             if (Vector3.Distance(oldPos, scenesStructs[i].coords) < visibility * segmentScale)
             {
-                var s = scenesStructs[i];
-                var navMesh = s.bundleName;
                 // Each bundle's own scene, named after the lowercased bundle, is loaded once
                 // before its segment scenes. NavMeshScenes records it so it is not loaded again.
                 if (!NavMeshScenes.Contains(SceneManager.GetSceneByName(scenesStructs[i].bundleName.ToLower())))
