@@ -100,8 +100,9 @@ public class InventoryDB : MonoBehaviour
 			if (!TempSlot) { TempSlot = GameObject.Instantiate(prefab); }
 			TempSlot.transform.SetParent(root);
 			TempSlot.transform.localScale = Vector3.one;
-			TempSlot.GetComponent<T>().InitializeSlot(item,1);
-            TempSlot.GetComponent<T>().SetActiveCountText(false);
+			T slot = TempSlot.GetComponent<T>();
+			slot.InitializeSlot(item,1);
+            slot.SetActiveCountText(false);
         }
 	}
 
